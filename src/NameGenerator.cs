@@ -73,10 +73,10 @@ namespace TalnoNo
 
                     if (index_end < 0)
                     {
-                        // When the closing brace is missing, the parse stops, but that category's
-                        // label has already been added, so the label list is one longer than the
-                        // contents list.
+                        // When the closing brace is missing, the parse stops and that category's
+                        // label is dropped, so labels and contents stay in step.
                         Assets.screenManager.console.AddMessage("Error: content/data/names.txt has a missing end bracket.");
+                        categoryNames.RemoveAt(categoryNames.Count - 1);
                         foundMore = false;
                     }
                     else

@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Xml.Serialization;
+
+namespace TalnoNo
+{
+    /// <summary>
+    /// Reads and writes the options, the profile and the saved campaigns in the user's data
+    /// folder, and finds mod folders.
+    /// </summary>
+    public static class StorageManager
+    {
+        /// <summary>
+        /// The manifest file in each mod folder.
+        /// </summary>
+        public const string MODFILE = "manifest.txt";
+
+        /// <summary>
+        /// Added to a campaign's save name for its autosave.
+        /// </summary>
+        public const string AUTOSAVEPREFIX = "_autosave";
+
+        const string MODFOLDER = "mods";
+        const string OPTIONSFILE = "options.xml";
+        const string PROFILEFILE = "profile.xml";
+        const string SAVEEXTENSION = ".sav";
+
+        /// <summary>
+        /// The folder that holds the options, the profile and the saves.
+        /// </summary>
+        public static string SaveFolder
+        {
+            get
+            {
+                string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "TalnoNo");
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+
+        public static string GetModFullPath(string modName)
+        {
+            return Path.Combine(Path.Combine(Directory.GetCurrentDirectory(), MODFOLDER), modName);
+        }
+
+        /// <summary>
+        /// The saved options, or the defaults when none are saved or they cannot be read.
+        /// </summary>
+        public static OptionsData LoadOptions()
+        {
+            OptionsData options = LoadXml<OptionsData>(OPTIONSFILE);
+            return options ?? new OptionsData();
+        }
+
+        public static bool SaveOptions(OptionsData options)
+        {
+            return SaveXml(options, OPTIONSFILE);
+        }
+
+        /// <summary>
+        /// The saved profile, or a new one.
+        /// </summary>
+        public static ProfileData LoadProfile()
+        {
+            ProfileData profile = LoadXml<ProfileData>(PROFILEFILE) ?? new ProfileData();
+            if (profile.comicsUnlocked == null)
+                profile.comicsUnlocked = new string[16];
+            return profile;
+        }
+
+        public static bool SaveProfile(ProfileData profile)
+        {
+            return SaveXml(profile, PROFILEFILE);
+        }
+
+        public static bool DeleteFile(string path)
+        {
+            try
+            {
+                if (File.Exists(path))
+                    File.Delete(path);
+                return !File.Exists(path);
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        static T LoadXml<T>(string fileName) where T : class
+        {
+            string path = Path.Combine(SaveFolder, fileName);
+            if (!File.Exists(path))
+                return null;
+            try
+            {
+                using (FileStream stream = File.OpenRead(path))
+                {
+                    return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        static bool SaveXml<T>(T data, string fileName)
+        {
+            try
+            {
+                using (FileStream stream = File.Create(Path.Combine(SaveFolder, fileName)))
+                {
+                    new XmlSerializer(typeof(T)).Serialize(stream, data);
+                }
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}

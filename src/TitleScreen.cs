@@ -1,0 +1,36 @@
+using System;
+using SFML.Graphics;
+
+namespace TalnoNo
+{
+    /// <summary>
+    /// The title and its menu.
+    /// </summary>
+    public class TitleScreen : MenuScreen
+    {
+        const int BUTTONWIDTH = 300;
+        const int BUTTONHEIGHT = 44;
+        const int BUTTONGAP = 56;
+
+        public TitleScreen()
+        {
+            Vector2 center = Helpers.GetScreenCenter();
+            MenuButton quit = new MenuButton((int)center.X, (int)center.Y + 2 * BUTTONGAP, BUTTONWIDTH, BUTTONHEIGHT, OnClickQuit);
+            quit.name = "QUIT";
+            SetButtons(new MenuButton[] { quit });
+        }
+
+        void OnClickQuit(object sender, EventArgs e)
+        {
+            ScreenManager.OnClosed(this, e);
+        }
+
+        public override void Draw(float elapsedTime)
+        {
+            Vector2 center = Helpers.GetScreenCenter();
+            float titleScale = Helpers.PopLerp(0, 2.1f, 1.8f, Transition);
+            ScreenManager.drawmanager.DrawStringOutline(Assets.Fonts.accid063, Resources.gameTitle, new Vector2(center.X, center.Y - 200), Constants.UICOLOR, Color.Black, 0, TextAlign.CenterCenter, titleScale);
+            DrawButtons(elapsedTime, new Vector2(0, 0));
+        }
+    }
+}
