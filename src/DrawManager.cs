@@ -286,5 +286,34 @@ namespace TalnoNo
                 pos.Y += lineHeight;
             }
         }
+
+        /// <summary>
+        /// Draws a sprite of the caller's own, such as a comic page, turned and scaled about the
+        /// centre; the offset is where the sprite's top-left corner lies from the centre, in the
+        /// sprite's unscaled pixels.
+        /// </summary>
+        public void DrawRaw(Sprite raw, Vector2 centre, Color color, float rotation, float scale, Vector2 offset)
+        {
+            raw.Center = new Vector2(-offset.X, -offset.Y);
+            raw.Rotation = rotation * 180f / (float)Math.PI;
+            raw.Scale = new Vector2(scale, scale);
+            raw.Color = color;
+            raw.Position = centre;
+            app.Draw(raw);
+        }
+
+        /// <summary>
+        /// A photo with its top-left corner at the position: the picture in a white border with a
+        /// soft shadow.
+        /// </summary>
+        public void DrawPhoto(Vector2 pos, SpriteData photo)
+        {
+            const int BORDER = 8;
+            float width = photo.rectangle.Width + BORDER * 2;
+            float height = photo.rectangle.Height + BORDER * 2;
+            DrawRectangle(pos.X + 4, pos.Y + 4, width, height, new Color(0, 0, 0, 64));
+            DrawRectangle(pos.X, pos.Y, width, height, Color.White);
+            Draw(photo, new Vector2(pos.X + BORDER, pos.Y + BORDER), Color.White, 0, 1, TextAlign.leftTop, new Vector2(0, 0));
+        }
     }
 }

@@ -135,5 +135,14 @@ namespace TalnoNo
                 drawmanager.Draw(Sprites.menu.hoverCircle32, new Vector2(mouse.X, mouse.Y), Constants.UICOLOR, 0, 0.6f);
             }
         }
+
+        /// <summary>
+        /// Clears every player's unit selection in the open city (the city's ControlBox.DeselectAll).
+        /// Until the city issue brings in the city's screens, no open screen holds units, so
+        /// nothing is deselected.
+        /// </summary>
+        public void DeselectAllUnits()
+        {
+        }
     }
 }
