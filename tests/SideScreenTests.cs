@@ -101,6 +101,14 @@ namespace TalnoNo.Tests
         }
 
         [Fact]
+        public void TypedNameTakesBackspacesAndStopsAtItsLength()
+        {
+            Assert.Equal("abde", NameCustomizer.ApplyTyping("ab", "c\bde\r\t"));
+            Assert.Equal(string.Empty, NameCustomizer.ApplyTyping("", "\b\b"));
+            Assert.Equal(NameCustomizer.MAXLENGTH, NameCustomizer.ApplyTyping("", new string('x', 40)).Length);
+        }
+
+        [Fact]
         public void ControlPanelsStepTheirPlayersBindings()
         {
             TestWorld.Enter();

@@ -23,6 +23,8 @@ namespace TalnoNo.Tests
             Assets.screenManager = manager;
             if (Constants.optionsData == null)
                 Constants.optionsData = new OptionsData();
+            // No test sends telemetry.
+            Constants.telemetry = false;
             return folder;
         }
 
