@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using SFML.Graphics;
+using Tao.OpenGl;
 
 namespace TalnoNo
 {
@@ -286,5 +287,158 @@ namespace TalnoNo
                 pos.Y += lineHeight;
             }
         }
+
+        #region City forms
+
+        /// <summary>
+        /// Sets up GL to draw in world pixels through the view of Helpers.cameraPosition and
+        /// cameraZoom, so a world point lands where Helpers.GetCoordsFromWorld puts it. z is
+        /// height above the ground and only orders the drawing.
+        /// </summary>
+        public void Start3D()
+        {
+            Gl.glMatrixMode(Gl.GL_PROJECTION);
+            Gl.glLoadIdentity();
+            Gl.glOrtho(0, Constants.optionsData.VideoWidth, Constants.optionsData.VideoHeight, 0, -10000, 10000);
+            Gl.glMatrixMode(Gl.GL_MODELVIEW);
+            Gl.glLoadIdentity();
+            Vector2 centre = Helpers.GetScreenCenter();
+            Gl.glTranslatef(centre.X, centre.Y, 0);
+            Gl.glScalef(Helpers.cameraZoom, Helpers.cameraZoom, 1);
+            Gl.glTranslatef(-Helpers.cameraPosition.X, -Helpers.cameraPosition.Y, 0);
+            Gl.glDisable(Gl.GL_TEXTURE_2D);
+            Gl.glDisable(Gl.GL_DEPTH_TEST);
+            Gl.glDisable(Gl.GL_CULL_FACE);
+            Gl.glEnable(Gl.GL_BLEND);
+            Gl.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
+        }
+
+        /// <summary>
+        /// Back to the 2D drawing; the next sprite resets SFML's own GL state.
+        /// </summary>
+        public void Start2D()
+        {
+            Gl.glMatrixMode(Gl.GL_MODELVIEW);
+            Gl.glLoadIdentity();
+        }
+
+        static void Vertex(float x, float y, float z)
+        {
+            Gl.glVertex3f(x, y, z);
+        }
+
+        static void GlColor(Color c)
+        {
+            Gl.glColor4ub(c.R, c.G, c.B, c.A);
+        }
+
+        /// <summary>
+        /// A quad of w by h world pixels centred at (x + offX, y + offY), turned by angle and by
+        /// the cardinal; the sheets are blank, so only the colour shows.
+        /// </summary>
+        public void DrawPoly(float x, float y, float z, float offX, float offY, int w, int h, float angle, SpriteData sprite, Cardinal dir, Color color)
+        {
+            float a = angle + CardinalAngle(dir);
+            float cos = (float)Math.Cos(a), sin = (float)Math.Sin(a);
+            float hw = w / 2f, hh = h / 2f;
+            float cx = x + offX, cy = y + offY;
+            Gl.glBegin(Gl.GL_QUADS);
+            GlColor(color);
+            float[] xs = { -hw, hw, hw, -hw };
+            float[] ys = { -hh, -hh, hh, hh };
+            for (int i = 0; i < 4; i++)
+                Vertex(cx + xs[i] * cos - ys[i] * sin, cy + xs[i] * sin + ys[i] * cos, z);
+            Gl.glEnd();
+        }
+
+        static float CardinalAngle(Cardinal dir)
+        {
+            switch (dir)
+            {
+                case Cardinal.east: return (float)Math.PI / 2;
+                case Cardinal.south: return (float)Math.PI;
+                case Cardinal.west: return -(float)Math.PI / 2;
+                default: return 0f;
+            }
+        }
+
+        /// <summary>
+        /// One tile of the city, centred on (x, y) * TILESIZE.
+        /// </summary>
+        public void DrawTile(int x, int y, int z, SpriteData sprite, Cardinal dir, Color color)
+        {
+            int t = Constants.TILESIZE;
+            DrawPoly(x * t, y * t, z, 0, 0, t, t, 0f, sprite, dir, color);
+        }
+
+        /// <summary>
+        /// A translucent overlay on a tile, above the ground.
+        /// </summary>
+        public void DrawTileOverlay(Point tile, SpriteData sprite, Cardinal dir, Color color)
+        {
+            int t = Constants.TILESIZE;
+            DrawPoly(tile.X * t, tile.Y * t, 3, 0, 0, t, t, 0f, sprite, dir, color);
+        }
+
+        /// <summary>
+        /// The ground under the whole city: w by h tiles.
+        /// </summary>
+        public void DrawTable(int w, int h, int z, SpriteData top, SpriteData side)
+        {
+            int t = Constants.TILESIZE;
+            DrawPoly((w - 1) * t / 2f, (h - 1) * t / 2f, z, 0, 0, w * t + t, h * t + t, 0f, top, Cardinal.north, new Color(35, 40, 30));
+        }
+
+        /// <summary>
+        /// A floor far beyond the city in the colour.
+        /// </summary>
+        public void DrawFloor(Color color, int z)
+        {
+            DrawPoly(Helpers.cameraPosition.X, Helpers.cameraPosition.Y, z, 0, 0, 100000, 100000, 0f, Sprites.blank, Cardinal.north, color);
+        }
+
+        /// <summary>
+        /// A person's square body; emits the quad's vertices inside the caller's GL_QUADS.
+        /// </summary>
+        public void DrawPerson(int width, float x, float y, byte r, byte g, byte b)
+        {
+            DrawPerson(width, x, y, 2f, r, g, b, 255);
+        }
+
+        public void DrawPerson(int width, float x, float y, float z, byte r, byte g, byte b, byte a)
+        {
+            float hw = width / 2f;
+            Gl.glColor4ub(r, g, b, a);
+            Vertex(x - hw, y - hw, z);
+            Vertex(x + hw, y - hw, z);
+            Vertex(x + hw, y + hw, z);
+            Vertex(x - hw, y + hw, z);
+        }
+
+        /// <summary>
+        /// A line in world pixels; emits its two vertices inside the caller's GL_LINES.
+        /// </summary>
+        public void DrawLine(float x1, float y1, float x2, float y2, Color color1, Color color2)
+        {
+            GlColor(color1);
+            Vertex(x1, y1, 4);
+            GlColor(color2);
+            Vertex(x2, y2, 4);
+        }
+
+        /// <summary>
+        /// A ring of sprites around the position, filled to the share given (0..1).
+        /// </summary>
+        public void DrawRing(Vector2 pos, Color color, float fill, float radius, float dotScale, float alpha)
+        {
+            int dots = 16;
+            for (int i = 0; i < dots * Helpers.Clamp(fill); i++)
+            {
+                float angle = i * 6.283f / dots - 1.57f;
+                Draw(Sprites.menu.circle24, pos + Helpers.GetAngledVector(radius, angle), Helpers.fadeColor(color, alpha), 0f, dotScale);
+            }
+        }
+
+        #endregion
     }
 }

@@ -63,7 +63,7 @@ namespace TalnoNo
         public Infantry(int x, int y, World world) : base(x,y)
         {
             SetPosition(x, y);
-            skincolor = new Color(Constants.INFANTRYCOLOR);
+            skinColor = new Color(Constants.INFANTRYCOLOR);
             useDiagonals = true;
             // Sized from the world once; a later change of world size would make the loops over
             // this array disagree with world.Width and world.Height.

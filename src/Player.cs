@@ -1,3 +1,4 @@
+// Provisional: declared for the city files; the campaign issue fills it.
 using System;
 
 namespace TalnoNo
@@ -8,5 +9,28 @@ namespace TalnoNo
     [Serializable]
     public class Player
     {
+        public ControlMode[] controlmodes = new ControlMode[0];
+        public Card ActiveCard = new Card();
+        public bool[] GameModifiers = new bool[Constants.MAXMODIFIERS];
+        public bool[] Milestones = new bool[Constants.MAXMILESTONES];
+        public int[] Upgrades = new int[Constants.MAXUPGRADES];
+        public int MissionCount;
+        public int Supplies;
+        public float TimeScale = Constants.TIMESCALE_DEFAULT;
+
+        public bool MilestoneFlag(MilestoneTypes milestone)
+        {
+            return Milestones[(int)milestone];
+        }
+
+        public int UpgradeArray(UpgradeType type)
+        {
+            return Upgrades[(int)type];
+        }
+
+        public void AddSupplies(int amount)
+        {
+            Supplies += amount;
+        }
     }
 }

@@ -24,6 +24,7 @@ namespace TalnoNo
         public AudioManager audiomanager;
         public GameConsole console;
         public NameGenerator namegenerator;
+        public ParticleManager particlemanager = new ParticleManager();
 
         List<Screen> screens = new List<Screen>();
         MouseCursor[] cursors = new MouseCursor[Constants.MAXPLAYERS];

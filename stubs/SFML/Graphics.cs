@@ -64,6 +64,11 @@ namespace SFML.Graphics
         public byte B;
         public byte A;
 
+        public Color(Color color)
+            : this(color.R, color.G, color.B, color.A)
+        {
+        }
+
         public Color(byte r, byte g, byte b)
             : this(r, g, b, 255)
         {

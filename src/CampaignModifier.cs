@@ -1,0 +1,21 @@
+// Provisional: declared for the city files; the campaign issue fills it.
+namespace TalnoNo
+{
+    /// <summary>
+    /// The campaign modifiers, in the order of Constants.CAMPAIGNMODIFIERNAMES.
+    /// </summary>
+    public enum CampaignModifier
+    {
+        hotStart,
+        hardcore,
+        casual,
+        partyWagon,
+        llamas,
+        triplets,
+        permadeath,
+        altspawn,
+        noQuarter,
+        combatant,
+        chooser
+    }
+}

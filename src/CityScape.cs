@@ -1,0 +1,403 @@
+using System;
+using System.Collections.Generic;
+using SFML.Graphics;
+using Tao.OpenGl;
+
+namespace TalnoNo
+{
+    /// <summary>
+    /// A city mission. In planning the player places the landing zone and the roster's units;
+    /// DONE starts the action: zed pour in by waves, civilians flee and board the helicopter.
+    /// Nightfall, or the last zed once spawning is done, ends the mission.
+    /// </summary>
+    public class CityScape : Screen
+    {
+        public enum CityScapeState
+        {
+            planning,
+            action
+        }
+
+        public enum VictoryState
+        {
+            allCiviliansGone,
+            allZombiesGone,
+            insufficientRescued,
+            scorchedEarthFail,
+            /// <summary>
+            /// A successful evacuation: the results screen and the world map know it by either name.
+            /// </summary>
+            scorchedEarthSuccess = allCiviliansGone,
+            scorchedEarthVictory
+        }
+
+        const float CAMERASCROLLSPEED = 900f;
+        const int CAMERAEDGE = 8;
+        const float TIMESCALESTEP = 0.2f;
+
+        public CityScapeState cityState = CityScapeState.planning;
+        public World gameworld;
+        public FilterWindow filterwindow;
+        public GameMessageManager gamemessagemanager = new GameMessageManager();
+        public bool levelIsDone;
+        public MissionType missiontype;
+
+        GeoScape ownerGeoscape;
+        Player player;
+        int territoryIndex;
+        int population;
+        float outbreakLevel;
+        int citySeed;
+        int peopleRescued;
+        int scientistsRescued;
+        int rescueThreshold;
+        int maxPopulation;
+        int maxScientists;
+        float levelTimer;
+        float cameraDistance;
+        VictoryState victoryState;
+
+        ControlBox controlbox;
+        SpawnManager spawnManager;
+        CityTimer cityTimer;
+        AnimManager animManager;
+
+        public GeoScape OwnerGeoscape { get { return ownerGeoscape; } }
+        public int PeopleRescued { get { return peopleRescued; } }
+        public int ScientistsRescued { get { return scientistsRescued; } }
+        public int RescueThreshold { get { return rescueThreshold; } }
+        public float LevelTimer { get { return levelTimer; } }
+        public int MaxPopulation { get { return maxPopulation; } }
+        public int MaxScientists { get { return maxScientists; } }
+        public int TerritoryIndex { get { return territoryIndex; } }
+        public VictoryState victorystate { get { return victoryState; } }
+        public ControlBox controlBox { get { return controlbox; } }
+        public SpawnManager spawnmanager { get { return spawnManager; } }
+        public CityTimer citytimer { get { return cityTimer; } }
+
+        /// <summary>
+        /// The mission in a territory of the given population and outbreak level.
+        /// </summary>
+        public CityScape(GeoScape geoscape, int territoryIndex, MissionType missionType, int population, float outbreakLevel)
+        {
+            ownerGeoscape = geoscape;
+            player = geoscape.player1;
+            this.territoryIndex = territoryIndex;
+            this.population = population;
+            this.outbreakLevel = outbreakLevel;
+            missiontype = missionType;
+            citySeed = Helpers.random.Next();
+            transitionOnTime = 0.5f;
+            transitionOffTime = 0.5f;
+        }
+
+        public override void Initialize()
+        {
+            base.Initialize();
+            BuildMission();
+        }
+
+        /// <summary>
+        /// Builds the city from its seed, its people, the waves, the clock and the bar; a restart
+        /// runs it again and gets the same city.
+        /// </summary>
+        void BuildMission()
+        {
+            cityState = CityScapeState.planning;
+            levelIsDone = false;
+            peopleRescued = 0;
+            scientistsRescued = 0;
+            levelTimer = 0f;
+
+            int width, height;
+            CityGenerator.GenerateSize(population, out width, out height);
+            gameworld = CityGenerator.GenerateCity(width, height, citySeed, player);
+            animManager = new AnimManager();
+            gameworld.blood = animManager;
+            AddPeople();
+
+            rescueThreshold = Math.Min(GetRescueAmount(), maxPopulation);
+            spawnManager = new SpawnManager(outbreakLevel, gameworld, player);
+            cityTimer = new CityTimer(OnNightfall, 1f);
+            gamemessagemanager = new GameMessageManager();
+            filterwindow = new FilterWindow(player, null);
+
+            controlbox = new ControlBox(this, ownerGeoscape);
+            controlbox.SetModes(player.controlmodes);
+            controlbox.GenerateButtons(ControlMode.ModeType.Fortification, missiontype, false);
+            controlbox.AddDoneButton(OnDone);
+            controlbox.SetupHeliEvent(OnLiftoff, OnScientistRescue);
+            controlbox.ClearMercStates();
+            controlbox.Activate();
+
+            Helpers.cameraPosition = new Vector2((width - 1) * Constants.TILESIZE / 2f, (height - 1) * Constants.TILESIZE / 2f);
+            cameraDistance = Constants.CAM_CITYMAXCAMDIST;
+            UpdateCameraZoom();
+        }
+
+        int GetRescueAmount()
+        {
+            switch ((int)Math.Ceiling(outbreakLevel))
+            {
+                case 1: return Constants.RESCUEAMOUNT_1;
+                case 2: return Constants.RESCUEAMOUNT_2;
+                case 3: return Constants.RESCUEAMOUNT_3;
+                case 4: return Constants.RESCUEAMOUNT_4;
+                case 5: return Constants.RESCUEAMOUNT_5;
+                default: return Constants.RESCUEAMOUNT_DEFAULT;
+            }
+        }
+
+        /// <summary>
+        /// Civilians for the population and scientists for the outbreak level, on random roads.
+        /// </summary>
+        void AddPeople()
+        {
+            maxPopulation = Math.Max(0, population);
+            int level = Helpers.Clamp((int)outbreakLevel, 0, Constants.SCIENTISTAMOUNTS.Length - 1);
+            maxScientists = player.MilestoneFlag(MilestoneTypes.VM_Research) ? Constants.SCIENTISTAMOUNTS[level] : 0;
+            if (gameworld.roadTiles.Length == 0)
+                return;
+            for (int i = 0; i < maxPopulation + maxScientists; i++)
+            {
+                Point road = gameworld.roadTiles[Helpers.RandInt(0, gameworld.roadTiles.Length)];
+                Person person = new Person(road.X, road.Y);
+                person.SetRandomOffset();
+                if (i >= maxPopulation)
+                {
+                    person.personType = PersonType.scientist;
+                    person.skinColor = Color.White;
+                }
+                gameworld.persons.Add(person);
+            }
+        }
+
+        /// <summary>
+        /// DONE: refused while a unit is unplaced; otherwise the bar lowers and the action starts.
+        /// </summary>
+        void OnDone(object sender, EventArgs e)
+        {
+            if (cityState != CityScapeState.planning || levelIsDone)
+                return;
+            string[] unplaced = controlbox.ReadyForAction();
+            if (unplaced != null)
+            {
+                Assets.screenManager.audiomanager.PlaySound("error");
+                ScreenManager.AddScreen(new Popup("NOT READY", "Place these units first:\n" + string.Join("\n", unplaced)));
+                return;
+            }
+            controlbox.SaveMercStates();
+            controlbox.LowerControlbox(OnBarLowered, null);
+        }
+
+        void OnBarLowered(object sender, EventArgs e)
+        {
+            StartAction();
+        }
+
+        /// <summary>
+        /// The action: useable units on the bar, the waves and the clock start.
+        /// </summary>
+        public void StartAction()
+        {
+            cityState = CityScapeState.action;
+            controlbox.GenerateButtons(ControlMode.ModeType.Useable, missiontype, false);
+            spawnManager.StartWaves(gameworld);
+            cityTimer.Activate();
+        }
+
+        void OnLiftoff(object sender, GenericArgs e)
+        {
+            peopleRescued += e.int01;
+        }
+
+        void OnScientistRescue(object sender, GenericArgs e)
+        {
+            scientistsRescued += e.int01;
+        }
+
+        void OnNightfall(object sender, EventArgs e)
+        {
+            if (levelIsDone)
+                return;
+            if (missiontype == MissionType.scorchedEarth)
+                EndMission(VictoryState.scorchedEarthFail);
+            else
+                EndMission(peopleRescued >= rescueThreshold ? VictoryState.scorchedEarthSuccess : VictoryState.insufficientRescued);
+        }
+
+        /// <summary>
+        /// Checks the other end: no zed left once the waves are done.
+        /// </summary>
+        public void CheckZombiesGone()
+        {
+            if (levelIsDone || cityState != CityScapeState.action || !spawnManager.IsDoneSpawning)
+                return;
+            if (gameworld.CountLiving(PersonType.zombie) > 0)
+                return;
+            EndMission(missiontype == MissionType.scorchedEarth ? VictoryState.scorchedEarthVictory : VictoryState.allZombiesGone);
+        }
+
+        /// <summary>
+        /// Stops the mission and shows its result.
+        /// </summary>
+        public void EndMission(VictoryState state)
+        {
+            victoryState = state;
+            levelIsDone = true;
+            controlbox.DoVictoryCleanup();
+            cityTimer.Deactivate();
+            cityTimer.DoVictoryCleanup();
+            spawnManager.Kill();
+            if (ScreenManager != null)
+            {
+                // Provisional results path until the results screen's parts are in the build.
+                Popup results = new Popup(GetResultTitle(state), string.Format("Civilians rescued: {0} of {1} needed\nScientists rescued: {2}\nInfected: {3}",
+                    peopleRescued, rescueThreshold, scientistsRescued, gameworld.InfectionCounter));
+                results.doneEvent = delegate { ReturnToGeoscape(); };
+                ScreenManager.AddScreen(results);
+            }
+        }
+
+        public static string GetResultTitle(VictoryState state)
+        {
+            if (state == VictoryState.scorchedEarthSuccess)
+                return "EVACUATION SUCCESS";
+            if (state == VictoryState.allZombiesGone)
+                return "ALL ZED DESTROYED";
+            if (state == VictoryState.scorchedEarthVictory)
+                return "CITY CLEANSED";
+            if (state == VictoryState.scorchedEarthFail)
+                return "NIGHTFALL: ZED REMAIN";
+            return "NOT ENOUGH RESCUED";
+        }
+
+        /// <summary>
+        /// Back to the world map with the mission's rescued and its result.
+        /// </summary>
+        public void ReturnToGeoscape()
+        {
+            ownerGeoscape.ReturnToGeoscape(peopleRescued, scientistsRescued, territoryIndex, victoryState);
+            ExitScreen();
+        }
+
+        /// <summary>
+        /// Plays the mission again from the same city.
+        /// </summary>
+        public void RestartMap()
+        {
+            Assets.screenManager.particlemanager.Clear();
+            if (cityTimer != null)
+                cityTimer.DoVictoryCleanup();
+            BuildMission();
+        }
+
+        void UpdateCameraZoom()
+        {
+            cameraDistance = Helpers.Clamp(cameraDistance, Constants.CAM_CITYMAXCAMDIST, Constants.CAM_CITYMINCAMDIST);
+            Helpers.cameraZoom = 600f / -cameraDistance;
+        }
+
+        /// <summary>
+        /// Simulates one step of the action with game time already scaled.
+        /// </summary>
+        public void UpdateWorld(float elapsedTime, float gameTime)
+        {
+            if (cityState == CityScapeState.action && !levelIsDone)
+            {
+                levelTimer += gameTime;
+                gameworld.Update(gameTime, player.GameModifiers);
+                spawnManager.Update(elapsedTime, gameTime, gameworld);
+                cityTimer.Update(gameTime);
+                CheckZombiesGone();
+            }
+            controlbox.Update(elapsedTime, gameTime, gameworld, cityState);
+        }
+
+        public override void Update(float elapsedTime)
+        {
+            base.Update(elapsedTime);
+            float gameTime = elapsedTime * player.TimeScale;
+            UpdateWorld(elapsedTime, gameTime);
+            animManager.Update(gameTime);
+            gamemessagemanager.Update(elapsedTime);
+            Assets.screenManager.particlemanager.Update(gameTime);
+        }
+
+        public override void UpdateInput(float elapsedTime, InputManager inputManager)
+        {
+            if (inputManager.MouseWheelUp)
+                cameraDistance += 100;
+            if (inputManager.MouseWheelDown)
+                cameraDistance -= 100;
+            UpdateCameraZoom();
+
+            Point mouse = inputManager.MousePos;
+            Vector2 scroll = new Vector2(0, 0);
+            if (mouse.X <= CAMERAEDGE) scroll.X = -1;
+            if (mouse.X >= Constants.optionsData.VideoWidth - CAMERAEDGE) scroll.X = 1;
+            if (mouse.Y <= CAMERAEDGE) scroll.Y = -1;
+            if (mouse.Y >= Constants.optionsData.VideoHeight - CAMERAEDGE) scroll.Y = 1;
+            Vector2 cam = Helpers.cameraPosition + scroll * (CAMERASCROLLSPEED * elapsedTime / Helpers.cameraZoom);
+            Helpers.cameraPosition = new Vector2(Helpers.Clamp(cam.X, 0, gameworld.Width * Constants.TILESIZE), Helpers.Clamp(cam.Y, 0, gameworld.Height * Constants.TILESIZE));
+
+            if (inputManager.PressPlus)
+                player.TimeScale = Helpers.Clamp(player.TimeScale + TIMESCALESTEP, Constants.TIMESCALE_MIN, Constants.TIMESCALE_MAX);
+            if (inputManager.PressMinus)
+                player.TimeScale = Helpers.Clamp(player.TimeScale - TIMESCALESTEP, Constants.TIMESCALE_MIN, Constants.TIMESCALE_MAX);
+
+            if (!levelIsDone)
+                controlbox.UpdateInput(elapsedTime, inputManager, gameworld, cityState);
+        }
+
+        public override void Draw(float elapsedTime)
+        {
+            DrawManager dm = Assets.screenManager.drawmanager;
+            Color sky = cityTimer.GetSkyColor();
+            dm.DrawFade(Color.Black);
+            dm.Start3D();
+            dm.DrawFloor(new Color((byte)(sky.R / 6), (byte)(sky.G / 6), (byte)(sky.B / 6)), -10);
+            dm.DrawTable(gameworld.Width, gameworld.Height, -5, Sprites.blank, Sprites.blank);
+            gameworld.Draw3D();
+            animManager.Draw();
+            Gl.glBegin(Gl.GL_QUADS);
+            for (int i = 0; i < gameworld.persons.Count; i++)
+                gameworld.persons[i].Draw3D(elapsedTime);
+            Gl.glEnd();
+            controlbox.Draw3D(cityState);
+            Assets.screenManager.particlemanager.Draw();
+            Gl.glLineWidth(2f);
+            Gl.glBegin(Gl.GL_LINES);
+            controlbox.DrawLines();
+            Gl.glEnd();
+            dm.Start2D();
+
+            spawnManager.Draw(gameworld);
+            gamemessagemanager.Draw();
+            controlbox.Draw(elapsedTime);
+            cityTimer.Draw();
+            DrawStatus();
+            filterwindow.Draw(cityState);
+            if (!levelIsDone)
+                controlbox.DrawMouseCursor(elapsedTime);
+        }
+
+        /// <summary>
+        /// Rescued against the goal, zed and civilians left, and the game speed.
+        /// </summary>
+        void DrawStatus()
+        {
+            DrawManager dm = Assets.screenManager.drawmanager;
+            string[] lines = new string[]
+            {
+                missiontype == MissionType.scorchedEarth ? "Destroy all Zed" : string.Format("Rescued {0} / {1}", peopleRescued, rescueThreshold),
+                string.Format("Civilians {0}", gameworld.CountLiving(PersonType.civilian) + gameworld.CountLiving(PersonType.scientist)),
+                string.Format("Zed {0}", gameworld.CountLiving(PersonType.zombie)),
+                string.Format("Speed {0:0.0}x", player.TimeScale),
+                cityState == CityScapeState.planning ? "PLANNING" : "ACTION",
+            };
+            for (int i = 0; i < lines.Length; i++)
+                dm.DrawStringOutline(Assets.Fonts.din015, lines[i], new Vector2(10, 10 + i * 20), Color.White, Color.Black, 0f, TextAlign.leftTop, 0.6f);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace TalnoNo
+{
+    /// <summary>
+    /// A barricade goodie.
+    /// </summary>
+    internal class GdBarricade : Goodie
+    {
+        public GdBarricade()
+        {
+            this.name = Resources.barricadeName;
+            this.shortName = "barricade";
+            this.description = "Barricades. Blocks streets.";
+            this.iconImage = Sprites.Barricade.icon;
+            this.photoImage = Sprites.Photos.infantry;
+            this.zedpediaName = "barricade";
+            this.cost = 100;
+            this.minX = 0.0f;
+            this.maxX = 0.4f;
+        }
+    }
+}

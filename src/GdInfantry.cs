@@ -1,0 +1,21 @@
+namespace TalnoNo
+{
+    /// <summary>
+    /// An infantry goodie.
+    /// </summary>
+    internal class GdInfantry : Goodie
+    {
+        public GdInfantry()
+        {
+            this.name = Resources.infantryName;
+            this.shortName = "infantry";
+            this.description = "Infantry. Shoots zed in sight.";
+            this.iconImage = Sprites.menu.infantryIcon;
+            this.photoImage = Sprites.Photos.infantry;
+            this.zedpediaName = "infantry";
+            this.cost = 100;
+            this.minX = 0.0f;
+            this.maxX = 0.4f;
+        }
+    }
+}

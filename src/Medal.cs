@@ -1,0 +1,13 @@
+namespace TalnoNo
+{
+    /// <summary>
+    /// The medal a finished mission earns.
+    /// </summary>
+    public enum Medal
+    {
+        NoMedal,
+        Bronze,
+        Silver,
+        Gold
+    }
+}

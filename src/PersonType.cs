@@ -1,0 +1,13 @@
+namespace TalnoNo
+{
+    /// <summary>
+    /// What a person in the city is.
+    /// </summary>
+    public enum PersonType
+    {
+        civilian,
+        scientist,
+        zombie,
+        infantry
+    }
+}

@@ -1,0 +1,10 @@
+// Provisional: declared for the city files; the campaign issue fills it.
+namespace TalnoNo
+{
+    public enum UpgradeType
+    {
+        heliCarryLevel,
+        catbirdLevel,
+        elephantbirdLevel
+    }
+}
