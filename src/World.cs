@@ -150,6 +150,8 @@ namespace TalnoNo
 
         /// <summary>
         /// The roads, and from them the road tiles on each edge of the map: the gates zed enter by.
+        /// North is up the Y axis, so the top border is the last row (BarricadeMode walks inward
+        /// from it toward lower Y).
         /// </summary>
         public void SetRoads(Point[] roads)
         {
@@ -157,8 +159,8 @@ namespace TalnoNo
             List<Point> top = new List<Point>(), bottom = new List<Point>(), left = new List<Point>(), right = new List<Point>();
             for (int i = 0; i < roads.Length; i++)
             {
-                if (roads[i].Y == 0) top.Add(roads[i]);
-                if (roads[i].Y == height - 1) bottom.Add(roads[i]);
+                if (roads[i].Y == height - 1) top.Add(roads[i]);
+                if (roads[i].Y == 0) bottom.Add(roads[i]);
                 if (roads[i].X == 0) left.Add(roads[i]);
                 if (roads[i].X == width - 1) right.Add(roads[i]);
             }

@@ -250,18 +250,9 @@ namespace TalnoNo
                 return false;
             if (activeModes.Length <= 0)
                 return false;
-            for (int i = 0; i < activeModes.Length; i++)
-            {
-                if (i <= controlModes.Length - 1)
-                {
-                    if (controlModes[i] == null)
-                        return false;   
-
-                    if (index == i && controlModes[i].ReadyForAction() == null)
-                        return true;
-                }
-            }
-            return false;
+            if (index < 0 || index > controlModes.Length - 1 || controlModes[index] == null)
+                return false;
+            return controlModes[index].ReadyForAction() == null;
         }
 
         /// <summary>
@@ -628,12 +619,12 @@ namespace TalnoNo
             }
             else if (dir < 0)
             {
-                for (int i = startIndex; i > 0; i--)
+                for (int i = startIndex; i >= 0; i--)
                 {
                     if (!isModeActive(i))
                         return i;
                 }
-                for (int i = displayModes.Length - 1; i > 0; i--)
+                for (int i = displayModes.Length - 1; i >= 0; i--)
                 {
                     if (!isModeActive(i))
                         return i;
@@ -659,7 +650,10 @@ namespace TalnoNo
                     if (inputManager.DeselectPress(i))
                     {
                         if (activeModes[i] >= 0)
+                        {
                             play = true;
+                            displayModes[activeModes[i]].Deactivate();
+                        }
                         activeModes[i] = -1;
                     }
                     else if (inputManager.PreviousPress(i))
