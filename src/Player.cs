@@ -28,6 +28,22 @@ namespace TalnoNo
             return Upgrades[(int)type];
         }
 
+        public void AddMode(ControlMode mode)
+        {
+            ControlMode[] modes = new ControlMode[controlmodes.Length + 1];
+            controlmodes.CopyTo(modes, 0);
+            modes[controlmodes.Length] = mode;
+            controlmodes = modes;
+        }
+
+        public void AddMercBase(ControlMode mode)
+        {
+        }
+
+        public void AddNectarBomb(string name)
+        {
+        }
+
         public void AddSupplies(int amount)
         {
             Supplies += amount;

@@ -1,0 +1,7 @@
+// Provisional: declared for the city files; a later issue fills it.
+namespace TalnoNo
+{
+    public class SniperMode : ControlMode
+    {
+    }
+}
