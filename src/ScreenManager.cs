@@ -24,6 +24,7 @@ namespace TalnoNo
         public AudioManager audiomanager;
         public GameConsole console;
         public NameGenerator namegenerator;
+        public ParticleManager particlemanager = new ParticleManager();
 
         List<Screen> screens = new List<Screen>();
         MouseCursor[] cursors = new MouseCursor[Constants.MAXPLAYERS];
@@ -138,11 +139,15 @@ namespace TalnoNo
 
         /// <summary>
         /// Clears every player's unit selection in the open city (the city's ControlBox.DeselectAll).
-        /// Until the city issue brings in the city's screens, no open screen holds units, so
-        /// nothing is deselected.
         /// </summary>
         public void DeselectAllUnits()
         {
+            foreach (Screen screen in screens)
+            {
+                CityScape city = screen as CityScape;
+                if (city != null)
+                    city.controlBox.DeselectAll();
+            }
         }
     }
 }
