@@ -286,5 +286,228 @@ namespace TalnoNo
                 pos.Y += lineHeight;
             }
         }
+    
+
+        #region World map and 3D forms
+        const float NEARPLANE = 10f;
+        const float FARPLANE = 20000f;
+        const float FRUSTUMRIGHT = 0.8f;
+
+        /// <summary>
+        /// The projection and camera matrices of the last 3D scene, read by
+        /// Helpers.GetCoordsFromWorld and GetWorldFromMouse.
+        /// </summary>
+        public static float[] lastProjection = Identity();
+        public static float[] lastModelview = Identity();
+
+        static float[] Identity()
+        {
+            return new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+        }
+
+        /// <summary>
+        /// A perspective view looking down the -z axis with y growing down the screen, and an
+        /// identity camera the caller then moves. Flat colours: the sheets are not bound.
+        /// </summary>
+        public void Start3D()
+        {
+            int w = Constants.optionsData.VideoWidth;
+            int h = Constants.optionsData.VideoHeight;
+            float aspect = (float)h / w;
+            Tao.OpenGl.Gl.glViewport(0, 0, w, h);
+            Tao.OpenGl.Gl.glMatrixMode(Tao.OpenGl.Gl.GL_PROJECTION);
+            Tao.OpenGl.Gl.glLoadIdentity();
+            Tao.OpenGl.Gl.glFrustum(-NEARPLANE * FRUSTUMRIGHT, NEARPLANE * FRUSTUMRIGHT, NEARPLANE * FRUSTUMRIGHT * aspect, -NEARPLANE * FRUSTUMRIGHT * aspect, NEARPLANE, FARPLANE);
+            Tao.OpenGl.Gl.glMatrixMode(Tao.OpenGl.Gl.GL_MODELVIEW);
+            Tao.OpenGl.Gl.glLoadIdentity();
+            Tao.OpenGl.Gl.glDisable(Tao.OpenGl.Gl.GL_TEXTURE_2D);
+            Tao.OpenGl.Gl.glDisable(Tao.OpenGl.Gl.GL_DEPTH_TEST);
+            Tao.OpenGl.Gl.glDisable(Tao.OpenGl.Gl.GL_CULL_FACE);
+            Tao.OpenGl.Gl.glEnable(Tao.OpenGl.Gl.GL_BLEND);
+            Tao.OpenGl.Gl.glBlendFunc(Tao.OpenGl.Gl.GL_SRC_ALPHA, Tao.OpenGl.Gl.GL_ONE_MINUS_SRC_ALPHA);
+        }
+
+        /// <summary>
+        /// Keeps the 3D scene's matrices for the screen-coordinate helpers and hands the window
+        /// back to 2D drawing (SFML resets its own states on its next draw).
+        /// </summary>
+        public void Start2D()
+        {
+            float[] projection = new float[16];
+            float[] modelview = new float[16];
+            Tao.OpenGl.Gl.glGetFloatv(Tao.OpenGl.Gl.GL_PROJECTION_MATRIX, projection);
+            Tao.OpenGl.Gl.glGetFloatv(Tao.OpenGl.Gl.GL_MODELVIEW_MATRIX, modelview);
+            lastProjection = projection;
+            lastModelview = modelview;
+            Tao.OpenGl.Gl.glDepthMask(true);
+            Tao.OpenGl.Gl.glLineWidth(1);
+        }
+
+        static void Vertex(float x, float y, float z, Color color)
+        {
+            Tao.OpenGl.Gl.glColor4ub(color.R, color.G, color.B, color.A);
+            Tao.OpenGl.Gl.glVertex3f(x, y, z);
+        }
+
+        /// <summary>
+        /// A flat w x h quad centred on (x + offsetX, y + offsetY) at height z, turned by the
+        /// angle (radians) and the facing. Emitted inside the caller's GL_QUADS.
+        /// </summary>
+        public void DrawPoly(float x, float y, float z, float offsetX, float offsetY, float width, float height, float angle, SpriteData image, Cardinal facing, Color color)
+        {
+            float turn = angle + (int)facing * (float)Math.PI / 2f;
+            float cos = (float)Math.Cos(turn);
+            float sin = (float)Math.Sin(turn);
+            float cx = x + offsetX;
+            float cy = y + offsetY;
+            float[] cornersX = { -width / 2, width / 2, width / 2, -width / 2 };
+            float[] cornersY = { -height / 2, -height / 2, height / 2, height / 2 };
+            for (int i = 0; i < 4; i++)
+                Vertex(cx + cornersX[i] * cos - cornersY[i] * sin, cy + cornersX[i] * sin + cornersY[i] * cos, z, color);
+        }
+
+        /// <summary>
+        /// One map tile centred on (x, y), emitted inside the caller's GL_QUADS.
+        /// </summary>
+        public void DrawTile(int x, int y, int z, SpriteData image, Cardinal facing, Color color)
+        {
+            DrawPoly(x, y, z, 0, 0, Constants.TILESIZE, Constants.TILESIZE, 0, image, facing, color);
+        }
+
+        /// <summary>
+        /// The ground far around the table, emitted inside the caller's GL_QUADS.
+        /// </summary>
+        public void DrawFloor(Color color, int z)
+        {
+            float extent = FARPLANE;
+            Vertex(-extent, -extent, -z * 40, color);
+            Vertex(extent, -extent, -z * 40, color);
+            Vertex(extent, extent, -z * 40, color);
+            Vertex(-extent, extent, -z * 40, color);
+        }
+
+        /// <summary>
+        /// The wooden table under a width x height tile map with a border in pixels, emitted inside
+        /// the caller's GL_QUADS.
+        /// </summary>
+        public void DrawTable(int width, int height, int border, SpriteData wood, SpriteData corner)
+        {
+            float half = Constants.TILESIZE / 2f;
+            float left = -half - border;
+            float top = -half - border;
+            float right = width * Constants.TILESIZE - half + border;
+            float bottom = height * Constants.TILESIZE - half + border;
+            Color woodColor = new Color(120, 80, 45);
+            Vertex(left, top, -1, woodColor);
+            Vertex(right, top, -1, woodColor);
+            Vertex(right, bottom, -1, woodColor);
+            Vertex(left, bottom, -1, woodColor);
+        }
+
+        /// <summary>
+        /// A line in the world, emitted inside the caller's GL_LINES.
+        /// </summary>
+        public void DrawLine(float x1, float y1, float z1, float x2, float y2, float z2, Color color1, Color color2)
+        {
+            Vertex(x1, y1, z1, color1);
+            Vertex(x2, y2, z2, color2);
+        }
+
+        /// <summary>
+        /// A circle of line segments at height z, emitted inside the caller's GL_LINES.
+        /// </summary>
+        public void DrawLineCircle(float x, float y, float z, float radius, float segments, Color color)
+        {
+            int count = Math.Max(3, (int)segments);
+            for (int i = 0; i < count; i++)
+            {
+                double a1 = Math.PI * 2 * i / count;
+                double a2 = Math.PI * 2 * (i + 1) / count;
+                Vertex(x + radius * (float)Math.Cos(a1), y + radius * (float)Math.Sin(a1), z, color);
+                Vertex(x + radius * (float)Math.Cos(a2), y + radius * (float)Math.Sin(a2), z, color);
+            }
+        }
+
+        /// <summary>
+        /// A dashed line with dashes dashLength long and gaps between them, emitted inside the
+        /// caller's GL_LINES.
+        /// </summary>
+        public void DrawDottedLine(float x1, float y1, float z1, float x2, float y2, float z2, float dashLength, float gaps, Color color)
+        {
+            float dx = x2 - x1, dy = y2 - y1, dz = z2 - z1;
+            float length = (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
+            if (length <= 0 || dashLength <= 0)
+                return;
+            float step = length / Math.Max(1, (int)(length / dashLength));
+            for (float d = 0; d < length; d += step)
+            {
+                float t1 = d / length;
+                float t2 = Math.Min(1, (d + step * 0.5f) / length);
+                Vertex(x1 + dx * t1, y1 + dy * t1, z1 + dz * t1, color);
+                Vertex(x1 + dx * t2, y1 + dy * t2, z1 + dz * t2, color);
+            }
+        }
+        #endregion
+
+        #region World map panels
+        public void DrawSupplies(int amount)
+        {
+            Vector2 pos = new Vector2(20, 20);
+            Draw(Sprites.geoscape.supplyIcon, pos + new Vector2(12, 12), Constants.SUPPLYCOLOR, 0, 0.8f);
+            DrawStringOutline(Assets.Fonts.accid036, amount.ToString(), pos + new Vector2(30, 12), Color.White, Color.Black, 0, TextAlign.leftCenter, 1.0f);
+        }
+
+        public void DrawScientistIcon(Vector2 pos, float scale)
+        {
+            Draw(Sprites.civilianIconFull, pos, new Color(120, 200, 255), 0, scale);
+        }
+
+        /// <summary>
+        /// The scientist count in the top corner of the world map.
+        /// </summary>
+        public void DrawScientists(int amount)
+        {
+            Vector2 pos = new Vector2(Constants.optionsData.VideoWidth - 120, 24);
+            DrawScientistIcon(pos, 0.8f);
+            DrawStringOutline(Assets.Fonts.accid036, amount.ToString(), pos + new Vector2(20, 0), Color.White, Color.Black, 0, TextAlign.leftCenter, 1.0f);
+        }
+
+        public void DrawRing(Vector2 pos, float scale, Color color)
+        {
+            Draw(Sprites.menu.hollowCircle40, pos, color, 0, scale);
+        }
+
+        /// <summary>
+        /// A pulsing ring on a territory that can be chosen.
+        /// </summary>
+        public void DrawAvailableTerritory(Vector2 pos, float alpha, Color color)
+        {
+            DrawRing(pos, 0.8f + Helpers.Pulse(0.1f, 3), Helpers.fadeColor(color, 0.4f + 0.6f * alpha));
+        }
+
+        /// <summary>
+        /// A struck-through ring where the cursor cannot go.
+        /// </summary>
+        public void DrawNegativeSign(Vector2 pos, float alpha)
+        {
+            Color red = Helpers.fadeColor(new Color(200, 0, 0), alpha);
+            DrawRing(pos, 0.6f, red);
+            Draw(Sprites.blank, pos, red, (float)Math.PI / 4, new Vector2(Sprites.blank.rectangle.Width / 2f, Sprites.blank.rectangle.Height / 2f), new Vector2(24, 4));
+        }
+
+        /// <summary>
+        /// Darkens the screen's edges.
+        /// </summary>
+        public void DrawVignette()
+        {
+            int w = Constants.optionsData.VideoWidth;
+            int h = Constants.optionsData.VideoHeight;
+            Color shade = new Color(0, 0, 0, 40);
+            DrawRectangle(0, 0, w, 24, shade);
+            DrawRectangle(0, h - 24, w, 24, shade);
+            DrawRectangle(0, 24, 24, h - 48, shade);
+            DrawRectangle(w - 24, 24, 24, h - 48, shade);
+        }
+        #endregion
     }
 }

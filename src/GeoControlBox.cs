@@ -1,5 +1,6 @@
 using System;
 using SFML.Window;
+using TalnoNo.States;
 
 namespace TalnoNo
 {
@@ -9,6 +10,16 @@ namespace TalnoNo
     /// </summary>
     internal class GeoControlBox
     {
+        /// <summary>
+        /// Indices into the cycle: Start is the month's card; Inactive is the zeppelin's orders,
+        /// where a loaded campaign waits on the player with no month's events.
+        /// </summary>
+        public enum GeoMode
+        {
+            Start = 0,
+            Inactive = 3,
+        }
+
         ControlMode[] controlModes;
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace TalnoNo
             string logString;
             if( saveData == null )
             {
-                saveFilename = StorageManager.GetAvailableSaveName( Constants.profileData.name );
+                saveFilename = StorageManager.GetAvailableSaveName( Constants.profileData != null ? Constants.profileData.name : null );
 
                 if( !String.IsNullOrEmpty( Constants.loadedModName ) )
                 {
@@ -210,14 +210,14 @@ namespace TalnoNo
             {
                 if( currentAssaultTerritory >= 0 )
                 {
-                    geoControlbox.ActivateMode( GeoControlBox.GeoMode.Inactive, null );
+                    geoControlbox.ActivateMode( (int)GeoControlBox.GeoMode.Inactive, null );
                     ( player.Zeppelins[0] as AssaultZeppelin ).GotoTerritory( currentAssaultTerritory );
                     return;
                 }
-                geoControlbox.ActivateMode( GeoControlBox.GeoMode.Inactive, null );
+                geoControlbox.ActivateMode( (int)GeoControlBox.GeoMode.Inactive, null );
                 return;
             }
-            geoControlbox.ActivateMode( GeoControlBox.GeoMode.Start, null );
+            geoControlbox.ActivateMode( (int)GeoControlBox.GeoMode.Start, null );
         }
 
         void LoadMap( CampaignData saveData )
@@ -263,6 +263,8 @@ namespace TalnoNo
             // InitializeGeo needs the finished regions, because it computes neighbours from the
             // region grid.
             InitializeGeo();
+            PopulateArtillery();
+            PopulateGoodies();
         }
 
         public void ShowResearchLlamaButton( bool value )
@@ -1302,7 +1304,7 @@ namespace TalnoNo
 
             // Depth writes are turned off so the flat tiles and overlays don't hide each other by
             // depth.
-            Tao.OpenGl.Gl.glDepthMask( 0 );
+            Tao.OpenGl.Gl.glDepthMask( false );
             Tao.OpenGl.Gl.glDisable( Tao.OpenGl.Gl.GL_BLEND );
             Tao.OpenGl.Gl.glTranslatef( camera.finalCameraX, camera.finalCameraY, camera.Height );
             Tao.OpenGl.Gl.glRotatef( -2, 1, 0, 0 );
@@ -1348,7 +1350,7 @@ namespace TalnoNo
                     {
                         if( hoverTerritory == Regions[X, Y] )
                         {
-                            SFML.Graphics.Color colHoverTransition = territories[hoverTerritory].HoverTransition;
+                            float colHoverTransition = territories[hoverTerritory].HoverTransition;
                             // The hover tint pulses between half-transparent and full white, then
                             // fades by the territory's hover transition.
                             SFML.Graphics.Color color = Helpers.Lerp( new SFML.Graphics.Color( 255, 255, 255, 128 ), SFML.Graphics.Color.White, 0.5f + Helpers.Pulse( 0.49f, 8 ) );

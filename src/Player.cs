@@ -1,12 +1,444 @@
 using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace TalnoNo
 {
     /// <summary>
-    /// The player's campaign state.
+    /// The player's campaign state: modifiers, milestones, scores, supplies and scientists, the
+    /// log, the month's cards, the mercenary roster and pool, and the zeppelins. Saved whole in
+    /// CampaignData; the cards, the goodies and the zeppelins are kept as type names and rebuilt
+    /// on loading, since their classes are not themselves saveable.
     /// </summary>
     [Serializable]
     public class Player
     {
+        const float SUPPLYTICKRATE = 60f;
+
+        public string Name = "Commander";
+
+        bool[] gameModifiers;
+        bool[] milestones = new bool[Enum.GetValues(typeof(MilestoneTypes)).Length];
+        int[] upgrades = new int[Enum.GetValues(typeof(UpgradeType)).Length];
+
+        int maxVictoryPoints = 1;
+        int humanScore;
+        int zombieScore;
+        int supplies;
+        float displaySupplies;
+        int scientists;
+        int missionCount;
+        int monthsStarted;
+        float timeScale = 1.0f;
+
+        List<string> log = new List<string>();
+        List<string> zedpediaPages = new List<string>();
+
+        [NonSerialized]
+        public Card[] cards = new Card[0];
+        [NonSerialized]
+        Card activeCard = new Card();
+        string[] cardTypes;
+        int activeCardIndex = -1;
+
+        public ControlMode[] controlmodes = new ControlMode[0];
+        List<ControlMode> mercBases = new List<ControlMode>();
+
+        [NonSerialized]
+        List<Goodie> goodiePool = new List<Goodie>();
+        string[] goodiePoolTypes;
+
+        int maxBombs;
+        int bonusBombs;
+        string bombSquadName;
+        int maxDynamite;
+        string dynamiteSquadName;
+        int nectarBombs;
+        string nectarSquadName;
+
+        string zeppelinName;
+        [NonSerialized]
+        Zeppelin[] zeppelins;
+
+        public Player() : this(null)
+        {
+        }
+
+        public Player(bool[] modifiers)
+        {
+            gameModifiers = new bool[Enum.GetValues(typeof(CampaignModifier)).Length];
+            if (modifiers != null)
+                Array.Copy(modifiers, gameModifiers, Math.Min(modifiers.Length, gameModifiers.Length));
+            if (Assets.screenManager != null && Assets.screenManager.namegenerator != null)
+                zeppelinName = Assets.screenManager.namegenerator.GenerateZeppelinName();
+            if (String.IsNullOrEmpty(zeppelinName))
+                zeppelinName = "Zeppelin";
+            // The evacuation helicopter is every campaign's default unit:
+            // the city issue adds new HeliMode() here, as controlmodes = new ControlMode[] { new HeliMode() }.
+            BuildZeppelins();
+        }
+
+        #region Modifiers and milestones
+        public bool[] GameModifiers { get { return gameModifiers; } }
+
+        public void SetGameModifiers(CampaignModifier modifier, bool value)
+        {
+            gameModifiers[(int)modifier] = value;
+        }
+
+        public bool MilestoneFlag(MilestoneTypes milestone)
+        {
+            return milestones[(int)milestone];
+        }
+
+        public void SetMilestone(MilestoneTypes milestone, bool value)
+        {
+            milestones[(int)milestone] = value;
+        }
+
+        /// <summary>
+        /// The score a milestone needs: 0 means on from the start, below 0 never.
+        /// </summary>
+        public static int MilestoneThreshold(MilestoneTypes milestone)
+        {
+            switch (milestone)
+            {
+                case MilestoneTypes.VM_Research: return Constants.MS_RESEARCH;
+                case MilestoneTypes.VM_Catbird: return Constants.MS_CATBIRD;
+                case MilestoneTypes.VM_Elephantbird: return Constants.MS_ELEPHANTBIRD;
+                case MilestoneTypes.VM_Cabin: return Constants.MS_CABIN;
+                case MilestoneTypes.VM_ExplosiveBuildings: return Constants.MS_EXPLOSIVEBUILDINGS;
+                case MilestoneTypes.VM_LlamaBomb: return Constants.MS_LLAMABOMB;
+                case MilestoneTypes.VM_Superzombies: return Constants.MS_SUPERZOMBIES;
+                case MilestoneTypes.VM_BigOutbreaks: return Constants.MS_BIGOUTBREAKS;
+                default: return Constants.MS_LLAMAPURCHASEABLE;
+            }
+        }
+
+        /// <summary>
+        /// Unlocks each milestone whose threshold the campaign's score (both sides' points) has
+        /// passed, and logs it.
+        /// </summary>
+        void CheckMilestones()
+        {
+            int score = humanScore + zombieScore;
+            foreach (MilestoneTypes milestone in Enum.GetValues(typeof(MilestoneTypes)))
+            {
+                int threshold = MilestoneThreshold(milestone);
+                if (threshold <= 0 || MilestoneFlag(milestone) || score < threshold)
+                    continue;
+                SetMilestone(milestone, true);
+                AddLog(String.Format("Milestone reached: {0}\n", milestone.ToString().Substring(3)));
+            }
+        }
+        #endregion
+
+        #region Scores
+        public int MaxVictoryPoints { get { return maxVictoryPoints; } }
+        public int HumanScore { get { return humanScore; } }
+        public int ZombieScore { get { return zombieScore; } }
+
+        public void SetVictoryPoints(int points)
+        {
+            maxVictoryPoints = Math.Max(1, points);
+        }
+
+        public void AddHumanScore(int amount)
+        {
+            humanScore = Math.Max(0, humanScore + amount);
+            CheckMilestones();
+        }
+
+        public void AddZombieScore(int amount)
+        {
+            zombieScore = Math.Max(0, zombieScore + amount);
+            CheckMilestones();
+        }
+
+        /// <summary>
+        /// Whether either side has reached the campaign's victory points.
+        /// </summary>
+        public bool IsCampaignOver { get { return humanScore >= maxVictoryPoints || zombieScore >= maxVictoryPoints; } }
+
+        public bool HasWon { get { return humanScore >= maxVictoryPoints && humanScore >= zombieScore; } }
+        #endregion
+
+        #region Supplies, scientists, missions
+        public int Supplies { get { return supplies; } }
+        public int DisplaySupplies { get { return (int)displaySupplies; } }
+        public int Scientists { get { return scientists; } }
+        public int MissionCount { get { return missionCount; } }
+        public float TimeScale { get { return timeScale; } }
+
+        public void AddSupplies(int amount)
+        {
+            supplies += amount;
+        }
+
+        public void AddScientists(int amount)
+        {
+            scientists = Math.Max(0, scientists + amount);
+        }
+
+        /// <summary>
+        /// Counts a mission as it starts.
+        /// </summary>
+        public void AddMission()
+        {
+            missionCount++;
+        }
+
+        /// <summary>
+        /// Counts a month's start; true for every month after the campaign's first.
+        /// </summary>
+        public bool StartMonth()
+        {
+            monthsStarted++;
+            return monthsStarted > 1;
+        }
+
+        /// <summary>
+        /// Rolls the shown supplies toward the real amount.
+        /// </summary>
+        public void Update(float elapsedTime)
+        {
+            if (displaySupplies < supplies)
+                displaySupplies = Math.Min(supplies, displaySupplies + SUPPLYTICKRATE * elapsedTime);
+            else if (displaySupplies > supplies)
+                displaySupplies = Math.Max(supplies, displaySupplies - SUPPLYTICKRATE * elapsedTime);
+        }
+        #endregion
+
+        #region Log and zedpedia
+        public string[] Log { get { return log.ToArray(); } }
+
+        public void AddLog(string entry)
+        {
+            log.Add(entry);
+        }
+
+        public List<string> zedpedia_Pages { get { return zedpediaPages; } }
+
+        public void AddZedpediaPage(string page)
+        {
+            if (!zedpediaPages.Contains(page))
+                zedpediaPages.Add(page);
+        }
+        #endregion
+
+        #region Cards
+        /// <summary>
+        /// The month's card; a neutral card until the first is drawn.
+        /// </summary>
+        public Card ActiveCard { get { return activeCard; } }
+
+        public Card[] GenerateCards()
+        {
+            return new Card[]
+            {
+                new EV_Aurora(), new EV_FastZombies(), new EV_Levee(), new EV_LlamaBomb(),
+                new EV_Malfunction(), new EV_MidnightSun(), new EV_Petroleum(), new EV_Salad(),
+                new EV_SlowZombies(), new EV_SuperArty(), new EV_SuperFastZombies(), new EV_Swarm(),
+                new EV_Virulent(),
+            };
+        }
+
+        /// <summary>
+        /// The cards that may be drawn with the missions played so far.
+        /// </summary>
+        public List<Card> GetEligibleCards()
+        {
+            List<Card> eligible = new List<Card>();
+            for (int i = 0; i < cards.Length; i++)
+            {
+                if (cards[i].IsEligible(missionCount))
+                    eligible.Add(cards[i]);
+            }
+            return eligible;
+        }
+
+        public void SetActiveCard(Card card)
+        {
+            activeCard = card ?? new Card();
+            activeCard.ForceLlama(false);
+        }
+        #endregion
+
+        #region Mercenaries
+        /// <summary>
+        /// Fills the pool of mercenaries that rescues and hot starts hand out, MERCS_AMT_* of
+        /// each kind that exists in this version, and returns it.
+        /// </summary>
+        public List<Goodie> GenerateMercPool()
+        {
+            goodiePool = new List<Goodie>();
+            for (int i = 0; i < Constants.MERCS_AMT_ARTILLERY; i++)
+                goodiePool.Add(new GdBomb());
+            for (int i = 0; i < Constants.MERCS_AMT_DYNAMITE; i++)
+                goodiePool.Add(new GdDynamite());
+            for (int i = 0; i < Constants.MERCS_AMT_SNIPERS; i++)
+                goodiePool.Add(new GdSnipers());
+            for (int i = 0; i < Constants.MERCS_AMT_NECTAR; i++)
+                goodiePool.Add(new GdNectar());
+            for (int i = 0; i < Constants.MERCS_AMT_INFANTRY; i++)
+                goodiePool.Add(new GdInfantry());
+            for (int i = 0; i < Constants.MERCS_AMT_LANDMINE; i++)
+                goodiePool.Add(new GdLandmine());
+            // MERCS_AMT_BARRICADE: the barricade goodie comes with the city issue.
+            return goodiePool;
+        }
+
+        public void ClearGoodiePool()
+        {
+            goodiePool.Clear();
+        }
+
+        public bool IsGoodieAvailable()
+        {
+            return goodiePool.Count > 0;
+        }
+
+        /// <summary>
+        /// Takes a random goodie out of the pool, or null when it is empty.
+        /// </summary>
+        public Goodie GetRandomGoodie()
+        {
+            if (goodiePool.Count <= 0)
+                return null;
+            int index = Helpers.RandInt(0, goodiePool.Count);
+            Goodie goodie = goodiePool[index];
+            goodiePool.RemoveAt(index);
+            return goodie;
+        }
+
+        public void AddMode(ControlMode mode)
+        {
+            List<ControlMode> modes = new List<ControlMode>(controlmodes);
+            modes.Add(mode);
+            controlmodes = modes.ToArray();
+        }
+
+        public void AddMercBase(SniperMode mode)
+        {
+            mercBases.Add(mode);
+        }
+
+        public ControlMode[] MercBases { get { return mercBases.ToArray(); } }
+
+        public int MaxBombs { get { return maxBombs + bonusBombs; } }
+        public string BombSquadName { get { return bombSquadName; } }
+        public int MaxDynamite { get { return maxDynamite; } }
+        public string DynamiteSquadName { get { return dynamiteSquadName; } }
+        public int NectarBombs { get { return nectarBombs; } }
+        public string NectarSquadName { get { return nectarSquadName; } }
+
+        public void AddMaxBombs(int amount, string squadName)
+        {
+            bonusBombs += amount;
+            bombSquadName = squadName;
+        }
+
+        public void AddMaxDynamite(int amount, string squadName)
+        {
+            maxDynamite += amount;
+            dynamiteSquadName = squadName;
+        }
+
+        public void AddNectarBomb(string squadName)
+        {
+            nectarBombs++;
+            nectarSquadName = squadName;
+        }
+
+        /// <summary>
+        /// One bomb for each artillery site in the human territories, on top of the bought ones.
+        /// </summary>
+        public void SetMaxBombs(GeoScape geoscape)
+        {
+            int sites = 0;
+            for (int i = 0; i < geoscape.Territories.Length; i++)
+            {
+                Territory territory = geoscape.Territories[i];
+                if (territory.Owner == Faction.human && territory.ArtyLocations != null)
+                    sites += territory.ArtyLocations.Length;
+            }
+            maxBombs = sites;
+        }
+
+        public int UpgradeArray(UpgradeType upgrade)
+        {
+            return upgrades[(int)upgrade];
+        }
+
+        public void SetUpgrade(UpgradeType upgrade, int level)
+        {
+            upgrades[(int)upgrade] = level;
+        }
+        #endregion
+
+        #region Zeppelins and loading
+        public Zeppelin[] Zeppelins { get { return zeppelins; } }
+        public string ZeppelinName { get { return zeppelinName; } }
+
+        void BuildZeppelins()
+        {
+            AssaultZeppelin zeppelin = new AssaultZeppelin();
+            zeppelin.SetName(zeppelinName);
+            zeppelins = new Zeppelin[] { zeppelin };
+        }
+
+        [OnSerializing]
+        void OnSerializing(StreamingContext context)
+        {
+            cardTypes = new string[cards.Length];
+            activeCardIndex = -1;
+            for (int i = 0; i < cards.Length; i++)
+            {
+                cardTypes[i] = cards[i].GetType().FullName;
+                if (cards[i] == activeCard)
+                    activeCardIndex = i;
+            }
+            goodiePoolTypes = new string[goodiePool.Count];
+            for (int i = 0; i < goodiePool.Count; i++)
+                goodiePoolTypes[i] = goodiePool[i].GetType().FullName;
+        }
+
+        [OnDeserialized]
+        void OnDeserialized(StreamingContext context)
+        {
+            LoadPlayerData();
+        }
+
+        /// <summary>
+        /// Rebuilds what is not saved as it is: the cards and the month's card, the goodie pool,
+        /// the zeppelins. Safe to call more than once.
+        /// </summary>
+        public void LoadPlayerData()
+        {
+            if (cardTypes != null && (cards == null || cards.Length != cardTypes.Length))
+            {
+                cards = new Card[cardTypes.Length];
+                for (int i = 0; i < cardTypes.Length; i++)
+                    cards[i] = (Card)Activator.CreateInstance(Type.GetType(cardTypes[i]));
+                activeCard = activeCardIndex >= 0 ? cards[activeCardIndex] : new Card();
+            }
+            if (cards == null)
+                cards = new Card[0];
+            if (activeCard == null)
+                activeCard = new Card();
+            if (goodiePool == null)
+            {
+                goodiePool = new List<Goodie>();
+                if (goodiePoolTypes != null)
+                {
+                    for (int i = 0; i < goodiePoolTypes.Length; i++)
+                        goodiePool.Add((Goodie)Activator.CreateInstance(Type.GetType(goodiePoolTypes[i])));
+                }
+            }
+            if (zeppelins == null)
+                BuildZeppelins();
+            displaySupplies = supplies;
+        }
+        #endregion
     }
 }

@@ -88,6 +88,90 @@ namespace TalnoNo
             }
         }
 
+        /// <summary>
+        /// A save name not yet taken: the profile's name (or "campaign") and a number.
+        /// </summary>
+        public static string GetAvailableSaveName(string profileName)
+        {
+            string stem = String.IsNullOrEmpty(profileName) ? "campaign" : profileName;
+            foreach (char c in Path.GetInvalidFileNameChars())
+                stem = stem.Replace(c, '_');
+            for (int i = 1; ; i++)
+            {
+                string name = stem + i;
+                if (!File.Exists(CampaignPath(name)) && !File.Exists(CampaignPath(name + AUTOSAVEPREFIX)))
+                    return name;
+            }
+        }
+
+        static string CampaignPath(string name)
+        {
+            return Path.Combine(SaveFolder, name + SAVEEXTENSION);
+        }
+
+        /// <summary>
+        /// Writes the campaign with BinaryFormatter (it holds an int[,]); false on failure.
+        /// </summary>
+        public static bool SaveCampaignData(CampaignData data, string name)
+        {
+            try
+            {
+                using (FileStream stream = File.Create(CampaignPath(name)))
+                {
+                    new BinaryFormatter().Serialize(stream, data);
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                if (Assets.screenManager != null && Assets.screenManager.console != null)
+                    Assets.screenManager.console.AddMessage("Save failed: " + e.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The saved campaign of that name, or null.
+        /// </summary>
+        public static CampaignData LoadCampaignData(string name)
+        {
+            try
+            {
+                using (FileStream stream = File.OpenRead(CampaignPath(name)))
+                {
+                    return (CampaignData)new BinaryFormatter().Deserialize(stream);
+                }
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The name of the most recently written save (an autosave included), or null.
+        /// </summary>
+        public static string GetLatestSaveName()
+        {
+            string latest = null;
+            DateTime latestTime = DateTime.MinValue;
+            foreach (string file in Directory.GetFiles(SaveFolder, "*" + SAVEEXTENSION))
+            {
+                DateTime time = File.GetLastWriteTimeUtc(file);
+                if (latest == null || time > latestTime)
+                {
+                    latest = Path.GetFileNameWithoutExtension(file);
+                    latestTime = time;
+                }
+            }
+            return latest;
+        }
+
+        public static bool DeleteCampaign(string name)
+        {
+            return DeleteFile(CampaignPath(name));
+        }
+
         static T LoadXml<T>(string fileName) where T : class
         {
             string path = Path.Combine(SaveFolder, fileName);

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using SFML.Graphics;
+
+namespace TalnoNo
+{
+    /// <summary>
+    /// Tutorial notes on the world map: each key is shown once a campaign (up to MAXTUTORIALS),
+    /// as a note in the corner that a click closes.
+    /// </summary>
+    public class HelpSystem
+    {
+        const int NOTEWIDTH = 320;
+        const int NOTEHEIGHT = 110;
+
+        static readonly Dictionary<string, string> texts = new Dictionary<string, string>
+        {
+            { "welcome", "Each month a card sets the conditions and the Zed break out. Choose a territory for your zeppelin: an infested one to fight there. Drag to move the map, wheel to zoom." },
+        };
+
+        class Note
+        {
+            public string title;
+            public string text;
+            public float transition;
+        }
+
+        List<Note> notes = new List<Note>();
+        List<string> shownKeys = new List<string>();
+        bool hovering;
+
+        /// <summary>
+        /// Queues a note unless its key has been shown already.
+        /// </summary>
+        public void AddItem(string title, string key, Player player)
+        {
+            if (shownKeys.Contains(key) || shownKeys.Count >= Constants.MAXTUTORIALS)
+                return;
+            shownKeys.Add(key);
+            string text;
+            if (!texts.TryGetValue(key, out text))
+                text = key;
+            notes.Add(new Note { title = title, text = Assets.screenManager.drawmanager.StringWrap(text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f) });
+        }
+
+        public bool HasHovering()
+        {
+            return hovering;
+        }
+
+        Vector2 NotePosition()
+        {
+            return new Vector2(Constants.optionsData.VideoWidth - NOTEWIDTH - 20, Constants.optionsData.VideoHeight - NOTEHEIGHT - 40);
+        }
+
+        public void UpdateInput(float elapsedTime, InputManager inputManager, Player player)
+        {
+            hovering = false;
+            if (notes.Count <= 0)
+                return;
+            Note note = notes[0];
+            note.transition = Helpers.Transition(elapsedTime, note.transition, 0.3f);
+            Vector2 pos = NotePosition();
+            Point mouse = inputManager.MousePos;
+            hovering = mouse.X >= pos.X && mouse.X <= pos.X + NOTEWIDTH && mouse.Y >= pos.Y && mouse.Y <= pos.Y + NOTEHEIGHT;
+            if (hovering && inputManager.MouseLeftClick)
+            {
+                notes.RemoveAt(0);
+                hovering = false;
+            }
+        }
+
+        public void Draw()
+        {
+            if (notes.Count <= 0)
+                return;
+            Note note = notes[0];
+            Vector2 pos = NotePosition();
+            Assets.screenManager.drawmanager.DrawPaper(pos.X, pos.Y, NOTEWIDTH, NOTEHEIGHT, Helpers.fadeColor(Color.White, note.transition));
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, note.title, pos + new Vector2(12, 8), Helpers.fadeColor(Color.Black, note.transition), 0, TextAlign.leftTop, 0.7f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, note.text, pos + new Vector2(12, 32), Helpers.fadeColor(new Color(0, 0, 0, 200), note.transition), 0, TextAlign.leftTop, 0.5f);
+        }
+    }
+}
