@@ -17,12 +17,38 @@ namespace TalnoNo
             Vector2 center = Helpers.GetScreenCenter();
             MenuButton quit = new MenuButton((int)center.X, (int)center.Y + 2 * BUTTONGAP, BUTTONWIDTH, BUTTONHEIGHT, OnClickQuit);
             quit.name = "QUIT";
-            SetButtons(new MenuButton[] { quit });
+            MenuButton newCampaign = new MenuButton((int)center.X, (int)center.Y, BUTTONWIDTH, BUTTONHEIGHT, OnClickNewCampaign);
+            newCampaign.name = "NEW CAMPAIGN";
+            MenuButton continueCampaign = new MenuButton((int)center.X, (int)center.Y + BUTTONGAP, BUTTONWIDTH, BUTTONHEIGHT, OnClickContinue);
+            continueCampaign.name = "CONTINUE";
+            continueCampaign.active = StorageManager.GetLatestSaveName() != null;
+            SetButtons(new MenuButton[] { newCampaign, continueCampaign, quit });
         }
 
         void OnClickQuit(object sender, EventArgs e)
         {
             ScreenManager.OnClosed(this, e);
+        }
+
+        void OnClickNewCampaign(object sender, EventArgs e)
+        {
+            ExitScreen();
+            ScreenManager.AddScreen(new CampaignSetup());
+        }
+
+        /// <summary>
+        /// Resumes the most recently saved campaign.
+        /// </summary>
+        void OnClickContinue(object sender, EventArgs e)
+        {
+            CampaignData data = StorageManager.LoadCampaignData(StorageManager.GetLatestSaveName());
+            if (data == null)
+            {
+                ScreenManager.AddScreen(new Popup("FILE ERROR", "The saved campaign could not be read."));
+                return;
+            }
+            ScreenManager.KillAllScreens();
+            ScreenManager.AddScreen(new GeoScape(data, data.player.MaxVictoryPoints, data.player.GameModifiers));
         }
 
         public override void Draw(float elapsedTime)
