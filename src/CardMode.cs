@@ -9,7 +9,7 @@ namespace TalnoNo
     /// those the missions played allow, and its banner shows. It ends with int01 set to the
     /// month's outbreak count for ZombieMode.
     /// </summary>
-    class CardMode : GeoControlMode
+    public class CardMode : GeoControlMode
     {
         GeoScape ownerGeoscape;
         event EventHandler<GenericArgs> onDone;

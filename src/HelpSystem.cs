@@ -22,6 +22,7 @@ namespace TalnoNo
         {
             public string title;
             public string text;
+            public string wrapped;
             public float transition;
         }
 
@@ -40,7 +41,7 @@ namespace TalnoNo
             string text;
             if (!texts.TryGetValue(key, out text))
                 text = key;
-            notes.Add(new Note { title = title, text = Assets.screenManager.drawmanager.StringWrap(text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f) });
+            notes.Add(new Note { title = title, text = text });
         }
 
         public bool HasHovering()
@@ -50,7 +51,7 @@ namespace TalnoNo
 
         Vector2 NotePosition()
         {
-            return new Vector2(Constants.optionsData.VideoWidth - NOTEWIDTH - 20, Constants.optionsData.VideoHeight - NOTEHEIGHT - 40);
+            return new Vector2(Constants.optionsData.VideoWidth - NOTEWIDTH - 20, Constants.optionsData.VideoHeight - NOTEHEIGHT - 70);
         }
 
         public void UpdateInput(float elapsedTime, InputManager inputManager, Player player)
@@ -76,9 +77,11 @@ namespace TalnoNo
                 return;
             Note note = notes[0];
             Vector2 pos = NotePosition();
+            if (note.wrapped == null)
+                note.wrapped = Assets.screenManager.drawmanager.StringWrap(note.text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f);
             Assets.screenManager.drawmanager.DrawPaper(pos.X, pos.Y, NOTEWIDTH, NOTEHEIGHT, Helpers.fadeColor(Color.White, note.transition));
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, note.title, pos + new Vector2(12, 8), Helpers.fadeColor(Color.Black, note.transition), 0, TextAlign.leftTop, 0.7f);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, note.text, pos + new Vector2(12, 32), Helpers.fadeColor(new Color(0, 0, 0, 200), note.transition), 0, TextAlign.leftTop, 0.5f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, note.wrapped, pos + new Vector2(12, 32), Helpers.fadeColor(new Color(0, 0, 0, 200), note.transition), 0, TextAlign.leftTop, 0.5f);
         }
     }
 }
