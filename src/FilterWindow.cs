@@ -21,6 +21,7 @@ namespace TalnoNo
         MenuButton saveButton;
         MenuButton llamaButton;
         bool isActive;
+        bool updatedThisFrame;
         float transition;
 
         public FilterWindow(Player player, EventHandler<EventArgs> saveAndQuitEvent)
@@ -57,9 +58,15 @@ namespace TalnoNo
             get { return llamaButtonAvailable && player.MilestoneFlag(MilestoneTypes.VM_LlamaBomb) && geoscape != null; }
         }
 
+        /// <summary>
+        /// Whether the mouse is on a button; only while the bar is shown, that is updated this
+        /// frame (the geoscape asks after updating it).
+        /// </summary>
         public bool isCurrentlyHovering()
         {
-            if (!isActive)
+            bool shown = updatedThisFrame;
+            updatedThisFrame = false;
+            if (!isActive || !shown)
                 return false;
             return saveButton.IsHovering || (LlamaShown && llamaButton.IsHovering);
         }
@@ -68,6 +75,7 @@ namespace TalnoNo
         {
             if (!isActive)
                 return;
+            updatedThisFrame = true;
             transition = Helpers.Transition(elapsedTime, transition, 0.2f);
             saveButton.UpdateInput(elapsedTime, inputManager);
             if (LlamaShown)

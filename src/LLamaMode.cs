@@ -28,6 +28,8 @@ namespace TalnoNo
                 onDone(this, new GenericArgs());
                 return;
             }
+            // The button bar stays hidden, so the llama button cannot call this phase again.
+            ownerGeoscape.SetHoverDraw(false);
             Assets.screenManager.audiomanager.PlaySound("fanfare");
             base.Activate(playerIndex, e);
         }
@@ -35,7 +37,7 @@ namespace TalnoNo
         public override void StartOrders()
         {
             isActive = true;
-            ownerGeoscape.SetHoverDraw(true);
+            ownerGeoscape.SetHoverDrawTerritory(true);
         }
 
         protected override void UpdateInput(float elapsedTime, InputManager inputManager, int cursorX, int cursorY, World world)
