@@ -120,7 +120,7 @@ namespace TalnoNo
                 lastMouse = mouse;
                 return;
             }
-            float worldPerPixel = -cameraHeight / (Constants.optionsData.VideoWidth / 2f) * 0.8f;
+            float worldPerPixel = -cameraHeight / (Constants.optionsData.VideoWidth / 2f);
             if (inputManager.MouseLeftHeld && lastMouse != null)
             {
                 targetX -= (mouse.X - lastMouse.X) * worldPerPixel;

@@ -291,7 +291,7 @@ namespace TalnoNo
         #region World map and 3D forms
         const float NEARPLANE = 10f;
         const float FARPLANE = 20000f;
-        const float FRUSTUMRIGHT = 0.8f;
+        const float FRUSTUMRIGHT = 1.0f;
 
         /// <summary>
         /// The projection and camera matrices of the last 3D scene, read by
