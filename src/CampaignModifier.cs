@@ -1,4 +1,3 @@
-// Provisional: declared for the city files; the campaign issue fills it.
 namespace TalnoNo
 {
     /// <summary>
@@ -16,6 +15,6 @@ namespace TalnoNo
         altspawn,
         noQuarter,
         combatant,
-        chooser
+        chooser,
     }
 }

@@ -25,9 +25,9 @@ namespace TalnoNo
             insufficientRescued,
             scorchedEarthFail,
             /// <summary>
-            /// A successful evacuation: the results screen and the world map know it by either name.
+            /// A successful evacuation.
             /// </summary>
-            scorchedEarthSuccess = allCiviliansGone,
+            scorchedEarthSuccess,
             scorchedEarthVictory
         }
 
@@ -55,6 +55,7 @@ namespace TalnoNo
         int maxScientists;
         float levelTimer;
         float cameraDistance;
+        Vector2 cameraPosition;
         VictoryState victoryState;
 
         ControlBox controlbox;
@@ -130,7 +131,7 @@ namespace TalnoNo
             controlbox.ClearMercStates();
             controlbox.Activate();
 
-            Helpers.cameraPosition = new Vector2((width - 1) * Constants.TILESIZE / 2f, (height - 1) * Constants.TILESIZE / 2f);
+            cameraPosition = new Vector2((width - 1) * Constants.TILESIZE / 2f, (height - 1) * Constants.TILESIZE / 2f);
             cameraDistance = Constants.CAM_CITYMAXCAMDIST;
             UpdateCameraZoom();
         }
@@ -295,7 +296,6 @@ namespace TalnoNo
         void UpdateCameraZoom()
         {
             cameraDistance = Helpers.Clamp(cameraDistance, Constants.CAM_CITYMAXCAMDIST, Constants.CAM_CITYMINCAMDIST);
-            Helpers.cameraZoom = 600f / -cameraDistance;
         }
 
         /// <summary>
@@ -338,8 +338,8 @@ namespace TalnoNo
             if (mouse.X >= Constants.optionsData.VideoWidth - CAMERAEDGE) scroll.X = 1;
             if (mouse.Y <= CAMERAEDGE) scroll.Y = -1;
             if (mouse.Y >= Constants.optionsData.VideoHeight - CAMERAEDGE) scroll.Y = 1;
-            Vector2 cam = Helpers.cameraPosition + scroll * (CAMERASCROLLSPEED * elapsedTime / Helpers.cameraZoom);
-            Helpers.cameraPosition = new Vector2(Helpers.Clamp(cam.X, 0, gameworld.Width * Constants.TILESIZE), Helpers.Clamp(cam.Y, 0, gameworld.Height * Constants.TILESIZE));
+            Vector2 cam = cameraPosition + scroll * (CAMERASCROLLSPEED * elapsedTime * -cameraDistance / 600f);
+            cameraPosition = new Vector2(Helpers.Clamp(cam.X, 0, gameworld.Width * Constants.TILESIZE), Helpers.Clamp(cam.Y, 0, gameworld.Height * Constants.TILESIZE));
 
             if (inputManager.PressPlus)
                 player.TimeScale = Helpers.Clamp(player.TimeScale + TIMESCALESTEP, Constants.TIMESCALE_MIN, Constants.TIMESCALE_MAX);
@@ -356,16 +356,17 @@ namespace TalnoNo
             Color sky = cityTimer.GetSkyColor();
             dm.DrawFade(Color.Black);
             dm.Start3D();
-            dm.DrawFloor(new Color((byte)(sky.R / 6), (byte)(sky.G / 6), (byte)(sky.B / 6)), -10);
-            dm.DrawTable(gameworld.Width, gameworld.Height, -5, Sprites.blank, Sprites.blank);
+            Gl.glTranslatef(-cameraPosition.X, -cameraPosition.Y, cameraDistance);
+            Gl.glBegin(Gl.GL_QUADS);
+            dm.DrawFloor(new Color((byte)(sky.R / 6), (byte)(sky.G / 6), (byte)(sky.B / 6)), 1);
+            dm.DrawTable(gameworld.Width, gameworld.Height, Constants.TILESIZE, Sprites.blank, Sprites.blank);
             gameworld.Draw3D();
             animManager.Draw();
-            Gl.glBegin(Gl.GL_QUADS);
             for (int i = 0; i < gameworld.persons.Count; i++)
                 gameworld.persons[i].Draw3D(elapsedTime);
-            Gl.glEnd();
             controlbox.Draw3D(cityState);
             Assets.screenManager.particlemanager.Draw();
+            Gl.glEnd();
             Gl.glLineWidth(2f);
             Gl.glBegin(Gl.GL_LINES);
             controlbox.DrawLines();

@@ -217,6 +217,7 @@ namespace TalnoNo
         public virtual void Draw3D() { }
         public virtual void DrawLines() { }
         public virtual void DrawHoverCircle() { }
+        public virtual void PositionMenuItems() { }
 
         public virtual void DrawMouseCursor(float elapsedTime)
         {

@@ -70,7 +70,7 @@ namespace TalnoNo
             this.arrivalTime = Math.Max(0.05f, arrivalTime);
             int level = Helpers.Clamp(player.UpgradeArray(UpgradeType.heliCarryLevel), 0, Constants.HELICARRYCAPACITIES.Length - 1);
             capacity = Constants.HELICARRYCAPACITIES[level];
-            speedModifier = player.ActiveCard != null && player.ActiveCard.HeliSpeedModifier > 0f ? player.ActiveCard.HeliSpeedModifier : 1f;
+            speedModifier = player.ActiveCard != null && player.ActiveCard.HeliSpeed > 0f ? player.ActiveCard.HeliSpeed : 1f;
         }
 
         public void Reset()

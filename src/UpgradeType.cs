@@ -1,10 +1,12 @@
-// Provisional: declared for the city files; the campaign issue fills it.
 namespace TalnoNo
 {
+    /// <summary>
+    /// The player's purchasable upgrades; Player.UpgradeArray gives each one's level.
+    /// </summary>
     public enum UpgradeType
     {
-        heliCarryLevel,
         catbirdLevel,
-        elephantbirdLevel
+        elephantbirdLevel,
+        heliCarryLevel,
     }
 }

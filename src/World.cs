@@ -309,7 +309,7 @@ namespace TalnoNo
                         c = new Color(120, 115, 100);
                     else
                         c = new Color(60, 110, 50);
-                    dm.DrawTile(x, y, blocked[x, y] && buildingTiles[x, y] >= 0 ? 2 : 0, textures[x, y], directions[x, y], c);
+                    dm.DrawTile(x * Constants.TILESIZE, y * Constants.TILESIZE, blocked[x, y] && buildingTiles[x, y] >= 0 ? 2 : 0, textures[x, y], directions[x, y], c);
                 }
             }
         }

@@ -111,7 +111,7 @@ namespace TalnoNo.Tests
         static CityScape OpenCity(MissionType type, int population)
         {
             Enter();
-            GeoScape geo = new GeoScape();
+            GeoScape geo = new GeoScape(null, Constants.VICTORYPOINTS_SHORT, new bool[Constants.CAMPAIGNMODIFIERNAMES.Length]);
             CityScape city = new CityScape(geo, 0, type, population, 2f);
             city.Initialize();
             city.StartAction();
@@ -133,7 +133,6 @@ namespace TalnoNo.Tests
             Nightfall(city);
             Assert.True(city.levelIsDone);
             Assert.Equal(CityScape.VictoryState.scorchedEarthSuccess, city.victorystate);
-            Assert.Equal(CityScape.VictoryState.allCiviliansGone, city.victorystate);
             Assert.Equal("EVACUATION SUCCESS", CityScape.GetResultTitle(city.victorystate));
         }
 

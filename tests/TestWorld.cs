@@ -1,31 +1,54 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization;
 
 namespace TalnoNo.Tests
 {
     /// <summary>
     /// Puts the tests in a fresh folder of their own with the game's content beside them, and
-    /// gives the game's code a console without opening a window.
+    /// gives the game's code its screen manager.
     /// </summary>
     public static class TestWorld
     {
         static readonly string contentSource = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "content");
 
+        static ScreenManager shared;
+
+        /// <summary>
+        /// A fresh folder, console and audio for the test, and the one window (under Xvfb) that
+        /// the game's screen manager owns.
+        /// </summary>
         public static string Enter()
         {
             string folder = Path.Combine(Path.GetTempPath(), "talnono-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "content", "data"));
             Environment.CurrentDirectory = folder;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
-            ScreenManager manager = (ScreenManager)FormatterServices.GetUninitializedObject(typeof(ScreenManager));
-            manager.console = new GameConsole();
-            Assets.screenManager = manager;
             if (Constants.optionsData == null)
                 Constants.optionsData = new OptionsData();
+            if (shared == null)
+                shared = new ScreenManager(new string[0]);
+            shared.KillAllScreens();
+            shared.console = new GameConsole();
+            shared.audiomanager = new AudioManager();
+            Assets.screenManager = shared;
+            LoadFonts();
             // No test sends telemetry.
             Constants.telemetry = false;
             return folder;
+        }
+
+        /// <summary>
+        /// The fonts, loaded once from the build's content folder, so text can be measured.
+        /// </summary>
+        static void LoadFonts()
+        {
+            if (Assets.GetFont(Assets.Fonts.din018) != null)
+                return;
+            string folder = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            foreach (Assets.Fonts font in Enum.GetValues(typeof(Assets.Fonts)))
+                Assets.LoadFont(font);
+            Environment.CurrentDirectory = folder;
         }
 
         public static void Write(string relativePath, string text)
