@@ -497,14 +497,22 @@ namespace TalnoNo
         #region World map panels
         public void DrawSupplies(int amount)
         {
-            Vector2 pos = new Vector2(20, 20);
-            Draw(Sprites.geoscape.supplyIcon, pos + new Vector2(12, 12), Constants.SUPPLYCOLOR, 0, 0.8f);
-            DrawStringOutline(Assets.Fonts.accid036, amount.ToString(), pos + new Vector2(30, 12), Color.White, Color.Black, 0, TextAlign.leftCenter, 1.0f);
+            DrawSupplies(amount, 1);
         }
 
-        public void DrawScientistIcon(Vector2 pos, float scale)
+        /// <summary>
+        /// The supplies counter, faded by the transition.
+        /// </summary>
+        public void DrawSupplies(int amount, float transition)
         {
-            Draw(Sprites.civilianIconFull, pos, new Color(120, 200, 255), 0, scale);
+            Vector2 pos = new Vector2(20, 20);
+            Draw(Sprites.geoscape.supplyIcon, pos + new Vector2(12, 12), Helpers.fadeColor(Constants.SUPPLYCOLOR, transition), 0, 0.8f);
+            DrawStringOutline(Assets.Fonts.accid036, amount.ToString(), pos + new Vector2(30, 12), Helpers.fadeColor(Color.White, transition), Helpers.fadeColor(Color.Black, transition), 0, TextAlign.leftCenter, 1.0f);
+        }
+
+        public void DrawScientistIcon(Vector2 pos)
+        {
+            Draw(Sprites.civilianIconFull, pos, new Color(120, 200, 255), 0, 0.8f);
         }
 
         /// <summary>
@@ -513,7 +521,7 @@ namespace TalnoNo
         public void DrawScientists(int amount)
         {
             Vector2 pos = new Vector2(Constants.optionsData.VideoWidth - 120, 24);
-            DrawScientistIcon(pos, 0.8f);
+            DrawScientistIcon(pos);
             DrawStringOutline(Assets.Fonts.accid036, amount.ToString(), pos + new Vector2(20, 0), Color.White, Color.Black, 0, TextAlign.leftCenter, 1.0f);
         }
 
@@ -615,6 +623,35 @@ namespace TalnoNo
                 float angle = i * 6.283f / dots - 1.57f;
                 Draw(Sprites.menu.circle24, pos + Helpers.GetAngledVector(radius, angle), Helpers.fadeColor(color, alpha), 0f, dotScale);
             }
+        }
+
+        /// <summary>
+        /// A line to sign on, its top-left at the position, with no signature yet.
+        /// </summary>
+        public void DrawSignatureLine(Vector2 pos, bool hover, float transition)
+        {
+            DrawSignatureLine(pos, hover, 0, transition, null);
+        }
+
+        /// <summary>
+        /// A line to sign on, lit while hovered; the signature (the profile's name when none is
+        /// given) is written out as signatureTransition runs to 1.
+        /// </summary>
+        public void DrawSignatureLine(Vector2 pos, bool hover, float signatureTransition, float transition, string signature)
+        {
+            const int WIDTH = 250;
+            Color ink = Helpers.fadeColor(hover ? Constants.DONECOLORHOVER : Color.Black, transition);
+            DrawRectangle(pos.X, pos.Y + 50, WIDTH, 2, ink);
+            DrawString(Assets.Fonts.din018, "X", pos + new Vector2(4, 48), ink, 0, TextAlign.leftBottom, 0.8f);
+            DrawString(Assets.Fonts.share018, "Signature", pos + new Vector2(0, 54), Helpers.fadeColor(Color.Black, transition * 0.6f), 0, TextAlign.leftTop, 0.5f);
+            if (signatureTransition <= 0)
+                return;
+            if (signature == null)
+                signature = Constants.profileData != null ? Constants.profileData.name : string.Empty;
+            if (string.IsNullOrEmpty(signature))
+                return;
+            int shown = (int)Math.Ceiling(signature.Length * Helpers.Clamp(signatureTransition));
+            DrawString(Assets.Fonts.dustismoi036, signature.Substring(0, shown), pos + new Vector2(30, 46), Helpers.fadeColor(new Color(20, 40, 120), transition), -0.05f, TextAlign.leftBottom, 1.1f);
         }
         #endregion
     }
