@@ -155,6 +155,12 @@ namespace TalnoNo
         public void AddMaxBarricade(int amount)
         {
             maxBarricade += amount;
+            if (barricades == null || barricades.Length >= maxBarricade)
+                return;
+            int oldLength = barricades.Length;
+            Array.Resize(ref barricades, maxBarricade);
+            for (int i = oldLength; i < barricades.Length; i++)
+                barricades[i] = new Barricade();
         }
 
 		public override void Reset()
@@ -166,8 +172,7 @@ namespace TalnoNo
 			base.Reset();
             
 			maxBarricade = (int)upgradeables[0].UpgradeSteps[upgradeables[0].CurrentLevel];
-			// The array length equals maxBarricade at this point. Later calls to AddMaxBarricade
-			// raise maxBarricade without growing the array.
+			// The array length equals maxBarricade; AddMaxBarricade grows both together.
 			barricades = new Barricade[maxBarricade];
 
 			for (int i = 0; i < barricades.Length; i++)

@@ -201,7 +201,7 @@ namespace TalnoNo
         public void StartAction()
         {
             cityState = CityScapeState.action;
-            controlbox.GenerateButtons(ControlMode.ModeType.Useable, missiontype, false);
+            controlbox.GenerateButtons(ControlMode.ModeType.Useable, missiontype, player.MilestoneFlag(MilestoneTypes.VM_Catbird));
             spawnManager.StartWaves(gameworld);
             cityTimer.Activate();
         }

@@ -99,6 +99,21 @@ namespace TalnoNo
         }
 
         /// <summary>
+        /// Lays the upgradeables out for an upgrade screen, each row gap below the one before,
+        /// and ties each to this mode, whose points its upgrade spends.
+        /// </summary>
+        public void SetUpgradeablePositions(Vector2 position, float gap)
+        {
+            if (upgradeables == null)
+                return;
+            for (int i = 0; i < upgradeables.Length; i++)
+            {
+                upgradeables[i].SetOwnerControlmode(this);
+                upgradeables[i].SetUIPosition(position + new Vector2(0, i * gap));
+            }
+        }
+
+        /// <summary>
         /// Builds the hover tip from the name and the description, wrapped to the tip's width.
         /// </summary>
         protected void InitializeHovertip()

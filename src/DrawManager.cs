@@ -445,6 +445,16 @@ namespace TalnoNo
         }
 
         /// <summary>
+        /// A person standing at height z (a roof), drawn as a quad of its own.
+        /// </summary>
+        public void DrawPerson(int width, float x, float y, float z, int height, byte r, byte g, byte b)
+        {
+            Gl.glBegin(Gl.GL_QUADS);
+            DrawPerson(width, x, y, z + height / 2f, r, g, b, 255);
+            Gl.glEnd();
+        }
+
+        /// <summary>
         /// A line in world pixels; emits its two vertices inside the caller's GL_LINES.
         /// </summary>
         public void DrawLine(float x1, float y1, float x2, float y2, Color color1, Color color2)

@@ -59,12 +59,12 @@ namespace TalnoNo {
         /// Return the damage, for the bomb log
         /// </summary>
         public int Detonate(World world, bool doBombEffects) {
-            // Unplaced dynamite does no damage. isPlaced stays set after detonation, so detonating
-            // again still deals damage.
+            // Unplaced dynamite does no damage; a blown charge is no longer placed.
             if (! isPlaced) {
                 return 0;
             }
             isActive = false;
+            isPlaced = false;
 
             //
             // Do the damage & particles. Return the amount of damage for the display

@@ -17,5 +17,15 @@ namespace TalnoNo
             this.minX = 0.0f;
             this.maxX = 0.4f;
         }
+
+        /// <summary>
+        /// A new squad under the given name joins the roster.
+        /// </summary>
+        public override void OnPurchase(string name, Player player)
+        {
+            InfantryMode squad = new InfantryMode();
+            squad.SetSquadName(name);
+            player.AddMode(squad);
+        }
     }
 }

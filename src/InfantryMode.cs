@@ -127,6 +127,14 @@ namespace TalnoNo
 			OnDeath();
 		}
 
+		/// <summary>
+		/// The squad is gone; in the action a right-click raises a new one.
+		/// </summary>
+		public override void OnDeath()
+		{
+			squadron = null;
+		}
+
 		public override void Reset()
 		{
 			base.Reset();

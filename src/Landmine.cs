@@ -142,12 +142,14 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// Reuses an instance: it resets the grow-in but leaves mineState, stateTimer and
-        /// thinkTimer as they were.
+        /// Reuses an instance: it resets the grow-in and arms the mine afresh.
         /// </summary>
         public void PlaceMine(int x, int y)
         {
             isActive = true;
+            mineState = MineState.idle;
+            stateTimer = 0f;
+            thinkTimer = 0f;
 
             angle = Helpers.RandFloat(-6f, 6f);
 

@@ -42,11 +42,51 @@ namespace TalnoNo
 
         public void AddNectarBomb(string name)
         {
+            NectarMode bait = new NectarMode();
+            bait.SetSquadName(name);
+            AddMode(bait);
         }
 
         public void AddSupplies(int amount)
         {
             Supplies += amount;
+        }
+
+        /// <summary>
+        /// The first purchase brings the artillery into the roster; each adds to its shells.
+        /// </summary>
+        public void AddMaxBombs(int amount, string name)
+        {
+            for (int i = 0; i < controlmodes.Length; i++)
+            {
+                if (controlmodes[i] is ArtilleryMode)
+                {
+                    ((ArtilleryMode)controlmodes[i]).AddMaxBombs(amount);
+                    return;
+                }
+            }
+            ArtilleryMode artillery = new ArtilleryMode();
+            artillery.SetSquadName(name);
+            artillery.AddMaxBombs(amount);
+            AddMode(artillery);
+        }
+
+        /// <summary>
+        /// The first purchase brings the dynamite into the roster; later ones add charges.
+        /// </summary>
+        public void AddMaxDynamite(int amount, string name)
+        {
+            for (int i = 0; i < controlmodes.Length; i++)
+            {
+                if (controlmodes[i] is DynamiteMode)
+                {
+                    ((DynamiteMode)controlmodes[i]).AddMaxDynamite(amount);
+                    return;
+                }
+            }
+            DynamiteMode dynamite = new DynamiteMode();
+            dynamite.SetSquadName(name);
+            AddMode(dynamite);
         }
     }
 }

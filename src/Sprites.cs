@@ -83,9 +83,11 @@ namespace TalnoNo
         public static class Photos
         {
             public static readonly SpriteData artillery = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
+            public static readonly SpriteData barricade = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData dynamite = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData helicopter = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData infantry = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
+            public static readonly SpriteData landmine = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData nectar = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData snipers = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
             public static readonly SpriteData zed = new SpriteData(Assets.Images.photos, new Rectangle(0, 0, 552, 296));
@@ -131,13 +133,18 @@ namespace TalnoNo
 
         public static class bomb
         {
+            public static readonly SpriteData cannon = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 96, 24));
+            public static readonly SpriteData catbirdIcon = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 32, 32));
+            public static readonly SpriteData elephantbirdIcon = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 32, 32));
             public static readonly SpriteData missile = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 32, 64));
             public static readonly SpriteData safeZone = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 128, 128));
+            public static readonly SpriteData target = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 64, 64));
         }
 
         public static class mine
         {
             public static readonly SpriteData bomb = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 16, 16));
+            public static readonly SpriteData icon = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 32, 32));
             public static readonly SpriteData light = new SpriteData(Assets.Images.units, new Rectangle(0, 0, 8, 8));
         }
 
