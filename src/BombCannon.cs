@@ -77,9 +77,8 @@ namespace TalnoNo
         {
             if (!isPlaced)
                 return;
-            Vector2 muzzle = Helpers.GetAngledVector(BARRELLENGTH / 2f, angle);
             Assets.screenManager.drawmanager.DrawPoly(positionX, positionY, height, 0f, 0f, 40, 40, 0f, Sprites.blank, Cardinal.north, new Color(60, 60, 50));
-            Assets.screenManager.drawmanager.DrawPoly(positionX, positionY, height + 1, muzzle.X, muzzle.Y, BARRELLENGTH, 12, angle, Sprites.bomb.cannon, Cardinal.north, Constants.BOMBCOLOR);
+            Assets.screenManager.drawmanager.DrawPoly(positionX, positionY, height + 1, -BARRELLENGTH / 2f, 0f, BARRELLENGTH, 12, angle, Sprites.bomb.cannon, Cardinal.north, Constants.BOMBCOLOR);
         }
     }
 }

@@ -362,21 +362,21 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// A quad of w by h world pixels centred at (x + offX, y + offY), turned by angle and by
-        /// the cardinal; the sheets are blank, so only the colour shows.
+        /// A quad of w by h world pixels turned by angle and by the cardinal about (x, y); the
+        /// offset is its origin, so before turning its centre lies at (x - offX, y - offY). The
+        /// sheets are blank, so only the colour shows.
         /// </summary>
         public void DrawPoly(float x, float y, float z, float offX, float offY, int w, int h, float angle, SpriteData sprite, Cardinal dir, Color color)
         {
             float a = angle + CardinalAngle(dir);
             float cos = (float)Math.Cos(a), sin = (float)Math.Sin(a);
             float hw = w / 2f, hh = h / 2f;
-            float cx = x + offX, cy = y + offY;
             Gl.glBegin(Gl.GL_QUADS);
             GlColor(color);
-            float[] xs = { -hw, hw, hw, -hw };
-            float[] ys = { -hh, -hh, hh, hh };
+            float[] xs = { -hw - offX, hw - offX, hw - offX, -hw - offX };
+            float[] ys = { -hh - offY, -hh - offY, hh - offY, hh - offY };
             for (int i = 0; i < 4; i++)
-                Vertex(cx + xs[i] * cos - ys[i] * sin, cy + xs[i] * sin + ys[i] * cos, z);
+                Vertex(x + xs[i] * cos - ys[i] * sin, y + xs[i] * sin + ys[i] * cos, z);
             Gl.glEnd();
         }
 

@@ -184,8 +184,7 @@ namespace TalnoNo
         public override void Update(float elapsedTime, float gameTime, World world)
         {
             base.Update(elapsedTime, gameTime, world);
-            if (OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.action)
-                return;
+            // In planning no zed walks the streets, so the mines only grow in.
             for (int i = 0; i < mines.Length; i++)
                 mines[i].Update(gameTime, world, OwnerBox.OwnerCity.gamemessagemanager);
         }
