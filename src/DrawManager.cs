@@ -381,20 +381,19 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// A flat w x h quad centred on (x + offsetX, y + offsetY) at height z, turned by the
-        /// angle (radians) and the facing. Emitted inside the caller's GL_QUADS.
+        /// A quad of width by height world pixels at height z, turned by the angle (radians) and
+        /// the facing about (x, y); the offset is its origin, so before turning its centre lies at
+        /// (x - offsetX, y - offsetY). Emitted inside the caller's GL_QUADS.
         /// </summary>
         public void DrawPoly(float x, float y, float z, float offsetX, float offsetY, float width, float height, float angle, SpriteData image, Cardinal facing, Color color)
         {
             float turn = angle + CardinalTurn(facing);
             float cos = (float)Math.Cos(turn);
             float sin = (float)Math.Sin(turn);
-            float cx = x + offsetX;
-            float cy = y + offsetY;
-            float[] cornersX = { -width / 2, width / 2, width / 2, -width / 2 };
-            float[] cornersY = { -height / 2, -height / 2, height / 2, height / 2 };
+            float[] cornersX = { -width / 2 - offsetX, width / 2 - offsetX, width / 2 - offsetX, -width / 2 - offsetX };
+            float[] cornersY = { -height / 2 - offsetY, -height / 2 - offsetY, height / 2 - offsetY, height / 2 - offsetY };
             for (int i = 0; i < 4; i++)
-                Vertex(cx + cornersX[i] * cos - cornersY[i] * sin, cy + cornersX[i] * sin + cornersY[i] * cos, z, color);
+                Vertex(x + cornersX[i] * cos - cornersY[i] * sin, y + cornersX[i] * sin + cornersY[i] * cos, z, color);
         }
 
         /// <summary>

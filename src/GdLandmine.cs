@@ -1,22 +1,31 @@
-// Provisional: declared for the campaign files; the city issue fills it.
 namespace TalnoNo
 {
     /// <summary>
-    /// A landmine crew for hire.
+    /// A landmine goodie.
     /// </summary>
-    class GdLandmine : Goodie
+    internal class GdLandmine : Goodie
     {
-        public GdLandmine() : base()
+        public GdLandmine()
         {
-            name = Resources.landmine;
-            shortName = "landmines";
-            description = "Landmines. Buried explosives.";
-            iconImage = Sprites.mine.bomb;
-            photoImage = Sprites.Photos.dynamite;
-            zedpediaName = "landmines";
-            cost = 100;
-            minX = 0.6f;
-            maxX = 1.0f;
+            this.name = Resources.landmine;
+            this.shortName = "landmines";
+            this.description = "Landmines. Blow up the Zed that step on them.";
+            this.iconImage = Sprites.mine.icon;
+            this.photoImage = Sprites.Photos.landmine;
+            this.zedpediaName = "landmine";
+            this.cost = 100;
+            this.minX = 0.0f;
+            this.maxX = 0.4f;
+        }
+
+        /// <summary>
+        /// A minefield crew under the given name joins the roster.
+        /// </summary>
+        public override void OnPurchase(string name, Player player)
+        {
+            LandmineMode crew = new LandmineMode();
+            crew.SetSquadName(name);
+            player.AddMode(crew);
         }
     }
 }

@@ -54,12 +54,6 @@ namespace TalnoNo
         string[] goodiePoolTypes;
 
         int maxBombs;
-        int bonusBombs;
-        string bombSquadName;
-        int maxDynamite;
-        string dynamiteSquadName;
-        int nectarBombs;
-        string nectarSquadName;
 
         string zeppelinName;
         [NonSerialized]
@@ -330,33 +324,56 @@ namespace TalnoNo
 
         public ControlMode[] MercBases { get { return mercBases.ToArray(); } }
 
-        public int MaxBombs { get { return maxBombs + bonusBombs; } }
-        public string BombSquadName { get { return bombSquadName; } }
-        public int MaxDynamite { get { return maxDynamite; } }
-        public string DynamiteSquadName { get { return dynamiteSquadName; } }
-        public int NectarBombs { get { return nectarBombs; } }
-        public string NectarSquadName { get { return nectarSquadName; } }
-
+        /// <summary>
+        /// The first purchase brings the artillery into the roster; each adds to its shells.
+        /// </summary>
         public void AddMaxBombs(int amount, string squadName)
         {
-            bonusBombs += amount;
-            bombSquadName = squadName;
-        }
-
-        public void AddMaxDynamite(int amount, string squadName)
-        {
-            maxDynamite += amount;
-            dynamiteSquadName = squadName;
-        }
-
-        public void AddNectarBomb(string squadName)
-        {
-            nectarBombs++;
-            nectarSquadName = squadName;
+            for (int i = 0; i < controlmodes.Length; i++)
+            {
+                if (controlmodes[i] is ArtilleryMode)
+                {
+                    ((ArtilleryMode)controlmodes[i]).AddMaxBombs(amount);
+                    return;
+                }
+            }
+            ArtilleryMode artillery = new ArtilleryMode();
+            artillery.SetSquadName(squadName);
+            artillery.AddMaxBombs(amount);
+            AddMode(artillery);
         }
 
         /// <summary>
-        /// One bomb for each artillery site in the human territories, on top of the bought ones.
+        /// The first purchase brings the dynamite into the roster; later ones add charges.
+        /// </summary>
+        public void AddMaxDynamite(int amount, string squadName)
+        {
+            for (int i = 0; i < controlmodes.Length; i++)
+            {
+                if (controlmodes[i] is DynamiteMode)
+                {
+                    ((DynamiteMode)controlmodes[i]).AddMaxDynamite(amount);
+                    return;
+                }
+            }
+            DynamiteMode dynamite = new DynamiteMode();
+            dynamite.SetSquadName(squadName);
+            AddMode(dynamite);
+        }
+
+        /// <summary>
+        /// Zed bait joins the roster under the squad's name.
+        /// </summary>
+        public void AddNectarBomb(string squadName)
+        {
+            NectarMode bait = new NectarMode();
+            bait.SetSquadName(squadName);
+            AddMode(bait);
+        }
+
+        /// <summary>
+        /// One battery for each artillery site in the human territories, on top of the bought
+        /// ones: new sites join the artillery.
         /// </summary>
         public void SetMaxBombs(GeoScape geoscape)
         {
@@ -367,6 +384,8 @@ namespace TalnoNo
                 if (territory.Owner == Faction.human && territory.ArtyLocations != null)
                     sites += territory.ArtyLocations.Length;
             }
+            if (sites > maxBombs)
+                AddMaxBombs(sites - maxBombs, Resources.bombName);
             maxBombs = sites;
         }
 
