@@ -80,6 +80,8 @@ namespace TalnoNo
                 zeppelinName = "Zeppelin";
             // The evacuation helicopter is every campaign's default unit.
             controlmodes = new ControlMode[] { new HeliMode() };
+            // The mercenaries that rescues hand out, one at a time.
+            GenerateMercPool();
             BuildZeppelins();
         }
 
