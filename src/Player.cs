@@ -47,6 +47,9 @@ namespace TalnoNo
         List<ControlMode> mercBases = new List<ControlMode>();
         string[] controlmodeTypes;
         string[] controlmodeSquadNames;
+        // Which units go on the next mission (the chooser's marks); absent from older saves.
+        [OptionalField]
+        bool[] controlmodeAvailable;
         string[] mercBaseTypes;
 
         [NonSerialized]
@@ -410,10 +413,12 @@ namespace TalnoNo
                 goodiePoolTypes[i] = goodiePool[i].GetType().FullName;
             controlmodeTypes = new string[controlmodes.Length];
             controlmodeSquadNames = new string[controlmodes.Length];
+            controlmodeAvailable = new bool[controlmodes.Length];
             for (int i = 0; i < controlmodes.Length; i++)
             {
                 controlmodeTypes[i] = controlmodes[i].GetType().FullName;
                 controlmodeSquadNames[i] = controlmodes[i].SquadName;
+                controlmodeAvailable[i] = controlmodes[i].IsAvailable;
             }
             mercBaseTypes = new string[mercBases.Count];
             for (int i = 0; i < mercBases.Count; i++)
@@ -459,6 +464,8 @@ namespace TalnoNo
                 {
                     controlmodes[i] = (ControlMode)Activator.CreateInstance(Type.GetType(controlmodeTypes[i]));
                     controlmodes[i].SetSquadName(controlmodeSquadNames[i]);
+                    if (controlmodeAvailable != null)
+                        controlmodes[i].SetAvailable(controlmodeAvailable[i]);
                 }
             }
             if (mercBases == null)

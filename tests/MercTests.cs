@@ -114,6 +114,11 @@ namespace TalnoNo.Tests
             Assert.Equal(player.controlmodes.Where(m => m.IsAvailable), going);
             Assert.Contains(player.controlmodes[last], going);
             Assert.DoesNotContain(player.controlmodes[0], going);
+
+            // The marks are kept in a save.
+            geo.AutosaveGame(null, null);
+            Player loaded = StorageManager.LoadCampaignData(geo.SaveFilename + StorageManager.AUTOSAVEPREFIX).player;
+            Assert.Equal(player.controlmodes.Select(m => m.SquadName + m.IsAvailable), loaded.controlmodes.Select(m => m.SquadName + m.IsAvailable));
         }
     }
 }
