@@ -1264,6 +1264,7 @@ namespace TalnoNo
             if( victoryState == CityScape.VictoryState.scorchedEarthVictory || victoryState == CityScape.VictoryState.allZombiesGone )
             {
                 territories[territoryIndex].ClearZombieLevel();
+                GiveGoodie( territoryIndex );
             }
         }
 

@@ -120,5 +120,19 @@ namespace TalnoNo.Tests
             Player loaded = StorageManager.LoadCampaignData(geo.SaveFilename + StorageManager.AUTOSAVEPREFIX).player;
             Assert.Equal(player.controlmodes.Select(m => m.SquadName + m.IsAvailable), loaded.controlmodes.Select(m => m.SquadName + m.IsAvailable));
         }
+
+        [Fact]
+        public void ClearingATerritoryOfZedOffersTheContractItHeld()
+        {
+            Enter();
+            GeoScape geo = new GeoScape(null, Constants.VICTORYPOINTS_SHORT, new bool[Constants.CAMPAIGNMODIFIERNAMES.Length]);
+            int territory = Array.FindIndex(geo.Territories, t => !t.IsHumanBase);
+            geo.Territories[territory].SetGoodie(NewSnipers());
+
+            geo.ReturnToGeoscape(30, 0, territory, CityScape.VictoryState.allZombiesGone);
+
+            Assert.IsType<MercContract>(TopScreen());
+            Assert.Null(geo.Territories[territory].goodie1);
+        }
     }
 }
