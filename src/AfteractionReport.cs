@@ -23,6 +23,10 @@ namespace TalnoNo
 
         string operationName;
 
+        string date = string.Empty;
+
+        string reportText = string.Empty;
+
         public AfteractionReport(EventHandler<GenericArgs> DoneEvent, int civsRescued)
         {
             civiliansRescued = civsRescued;
@@ -50,6 +54,49 @@ namespace TalnoNo
             // Generated here instead of in the constructor because ScreenManager is only used once
             // the screen has been initialized.
             operationName = ScreenManager.namegenerator.GenerateOperationName();
+        }
+
+        /// <summary>
+        /// The report's date (the world map's month) and its body: where the mission was, how it
+        /// ended, its rescues, infections, kills, time and medal.
+        /// </summary>
+        public void SetMission(CityScape city, Medal medal)
+        {
+            GeoScape geoscape = city.OwnerGeoscape;
+            date = String.Format("{0} {1}", Helpers.GetMonthName(geoscape.DateMonth), geoscape.DateYear + Constants.START_YEAR);
+            string territory = geoscape.Territories[city.TerritoryIndex].Name;
+            string outcome;
+            switch (city.victorystate)
+            {
+                case CityScape.VictoryState.allZombiesGone:
+                    outcome = String.Format("Every Zed in {0} was destroyed before nightfall. The territory is back in our hands.", territory);
+                    break;
+                case CityScape.VictoryState.scorchedEarthVictory:
+                    outcome = String.Format("The assault on {0} destroyed every Zed before nightfall. The territory is captured.", territory);
+                    break;
+                case CityScape.VictoryState.scorchedEarthSuccess:
+                    outcome = String.Format("The evacuation of {0} met its goal before nightfall.", territory);
+                    break;
+                default:
+                    outcome = String.Format("The mission in {0} failed.", territory);
+                    break;
+            }
+            int zedDestroyed = 0;
+            for (int i = 0; i < city.gameworld.persons.Count; i++)
+            {
+                if (city.gameworld.persons[i].personType == PersonType.zombie && city.gameworld.persons[i].IsDead)
+                    zedDestroyed++;
+            }
+            TimeSpan time = TimeSpan.FromSeconds(city.LevelTimer);
+            string body = outcome + "\n\n" +
+                String.Format("Civilians evacuated: {0} of {1} (goal {2}).\n", city.PeopleRescued, city.MaxPopulation, city.RescueThreshold);
+            if (city.MaxScientists > 0)
+                body += String.Format("Scientists evacuated: {0} of {1}.\n", city.ScientistsRescued, city.MaxScientists);
+            body += String.Format("Civilians infected by Zed: {0}.\n", city.gameworld.InfectionCounter) +
+                String.Format("Zed destroyed: {0}.\n", zedDestroyed) +
+                String.Format("Mission time: {0}:{1:00}.\n", (int)time.TotalMinutes, time.Seconds) +
+                String.Format("Medal awarded: {0}.", medal == Medal.NoMedal ? "none" : medal.ToString());
+            reportText = Assets.screenManager.drawmanager.StringWrap(body, WINDOWWIDTH - 100, Assets.Fonts.veteran018, .5f);
         }
 
         private void OnClick(object sender, EventArgs e)
@@ -112,11 +159,11 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Operation " + operationName, textPos, textColor, 0, TextAlign.leftTop, .5f);
 
             Vector2 date = new Vector2(columnPoints.X + 500, columnPoints.Y);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Date:   June 1961", date, textColor, 0, TextAlign.leftTop, .5f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Date:   " + date, date, textColor, 0, TextAlign.leftTop, .5f);
 
 
             Vector2 body = new Vector2(columnPoints.X, columnPoints.Y + 60);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "text", body, textColor, 0, TextAlign.leftTop, .5f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, reportText, body, textColor, 0, TextAlign.leftTop, .5f);
 
             //Signature
             Assets.screenManager.drawmanager.DrawSignatureLine(new Vector2(menubuttons[0].PositionX - 125, menubuttons[0].PositionY - 35), false, 1);

@@ -62,6 +62,8 @@ namespace TalnoNo
         SpawnManager spawnManager;
         CityTimer cityTimer;
         AnimManager animManager;
+        CityVictoryScreen cityVictoryScreen;
+        Medal missionMedal = Medal.NoMedal;
 
         public GeoScape OwnerGeoscape { get { return ownerGeoscape; } }
         public int PeopleRescued { get { return peopleRescued; } }
@@ -95,14 +97,14 @@ namespace TalnoNo
         public override void Initialize()
         {
             base.Initialize();
-            BuildMission();
+            BuildMission(false);
         }
 
         /// <summary>
         /// Builds the city from its seed, its people, the waves, the clock and the bar; a restart
-        /// runs it again and gets the same city.
+        /// runs it again and gets the same city, with the units where they stood at DONE.
         /// </summary>
-        void BuildMission()
+        void BuildMission(bool restart)
         {
             cityState = CityScapeState.planning;
             levelIsDone = false;
@@ -128,8 +130,12 @@ namespace TalnoNo
             controlbox.GenerateButtons(ControlMode.ModeType.Fortification, missiontype, false);
             controlbox.AddDoneButton(OnDone);
             controlbox.SetupHeliEvent(OnLiftoff, OnScientistRescue);
-            controlbox.ClearMercStates();
+            if (restart)
+                controlbox.RestoreMercStates();
+            else
+                controlbox.ClearMercStates();
             controlbox.Activate();
+            cityVictoryScreen = new CityVictoryScreen(player);
 
             cameraPosition = new Vector2((width - 1) * Constants.TILESIZE / 2f, (height - 1) * Constants.TILESIZE / 2f);
             cameraDistance = Constants.CAM_CITYMAXCAMDIST;
@@ -250,14 +256,7 @@ namespace TalnoNo
             cityTimer.Deactivate();
             cityTimer.DoVictoryCleanup();
             spawnManager.Kill();
-            if (ScreenManager != null)
-            {
-                // Provisional results path until the results screen's parts are in the build.
-                Popup results = new Popup(GetResultTitle(state), string.Format("Civilians rescued: {0} of {1} needed\nScientists rescued: {2}\nInfected: {3}",
-                    peopleRescued, rescueThreshold, scientistsRescued, gameworld.InfectionCounter));
-                results.doneEvent = delegate { ReturnToGeoscape(); };
-                ScreenManager.AddScreen(results);
-            }
+            cityVictoryScreen.Activate(peopleRescued, scientistsRescued, state, rescueThreshold, this);
         }
 
         public static string GetResultTitle(VictoryState state)
@@ -274,6 +273,45 @@ namespace TalnoNo
         }
 
         /// <summary>
+        /// Logs the mission's end in the campaign's log and its stats in the profile: a success
+        /// on CONTINUE, a loss on CONCEDE.
+        /// </summary>
+        public void DoLog(bool success, float time, Medal medal)
+        {
+            missionMedal = medal;
+            TimeSpan t = TimeSpan.FromSeconds(time);
+            player.AddLog(string.Format("{0} {1}: {2}{3} in {4}. Rescued {5}, infected {6}, time {7}:{8:00}{9}.\n",
+                Helpers.GetMonthName(ownerGeoscape.DateMonth).ToUpper(), ownerGeoscape.DateYear + Constants.START_YEAR,
+                success ? string.Empty : "Conceded: ", GetResultTitle(victoryState), ownerGeoscape.Territories[territoryIndex].Name,
+                peopleRescued, gameworld.InfectionCounter, (int)t.TotalMinutes, t.Seconds, success ? ", " + medal + " medal" : string.Empty));
+
+            ProfileData profile = Constants.profileData;
+            if (profile == null)
+                return;
+            profile.stat_missions++;
+            profile.stat_rescues += peopleRescued;
+            profile.stat_scientists += scientistsRescued;
+            if (success)
+                profile.stat_medals[(int)medal]++;
+            StorageManager.SaveProfile(profile);
+        }
+
+        /// <summary>
+        /// CONTINUE's last step: the after-action report, then back to the world map.
+        /// </summary>
+        public void OnClickAfteractionReport()
+        {
+            AfteractionReport report = new AfteractionReport(OnAfteractionReportDone, peopleRescued);
+            report.SetMission(this, missionMedal);
+            Assets.screenManager.AddScreen(report);
+        }
+
+        void OnAfteractionReportDone(object sender, GenericArgs e)
+        {
+            ReturnToGeoscape();
+        }
+
+        /// <summary>
         /// Back to the world map with the mission's rescued and its result.
         /// </summary>
         public void ReturnToGeoscape()
@@ -283,14 +321,14 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// Plays the mission again from the same city.
+        /// Plays the mission again from the same city, the units placed as they were at DONE.
         /// </summary>
         public void RestartMap()
         {
             Assets.screenManager.particlemanager.Clear();
             if (cityTimer != null)
                 cityTimer.DoVictoryCleanup();
-            BuildMission();
+            BuildMission(true);
         }
 
         void UpdateCameraZoom()
@@ -319,6 +357,7 @@ namespace TalnoNo
             base.Update(elapsedTime);
             float gameTime = elapsedTime * player.TimeScale;
             UpdateWorld(elapsedTime, gameTime);
+            cityVictoryScreen.Update(elapsedTime);
             animManager.Update(gameTime);
             gamemessagemanager.Update(elapsedTime);
             Assets.screenManager.particlemanager.Update(gameTime);
@@ -348,6 +387,8 @@ namespace TalnoNo
 
             if (!levelIsDone)
                 controlbox.UpdateInput(elapsedTime, inputManager, gameworld, cityState);
+            else
+                cityVictoryScreen.UpdateInput(elapsedTime, inputManager);
         }
 
         public override void Draw(float elapsedTime)
@@ -381,6 +422,7 @@ namespace TalnoNo
             filterwindow.Draw(cityState);
             if (!levelIsDone)
                 controlbox.DrawMouseCursor(elapsedTime);
+            cityVictoryScreen.Draw();
         }
 
         /// <summary>

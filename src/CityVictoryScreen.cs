@@ -173,6 +173,11 @@ namespace TalnoNo
                 OnClickContinue(null, null);
             }                
 
+            // F9 is the RESTART button's key: it asks first, and permadeath refuses it. It is
+            // gone with the button once upgrades are committed.
+            if (inputManager.PressF9 && continueButtonDelay >= 1f && !hasClickedUpgrade)
+                OnClickRetry(null, null);
+
         }
 
 

@@ -45,6 +45,8 @@ namespace TalnoNo
         int positionY;
         bool isHovering;
         int availableUpgradePoints;
+        int experience;
+        int missionsCompleted;
 
         public ControlMode()
         {
@@ -67,12 +69,87 @@ namespace TalnoNo
         public Goodie AssociatedGoodie { get { return associatedGoodie; } }
         public Upgradeable[] Upgradeables { get { return upgradeables; } }
         public int AvailableUpgradePoints { get { return availableUpgradePoints; } }
+        public Color ModeColor { get { return modeColor; } }
+        public int Experience { get { return experience; } }
+        public int MissionsCompleted { get { return missionsCompleted; } }
+        public int Level { get { return GetLevel(experience); } }
 
         public void SetAvailable(bool available) { isAvailable = available; }
         public void SetSquadName(string s) { squadName = s; }
         public void AddAvailableUpgradePoints(int amount) { availableUpgradePoints = Math.Max(0, availableUpgradePoints + amount); }
         public void SetGeoscape(GeoScape geoscape) { ownerGeoscape = geoscape; }
         public void SetOwner(ControlBox box) { ownerBox = box; }
+
+        /// <summary>
+        /// The level for an amount of experience: 1, and one more for each of LEVELMILESTONES
+        /// reached.
+        /// </summary>
+        public static int GetLevel(int xp)
+        {
+            int level = 1;
+            for (int i = 0; i < Constants.LEVELMILESTONES.Length; i++)
+            {
+                if (xp >= Constants.LEVELMILESTONES[i])
+                    level = i + 2;
+            }
+            return level;
+        }
+
+        /// <summary>
+        /// Upgrade steps not yet bought, less the points already held for them.
+        /// </summary>
+        public int UpgradeStepsLeft()
+        {
+            int steps = 0;
+            if (upgradeables != null)
+            {
+                for (int i = 0; i < upgradeables.Length; i++)
+                    steps += upgradeables[i].MaxLevel - upgradeables[i].CurrentLevel;
+            }
+            return Math.Max(0, steps - availableUpgradePoints);
+        }
+
+        /// <summary>
+        /// Counts a finished mission and the experience it earned. Each level gained gives an
+        /// upgrade point while there are upgrade steps left to spend it on. Returns the levels
+        /// gained.
+        /// </summary>
+        public int AddMissionExperience(int xp)
+        {
+            int before = Level;
+            experience += Math.Max(0, xp);
+            missionsCompleted++;
+            int gained = Level - before;
+            AddAvailableUpgradePoints(Math.Min(gained, UpgradeStepsLeft()));
+            return gained;
+        }
+
+        /// <summary>
+        /// Experience, missions, unspent points and each upgradeable's level, for the campaign's
+        /// save.
+        /// </summary>
+        public int[] GetProgress()
+        {
+            int count = upgradeables != null ? upgradeables.Length : 0;
+            int[] progress = new int[3 + count];
+            progress[0] = experience;
+            progress[1] = missionsCompleted;
+            progress[2] = availableUpgradePoints;
+            for (int i = 0; i < count; i++)
+                progress[3 + i] = upgradeables[i].CurrentLevel;
+            return progress;
+        }
+
+        public void SetProgress(int[] progress)
+        {
+            if (progress == null || progress.Length < 3)
+                return;
+            experience = progress[0];
+            missionsCompleted = progress[1];
+            availableUpgradePoints = progress[2];
+            for (int i = 3; i < progress.Length && upgradeables != null && i - 3 < upgradeables.Length; i++)
+                upgradeables[i - 3].SetCurrentLevel(Math.Min(progress[i], upgradeables[i - 3].MaxLevel));
+        }
 
         public void SetPosition(int x, int y)
         {

@@ -617,5 +617,90 @@ namespace TalnoNo
             }
         }
         #endregion
+
+        #region Mission results
+        const int NUMBERBOXWIDTH = 84;
+        const int NUMBERBOXHEIGHT = 32;
+
+        /// <summary>
+        /// A box of NUMBERBOXWIDTH by NUMBERBOXHEIGHT centred on the position, holding a value in
+        /// the colour; it fades in with the transition.
+        /// </summary>
+        public void DrawGenericNumberBox(Vector2 pos, string text, float transition, Color color)
+        {
+            DrawNumberBox(pos, text, transition, color, null, color);
+        }
+
+        /// <summary>
+        /// A rescue count beside a civilian; the number runs up as the transition goes to 1.
+        /// </summary>
+        public void DrawCivilianRescueBox(Vector2 pos, int value, float transition)
+        {
+            DrawNumberBox(pos, ((int)(value * Helpers.Clamp(transition))).ToString(), transition, Constants.UICOLOR, Sprites.civilianIconFull, Constants.GEOHUMANCOLOR);
+        }
+
+        /// <summary>
+        /// A rescue count beside a scientist.
+        /// </summary>
+        public void DrawScientistRescueBox(Vector2 pos, int value, float transition)
+        {
+            Color scientist = Helpers.Lerp(Constants.RESEARCHCOLOR, Color.White, 0.2f);
+            DrawNumberBox(pos, ((int)(value * Helpers.Clamp(transition))).ToString(), transition, scientist, Sprites.civilianIconFull, scientist);
+        }
+
+        void DrawNumberBox(Vector2 pos, string text, float transition, Color color, SpriteData icon, Color iconColor)
+        {
+            float x = pos.X - NUMBERBOXWIDTH / 2;
+            float y = pos.Y - NUMBERBOXHEIGHT / 2;
+            DrawRectangle(x, y, NUMBERBOXWIDTH, NUMBERBOXHEIGHT, Helpers.fadeColor(new Color(0, 0, 0, 200), transition));
+            DrawBorder((int)x, (int)y, NUMBERBOXWIDTH, NUMBERBOXHEIGHT, Helpers.fadeColor(color, transition));
+            Vector2 textPos = pos;
+            if (icon != null)
+            {
+                Draw(icon, new Vector2(x + 14, pos.Y), Helpers.fadeColor(iconColor, transition), 0, 1);
+                textPos.X += 10;
+            }
+            DrawString(Assets.Fonts.din018, text, textPos, Helpers.fadeColor(color, transition), 0, TextAlign.CenterCenter, 0.7f);
+        }
+
+        /// <summary>
+        /// The medal's colour: gold, silver, bronze, or grey for none.
+        /// </summary>
+        public static Color GetMedalColor(Medal medal)
+        {
+            switch (medal)
+            {
+                case Medal.Gold: return new Color(255, 200, 40);
+                case Medal.Silver: return new Color(200, 205, 215);
+                case Medal.Bronze: return new Color(205, 127, 50);
+                default: return new Color(96, 96, 96);
+            }
+        }
+
+        /// <summary>
+        /// A medal centred on the position with its name beside it.
+        /// </summary>
+        public void DrawMedal(Medal medal, Vector2 pos)
+        {
+            Color color = GetMedalColor(medal);
+            Draw(Sprites.menu.circle40, pos + new Vector2(2, 2), new Color(0, 0, 0, 128), 0, 1);
+            Draw(Sprites.menu.circle40, pos, color, 0, 1);
+            Draw(Sprites.menu.circle24, pos, Helpers.Lerp(color, Color.White, 0.4f), 0, 1);
+            string label = medal == Medal.NoMedal ? "NONE" : medal.ToString().ToUpper();
+            DrawString(Assets.Fonts.din018, label, pos + new Vector2(26, -2), Helpers.Lerp(color, Color.Black, 0.5f), 0, TextAlign.leftCenter, 0.6f);
+        }
+
+        /// <summary>
+        /// A line to sign on, along the bottom of a box whose top-left corner is the position;
+        /// lit while hovered, and faded by the transition.
+        /// </summary>
+        public void DrawSignatureLine(Vector2 pos, bool hover, float transition)
+        {
+            Color ink = Helpers.fadeColor(hover ? new Color(140, 20, 20) : new Color(0, 0, 0, 200), transition);
+            DrawString(Assets.Fonts.veteran018, "X", pos + new Vector2(6, 40), ink, 0, TextAlign.leftBottom, 0.8f);
+            DrawRectangle(pos.X, pos.Y + 48, 250, 2, ink);
+            DrawString(Assets.Fonts.veteran018, "Signature", pos + new Vector2(0, 54), Helpers.fadeColor(new Color(0, 0, 0, 160), transition), 0, TextAlign.leftTop, 0.45f);
+        }
+        #endregion
     }
 }

@@ -135,6 +135,7 @@ namespace TalnoNo
         public bool PressSpacebar { get { return Pressed(KeyCode.Space); } }
         public bool PressPause { get { return Pressed(KeyCode.Pause); } }
         public bool PressF5 { get { return Pressed(KeyCode.F5); } }
+        public bool PressF9 { get { return Pressed(KeyCode.F9); } }
         public bool PressF11 { get { return Pressed(KeyCode.F11); } }
         public bool PressF12 { get { return Pressed(KeyCode.F12); } }
         public bool PressK { get { return Pressed(KeyCode.K); } }

@@ -47,6 +47,8 @@ namespace TalnoNo
         List<ControlMode> mercBases = new List<ControlMode>();
         string[] controlmodeTypes;
         string[] controlmodeSquadNames;
+        [OptionalField]
+        int[][] controlmodeProgress;
         string[] mercBaseTypes;
 
         [NonSerialized]
@@ -413,6 +415,9 @@ namespace TalnoNo
                 controlmodeTypes[i] = controlmodes[i].GetType().FullName;
                 controlmodeSquadNames[i] = controlmodes[i].SquadName;
             }
+            controlmodeProgress = new int[controlmodes.Length][];
+            for (int i = 0; i < controlmodes.Length; i++)
+                controlmodeProgress[i] = controlmodes[i].GetProgress();
             mercBaseTypes = new string[mercBases.Count];
             for (int i = 0; i < mercBases.Count; i++)
                 mercBaseTypes[i] = mercBases[i].GetType().FullName;
@@ -457,6 +462,8 @@ namespace TalnoNo
                 {
                     controlmodes[i] = (ControlMode)Activator.CreateInstance(Type.GetType(controlmodeTypes[i]));
                     controlmodes[i].SetSquadName(controlmodeSquadNames[i]);
+                    if (controlmodeProgress != null && i < controlmodeProgress.Length)
+                        controlmodes[i].SetProgress(controlmodeProgress[i]);
                 }
             }
             if (mercBases == null)

@@ -66,6 +66,13 @@ namespace TalnoNo
             ProfileData profile = LoadXml<ProfileData>(PROFILEFILE) ?? new ProfileData();
             if (profile.comicsUnlocked == null)
                 profile.comicsUnlocked = new string[16];
+            // A profile saved with fewer unit types or medals gets slots for the new ones.
+            int kills = Enum.GetValues(typeof(MercTypes)).Length;
+            if (profile.stat_kills == null || profile.stat_kills.Length < kills)
+                Array.Resize(ref profile.stat_kills, kills);
+            int medals = Enum.GetValues(typeof(Medal)).Length;
+            if (profile.stat_medals == null || profile.stat_medals.Length < medals)
+                Array.Resize(ref profile.stat_medals, medals);
             return profile;
         }
 

@@ -8,13 +8,15 @@ namespace TalnoNo
     /// The victory-point track: icons fly from the territories to the human (0) or the Zed (1)
     /// tally, each adding its value to that side's score as it lands. When every icon has landed
     /// animationDoneEvent fires (its sender is this screen) and may send more; once none are left
-    /// the screen closes and fires its done event.
+    /// the screen closes and fires its done event. Each icon carries a few VictoryPeeps: rescued
+    /// humans or infected Zed, named when hovered.
     /// </summary>
     public class VictoryTrack : Screen
     {
         const float FLYTIME = 0.7f;
         const float STAGGER = 0.12f;
         const float CLOSEWAIT = 0.8f;
+        const int MAXPEEPS = 8;
 
         class Icon
         {
@@ -24,6 +26,7 @@ namespace TalnoNo
             public float delay;
             public float transition;
             public bool landed;
+            public VictoryPeep[] peeps;
         }
 
         EventHandler<GenericArgs> doneEvent;
@@ -50,8 +53,40 @@ namespace TalnoNo
         public void GenerateVictoryIcons(Vector2[] starts, int[] values, int[] sides)
         {
             for (int i = 0; i < starts.Length; i++)
-                icons.Add(new Icon { start = starts[i], value = values[i], side = sides[i], delay = i * STAGGER });
+            {
+                Icon icon = new Icon { start = starts[i], value = values[i], side = sides[i], delay = i * STAGGER };
+                icon.peeps = MakePeeps(icon.value, icon.side);
+                icons.Add(icon);
+            }
             closing = false;
+        }
+
+        /// <summary>
+        /// The people an icon carries: rescued humans to the human tally, infected Zed to the
+        /// Zed's; one for each point, up to MAXPEEPS.
+        /// </summary>
+        static VictoryPeep[] MakePeeps(int value, int side)
+        {
+            VictoryPeep[] peeps = new VictoryPeep[Helpers.Clamp(value, 1, MAXPEEPS)];
+            for (int i = 0; i < peeps.Length; i++)
+            {
+                peeps[i] = new VictoryPeep(side == 0 ? Constants.GEOHUMANCOLOR : Constants.ZOMBIECOLOR);
+                if (side != 0)
+                    peeps[i].SetCareer("Infected");
+            }
+            return peeps;
+        }
+
+        /// <summary>
+        /// Where an icon is along its arc, and its people around it.
+        /// </summary>
+        Vector2 PlaceIcon(Icon icon)
+        {
+            Vector2 pos = Helpers.Lerp(icon.start, Destination(icon.side), Helpers.smoothstep(icon.transition));
+            pos.Y -= 60 * (float)Math.Sin(icon.transition * Math.PI);
+            for (int i = 0; i < icon.peeps.Length; i++)
+                icon.peeps[i].SetPosition(pos + new Vector2((i % 4) * 14 - 21, (i / 4) * 20 - 34));
+            return pos;
         }
 
         public void ClearAnimationDoneEvent()
@@ -83,6 +118,7 @@ namespace TalnoNo
                     continue;
                 }
                 icon.transition = Helpers.Clamp(icon.transition + Helpers.GetDelta(elapsedTime, FLYTIME));
+                PlaceIcon(icon);
                 if (icon.transition >= 1)
                 {
                     icon.landed = true;
@@ -134,6 +170,20 @@ namespace TalnoNo
             base.Update(elapsedTime);
         }
 
+        /// <summary>
+        /// A person under the pointer shows who they were.
+        /// </summary>
+        public override void UpdateInput(float elapsedTime, InputManager inputManager)
+        {
+            for (int i = 0; i < icons.Count; i++)
+            {
+                if (icons[i].landed || icons[i].delay > 0)
+                    continue;
+                for (int j = 0; j < icons[i].peeps.Length; j++)
+                    icons[i].peeps[j].IsHovering(elapsedTime, inputManager);
+            }
+        }
+
         public override void Draw(float elapsedTime)
         {
             Vector2 human = Destination(0);
@@ -152,11 +202,19 @@ namespace TalnoNo
                 Icon icon = icons[i];
                 if (icon.landed || icon.delay > 0)
                     continue;
-                Vector2 pos = Helpers.Lerp(icon.start, Destination(icon.side), Helpers.smoothstep(icon.transition));
-                pos.Y -= 60 * (float)Math.Sin(icon.transition * Math.PI);
+                Vector2 pos = PlaceIcon(icon);
                 Color color = icon.side == 0 ? Constants.GEOHUMANCOLOR : new Color(255, 80, 60);
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.circle24, pos, color, 0, 1);
+                for (int j = 0; j < icon.peeps.Length; j++)
+                    icon.peeps[j].Draw(Transition);
                 Assets.screenManager.drawmanager.DrawStringOutline(Assets.Fonts.accid027, "+" + icon.value, pos, Color.White, Color.Black, 0, TextAlign.CenterCenter, 0.6f);
+            }
+            for (int i = 0; i < icons.Count; i++)
+            {
+                if (icons[i].landed || icons[i].delay > 0)
+                    continue;
+                for (int j = 0; j < icons[i].peeps.Length; j++)
+                    icons[i].peeps[j].DrawToolTip();
             }
         }
     }
