@@ -23,7 +23,7 @@ namespace TalnoNo
 
         string operationName;
 
-        string date = string.Empty;
+        string reportDate = string.Empty;
 
         string reportText = string.Empty;
 
@@ -63,7 +63,7 @@ namespace TalnoNo
         public void SetMission(CityScape city, Medal medal)
         {
             GeoScape geoscape = city.OwnerGeoscape;
-            date = String.Format("{0} {1}", Helpers.GetMonthName(geoscape.DateMonth), geoscape.DateYear + Constants.START_YEAR);
+            reportDate = String.Format("{0} {1}", Helpers.GetMonthName(geoscape.DateMonth), geoscape.DateYear + Constants.START_YEAR);
             string territory = geoscape.Territories[city.TerritoryIndex].Name;
             string outcome;
             switch (city.victorystate)
@@ -159,7 +159,7 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Operation " + operationName, textPos, textColor, 0, TextAlign.leftTop, .5f);
 
             Vector2 date = new Vector2(columnPoints.X + 500, columnPoints.Y);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Date:   " + date, date, textColor, 0, TextAlign.leftTop, .5f);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, "Date:   " + reportDate, date, textColor, 0, TextAlign.leftTop, .5f);
 
 
             Vector2 body = new Vector2(columnPoints.X, columnPoints.Y + 60);

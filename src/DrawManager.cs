@@ -687,7 +687,7 @@ namespace TalnoNo
             Draw(Sprites.menu.circle40, pos, color, 0, 1);
             Draw(Sprites.menu.circle24, pos, Helpers.Lerp(color, Color.White, 0.4f), 0, 1);
             string label = medal == Medal.NoMedal ? "NONE" : medal.ToString().ToUpper();
-            DrawString(Assets.Fonts.din018, label, pos + new Vector2(26, -2), Helpers.Lerp(color, Color.Black, 0.5f), 0, TextAlign.leftCenter, 0.6f);
+            DrawString(Assets.Fonts.din018, label, pos + new Vector2(23, -2), Helpers.Lerp(color, Color.Black, 0.5f), 0, TextAlign.leftCenter, 0.5f);
         }
 
         /// <summary>

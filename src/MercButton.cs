@@ -127,7 +127,7 @@ namespace TalnoNo
             DrawExperienceBar(text + new Vector2(0, 68), experience, level);
 
             DrawUpgradeNotice(topLeft + new Vector2(Width - 16, 0), unit, level > ControlMode.GetLevel(startExperience));
-            if (active && IsHovering)
+            if (active && IsHovering && unit.OwnerBox != null && Assets.screenManager.IsTopScreen(unit.OwnerBox.OwnerCity))
                 dm.DrawTooltip(new string[] { title, "Left-click to view and buy", "this unit's upgrades." }, Constants.TOOLTIPCOLOR, HoverTransition);
         }
 
