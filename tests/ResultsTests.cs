@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using Xunit;
 
 namespace TalnoNo.Tests
@@ -168,7 +170,7 @@ namespace TalnoNo.Tests
         }
 
         [Fact]
-        public void ALevelGainedGivesAPointThatMustBeSpentBeforeContinuing()
+        public void ALevelGainedGivesAPointThatMustBeSpentBeforeContinuingAndIsSaved()
         {
             GeoScape geo = Enter();
             Player player = geo.player1;
@@ -197,6 +199,14 @@ namespace TalnoNo.Tests
 
             Call(Results(city), "OnClickContinue", null, null);
             Assert.Contains(Screens(), s => s is VictoryTrack);
+
+            // The unit's experience and its bought step are kept in the campaign's save.
+            MemoryStream stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, player);
+            stream.Position = 0;
+            ControlMode loaded = ((Player)new BinaryFormatter().Deserialize(stream)).controlmodes[0];
+            Assert.Equal(heli.Experience, loaded.Experience);
+            Assert.Equal(1, loaded.Upgradeables[0].CurrentLevel);
         }
 
         [Fact]
