@@ -50,6 +50,8 @@ namespace TalnoNo
         // Which units go on the next mission (the chooser's marks); absent from older saves.
         [OptionalField]
         bool[] controlmodeAvailable;
+        [OptionalField]
+        int[][] controlmodeProgress;
         string[] mercBaseTypes;
 
         [NonSerialized]
@@ -439,6 +441,9 @@ namespace TalnoNo
                 controlmodeSquadNames[i] = controlmodes[i].SquadName;
                 controlmodeAvailable[i] = controlmodes[i].IsAvailable;
             }
+            controlmodeProgress = new int[controlmodes.Length][];
+            for (int i = 0; i < controlmodes.Length; i++)
+                controlmodeProgress[i] = controlmodes[i].GetProgress();
             mercBaseTypes = new string[mercBases.Count];
             for (int i = 0; i < mercBases.Count; i++)
                 mercBaseTypes[i] = mercBases[i].GetType().FullName;
@@ -485,6 +490,8 @@ namespace TalnoNo
                     controlmodes[i].SetSquadName(controlmodeSquadNames[i]);
                     if (controlmodeAvailable != null)
                         controlmodes[i].SetAvailable(controlmodeAvailable[i]);
+                    if (controlmodeProgress != null && i < controlmodeProgress.Length)
+                        controlmodes[i].SetProgress(controlmodeProgress[i]);
                 }
             }
             if (mercBases == null)
