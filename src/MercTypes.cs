@@ -1,6 +1,8 @@
-// Provisional: declared for the city files; the campaign issue fills it.
 namespace TalnoNo
 {
+    /// <summary>
+    /// The kinds of mercenary whose kills the profile counts.
+    /// </summary>
     public enum MercTypes
     {
         Infantry
