@@ -52,6 +52,12 @@ namespace TalnoNo
             bombManager.SetMaxBombs(Constants.STAT_ARTY_SHELLS[Helpers.Clamp(batteries, 0, Constants.STAT_ARTY_SHELLS.Length - 1)]);
         }
 
+        protected override int SavedStock
+        {
+            get { return batteries; }
+            set { AddMaxBombs(value - batteries); }
+        }
+
         public override void Initialize()
         {
             if (actionButtons == null)

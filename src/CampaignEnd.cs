@@ -45,7 +45,7 @@ namespace TalnoNo
                 ? new Popup("VICTORY", String.Format("The Zed are beaten back. Nuevos Aires owes you everything, {0}.", geoscape.player1.Name))
                 : new Popup("DEFEAT", "The Zed have overrun Nuevos Aires.");
             popup.doneEvent += ReturnToTitle;
-            Assets.screenManager.audiomanager.PlayMusic(won ? MusicTypes.worldmap : MusicTypes.defeat);
+            Assets.screenManager.audiomanager.PlayMusic(won ? MusicTypes.victory : MusicTypes.defeat);
             Assets.screenManager.AddScreen(popup);
         }
 

@@ -106,6 +106,9 @@ namespace TalnoNo
         /// </summary>
         void BuildMission(bool restart)
         {
+            // Each mission plays the next level track.
+            Assets.screenManager.audiomanager.PlayLevelMusic();
+            Assets.screenManager.audiomanager.LevelMusicIncrement();
             cityState = CityScapeState.planning;
             levelIsDone = false;
             peopleRescued = 0;
@@ -121,7 +124,12 @@ namespace TalnoNo
 
             rescueThreshold = Math.Min(GetRescueAmount(), maxPopulation);
             spawnManager = new SpawnManager(outbreakLevel, gameworld, player);
-            cityTimer = new CityTimer(OnNightfall, 1f);
+            float daytime = player.ActiveCard.DaytimeModifier;
+            if (Helpers.GameFlag(CampaignModifier.casual, player.GameModifiers))
+                daytime *= Constants.DAYTIME_MODIFIER_CASUAL;
+            if (Helpers.GameFlag(CampaignModifier.hardcore, player.GameModifiers))
+                daytime *= Constants.DAYTIME_MODIFIER_HARDCORE;
+            cityTimer = new CityTimer(OnNightfall, daytime);
             gamemessagemanager = new GameMessageManager();
             filterwindow = new FilterWindow(player, null);
 
@@ -189,7 +197,7 @@ namespace TalnoNo
             string[] unplaced = controlbox.ReadyForAction();
             if (unplaced != null)
             {
-                Assets.screenManager.audiomanager.PlaySound("error");
+                Assets.screenManager.audiomanager.PlaySound("clickerror");
                 ScreenManager.AddScreen(new Popup("NOT READY", "Place these units first:\n" + string.Join("\n", unplaced)));
                 return;
             }
@@ -350,6 +358,11 @@ namespace TalnoNo
                 CheckZombiesGone();
             }
             controlbox.Update(elapsedTime, gameTime, gameworld, cityState);
+        }
+
+        public override void LostFocus()
+        {
+            controlbox.OnLostFocus();
         }
 
         public override void Update(float elapsedTime)

@@ -131,24 +131,36 @@ namespace TalnoNo
         public int[] GetProgress()
         {
             int count = upgradeables != null ? upgradeables.Length : 0;
-            int[] progress = new int[3 + count];
+            int[] progress = new int[4 + count];
             progress[0] = experience;
             progress[1] = missionsCompleted;
             progress[2] = availableUpgradePoints;
+            progress[3] = SavedStock;
             for (int i = 0; i < count; i++)
-                progress[3 + i] = upgradeables[i].CurrentLevel;
+                progress[4 + i] = upgradeables[i].CurrentLevel;
             return progress;
+        }
+
+        /// <summary>
+        /// What the unit holds beyond its upgrades (artillery batteries, extra dynamite), kept in
+        /// a save.
+        /// </summary>
+        protected virtual int SavedStock
+        {
+            get { return 0; }
+            set { }
         }
 
         public void SetProgress(int[] progress)
         {
-            if (progress == null || progress.Length < 3)
+            if (progress == null || progress.Length < 4)
                 return;
             experience = progress[0];
             missionsCompleted = progress[1];
             availableUpgradePoints = progress[2];
-            for (int i = 3; i < progress.Length && upgradeables != null && i - 3 < upgradeables.Length; i++)
-                upgradeables[i - 3].SetCurrentLevel(Math.Min(progress[i], upgradeables[i - 3].MaxLevel));
+            SavedStock = progress[3];
+            for (int i = 4; i < progress.Length && upgradeables != null && i - 4 < upgradeables.Length; i++)
+                upgradeables[i - 4].SetCurrentLevel(Math.Min(progress[i], upgradeables[i - 4].MaxLevel));
         }
 
         public void SetPosition(int x, int y)

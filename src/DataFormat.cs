@@ -125,8 +125,6 @@ namespace TalnoNo
 
         public ProfileData()
         {
-            stat_kills = new Int32[Enum.GetValues(typeof(MercTypes)).Length];
-            stat_medals = new Int32[Enum.GetValues(typeof(Medal)).Length];
         }
     }
 

@@ -69,6 +69,12 @@ namespace TalnoNo
                 charges[i] = new Dynamite();
         }
 
+        protected override int SavedStock
+        {
+            get { return extraCharges; }
+            set { AddMaxDynamite(value - extraCharges); }
+        }
+
         public override void Reset()
         {
             base.Reset();

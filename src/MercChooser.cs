@@ -25,11 +25,12 @@ namespace TalnoNo
         {
             this.player = player;
 
-            // A roster chosen over the limit keeps its first MERCS_MAX units.
+            // A roster chosen over the limit keeps its first MERCS_MAX mercenaries; the
+            // evacuation helicopter is no mercenary and always goes.
             int chosen = 0;
             for (int i = 0; i < player.controlmodes.Length; i++)
             {
-                if (!player.controlmodes[i].IsAvailable)
+                if (!player.controlmodes[i].IsAvailable || player.controlmodes[i] is HeliMode)
                     continue;
                 if (chosen < Constants.MERCS_MAX)
                     chosen++;
@@ -57,7 +58,7 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// How many units go on the next mission.
+        /// How many mercenaries go on the next mission.
         /// </summary>
         public int ChosenCount
         {
@@ -66,7 +67,7 @@ namespace TalnoNo
                 int count = 0;
                 for (int i = 0; i < player.controlmodes.Length; i++)
                 {
-                    if (player.controlmodes[i].IsAvailable)
+                    if (player.controlmodes[i].IsAvailable && !(player.controlmodes[i] is HeliMode))
                         count++;
                 }
                 return count;
@@ -80,7 +81,7 @@ namespace TalnoNo
         public bool Toggle(int index)
         {
             ControlMode mode = player.controlmodes[index];
-            if (!mode.IsAvailable && ChosenCount >= Constants.MERCS_MAX)
+            if (mode is HeliMode || (!mode.IsAvailable && ChosenCount >= Constants.MERCS_MAX))
             {
                 Assets.screenManager.audiomanager.PlaySound("clickerror");
                 return false;

@@ -29,7 +29,7 @@ namespace TalnoNo
         int scientists;
         int missionCount;
         int monthsStarted;
-        float timeScale = 1.0f;
+        float timeScale = Constants.TIMESCALE_DEFAULT;
 
         List<string> log = new List<string>();
         List<string> zedpediaPages = new List<string>();
@@ -273,7 +273,7 @@ namespace TalnoNo
         #region Mercenaries
         /// <summary>
         /// Fills the pool of mercenaries that rescues and hot starts hand out, MERCS_AMT_* of
-        /// each kind that exists in this version, and returns it.
+        /// each kind, and returns it.
         /// </summary>
         public List<Goodie> GenerateMercPool()
         {
@@ -290,7 +290,8 @@ namespace TalnoNo
                 goodiePool.Add(new GdInfantry());
             for (int i = 0; i < Constants.MERCS_AMT_LANDMINE; i++)
                 goodiePool.Add(new GdLandmine());
-            // MERCS_AMT_BARRICADE: the barricade goodie comes with the city issue.
+            for (int i = 0; i < Constants.MERCS_AMT_BARRICADE; i++)
+                goodiePool.Add(new GdBarricade());
             return goodiePool;
         }
 

@@ -59,20 +59,19 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// The saved profile, or a new one.
+        /// The saved profile, or a new one named after the user, its stats sized.
         /// </summary>
         public static ProfileData LoadProfile()
         {
             ProfileData profile = LoadXml<ProfileData>(PROFILEFILE) ?? new ProfileData();
             if (profile.comicsUnlocked == null)
                 profile.comicsUnlocked = new string[16];
-            // A profile saved with fewer unit types or medals gets slots for the new ones.
-            int kills = Enum.GetValues(typeof(MercTypes)).Length;
-            if (profile.stat_kills == null || profile.stat_kills.Length < kills)
-                Array.Resize(ref profile.stat_kills, kills);
-            int medals = Enum.GetValues(typeof(Medal)).Length;
-            if (profile.stat_medals == null || profile.stat_medals.Length < medals)
-                Array.Resize(ref profile.stat_medals, medals);
+            if (profile.stat_kills == null)
+                profile.stat_kills = new int[Enum.GetValues(typeof(MercTypes)).Length];
+            if (profile.stat_medals == null)
+                profile.stat_medals = new int[Enum.GetValues(typeof(Medal)).Length];
+            if (string.IsNullOrEmpty(profile.name))
+                profile.name = Environment.UserName;
             return profile;
         }
 

@@ -25,6 +25,12 @@ namespace TalnoNo
             SetButtons(new MenuButton[] { newCampaign, continueCampaign, quit });
         }
 
+        public override void Initialize()
+        {
+            base.Initialize();
+            ScreenManager.audiomanager.PlayMusic(MusicTypes.title);
+        }
+
         void OnClickQuit(object sender, EventArgs e)
         {
             ScreenManager.OnClosed(this, e);

@@ -152,6 +152,8 @@ namespace TalnoNo.Tests
             geo.player1.AddSupplies(7);
             geo.player1.SetActiveCard(geo.player1.cards[2]);
             geo.currentAssaultTerritory = 3;
+            geo.player1.AddMaxBombs(2, "Gunners");
+            geo.player1.AddMaxDynamite(3, "Sappers");
             geo.AutosaveGame(null, null);
 
             CampaignData data = StorageManager.LoadCampaignData(geo.SaveFilename + StorageManager.AUTOSAVEPREFIX);
@@ -168,6 +170,8 @@ namespace TalnoNo.Tests
             Assert.Equal(geo.player1.ActiveCard.Name, data.player.ActiveCard.Name);
             Assert.Equal(geo.player1.GameModifiers, data.player.GameModifiers);
             Assert.Equal(geo.player1.ZeppelinName, data.player.Zeppelins[0].Name);
+            Assert.Equal(geo.player1.controlmodes.Select(m => m.SquadName + string.Join(",", m.GetProgress())),
+                data.player.controlmodes.Select(m => m.SquadName + string.Join(",", m.GetProgress())));
 
             GeoScape resumed = new GeoScape(data, data.player.MaxVictoryPoints, data.player.GameModifiers);
             Assert.Equal(5, resumed.DateMonth);

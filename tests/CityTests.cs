@@ -176,5 +176,19 @@ namespace TalnoNo.Tests
             city.UpdateWorld(0.01f, 0.01f);
             Assert.Equal(CityScape.VictoryState.scorchedEarthVictory, city.victorystate);
         }
+
+        [Fact]
+        public void TheMonthsCardAndTheModifiersSetTheLengthOfTheDay()
+        {
+            Enter();
+            bool[] hardcore = new bool[Constants.CAMPAIGNMODIFIERNAMES.Length];
+            hardcore[(int)CampaignModifier.hardcore] = true;
+            GeoScape geo = new GeoScape(null, Constants.VICTORYPOINTS_SHORT, hardcore);
+            geo.player1.SetActiveCard((Card)Activator.CreateInstance(typeof(Card).Assembly.GetType("TalnoNo.EV_Aurora")));
+            CityScape city = new CityScape(geo, 0, MissionType.rescue, 100, 2f);
+            city.Initialize();
+
+            Assert.Equal((int)(Constants.DAYTIME_SECONDS * 0.5f * Constants.DAYTIME_MODIFIER_HARDCORE), (int)city.citytimer.GetTimeFloat());
+        }
     }
 }

@@ -95,25 +95,25 @@ namespace TalnoNo.Tests
             int last = player.controlmodes.Length - 1;
             Assert.Equal(Constants.MERCS_MAX + 2, player.controlmodes.Length);
 
-            // Opening it keeps the first MERCS_MAX units and sends the rest away.
+            // Opening it keeps the first MERCS_MAX mercenaries and sends the rest away; the
+            // helicopter always goes.
             MercChooser chooser = new MercChooser(player);
             Assert.Equal(Constants.MERCS_MAX, chooser.ChosenCount);
             Assert.False(player.controlmodes[last].IsAvailable);
 
             Assert.False(chooser.Toggle(last));
-            Assert.Equal(Constants.MERCS_MAX, chooser.ChosenCount);
-            Assert.True(chooser.Toggle(0));
-            Assert.True(chooser.Toggle(last));
             Assert.False(chooser.Toggle(0));
             Assert.True(chooser.Toggle(1));
-            Assert.Equal(Constants.MERCS_MAX - 1, chooser.ChosenCount);
+            Assert.True(chooser.Toggle(last));
+            Assert.Equal(Constants.MERCS_MAX, chooser.ChosenCount);
 
             CityScape city = new CityScape(geo, 0, MissionType.rescue, 200, 2f);
             city.Initialize();
             ControlMode[] going = (ControlMode[])typeof(ControlBox).GetField("controlModes", Private).GetValue(city.controlBox);
             Assert.Equal(player.controlmodes.Where(m => m.IsAvailable), going);
+            Assert.Contains(player.controlmodes[0], going);
             Assert.Contains(player.controlmodes[last], going);
-            Assert.DoesNotContain(player.controlmodes[0], going);
+            Assert.DoesNotContain(player.controlmodes[1], going);
 
             // The marks are kept in a save.
             geo.AutosaveGame(null, null);

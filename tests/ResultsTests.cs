@@ -17,7 +17,7 @@ namespace TalnoNo.Tests
     {
         const BindingFlags ANY = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-        static GeoScape Enter(params ControlMode[] extraModes)
+        static GeoScape Enter()
         {
             TestWorld.Enter();
             Constants.GetManifestDictionary(string.Empty);
@@ -27,9 +27,9 @@ namespace TalnoNo.Tests
             Constants.profileData = StorageManager.LoadProfile();
             Helpers.random = new Random(7);
             GeoScape geo = new GeoScape(null, Constants.VICTORYPOINTS_SHORT, new bool[Constants.CAMPAIGNMODIFIERNAMES.Length]);
-            foreach (ControlMode mode in extraModes)
-                geo.player1.AddMode(mode);
             geo.Territories[0].SetZombieLevel(2);
+            // The month's card stays neutral, so day length and speeds are the defaults.
+            geo.player1.SetActiveCard(null);
             return geo;
         }
 
@@ -212,8 +212,9 @@ namespace TalnoNo.Tests
         [Fact]
         public void RestartRebuildsTheSameCityWithTheUnitsWhereTheyStoodAtDone()
         {
+            GeoScape geo = Enter();
             ControlMode infantry = Mode("InfantryMode");
-            GeoScape geo = Enter(infantry);
+            geo.player1.AddMode(infantry);
             ControlMode heli = geo.player1.controlmodes[0];
             CityScape city = OpenCity(geo, MissionType.rescue);
             Point[] roads = city.gameworld.roadTiles;
