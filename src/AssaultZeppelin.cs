@@ -21,8 +21,6 @@ namespace TalnoNo
             drawWidth = 48;
         }
 
-        public bool IsScorchedEarth { get { return scorchedEarth; } }
-
         public void SetScorchedEarth(bool value)
         {
             scorchedEarth = value;

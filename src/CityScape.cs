@@ -118,6 +118,7 @@ namespace TalnoNo
             int width, height;
             CityGenerator.GenerateSize(population, out width, out height);
             gameworld = CityGenerator.GenerateCity(width, height, citySeed, player);
+            gameworld.BuildingDestroyedEvent = (s, e) => controlbox.BuildingDestroyed(e.int01);
             animManager = new AnimManager();
             gameworld.blood = animManager;
             AddPeople();

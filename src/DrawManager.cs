@@ -397,9 +397,6 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// One map tile centred on (x, y), emitted inside the caller's GL_QUADS.
-        /// </summary>
-        /// <summary>
         /// Quarter turns from north, clockwise.
         /// </summary>
         static float CardinalTurn(Cardinal facing)
@@ -413,6 +410,9 @@ namespace TalnoNo
             }
         }
 
+        /// <summary>
+        /// One map tile centred on (x, y), emitted inside the caller's GL_QUADS.
+        /// </summary>
         public void DrawTile(int x, int y, int z, SpriteData image, Cardinal facing, Color color)
         {
             DrawPoly(x, y, z, 0, 0, Constants.TILESIZE, Constants.TILESIZE, 0, image, facing, color);
@@ -580,7 +580,7 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// A person's box standing at height z (a rooftop), its top darker sides lit.
+        /// A person's box standing at height z (a rooftop): the top in the colour, the sides darker.
         /// </summary>
         public void DrawPerson(int width, float x, float y, float z, int height, byte r, byte g, byte b)
         {

@@ -62,8 +62,6 @@ namespace TalnoNo
             fanfareTransition = Helpers.Transition(elapsedTime, fanfareTransition, -FANFAREOUTTIME);
         }
 
-        public bool IsFanfareShowing { get { return fanfareTransition > 0; } }
-
         public void DrawFanfare(string title, string subtitle, Color color)
         {
             if (fanfareTransition <= 0)

@@ -31,7 +31,7 @@ namespace TalnoNo
         /// <summary>
         /// Text typed this frame.
         /// </summary>
-        public string TypedText = string.Empty;
+        public string TypedText { get; private set; }
 
         public InputManager(RenderWindow app)
         {

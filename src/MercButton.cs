@@ -35,8 +35,6 @@ namespace TalnoNo
         /// </summary>
         public int AssociatedControlIndex { get { return associatedControlIndex; } }
 
-        public int MissionExperience { get { return missionExperience; } }
-
         /// <summary>
         /// Whether the unit has points to spend, or will have once this mission's experience is
         /// added.

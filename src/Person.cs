@@ -49,7 +49,6 @@ namespace TalnoNo
         /// Carried off by the helicopter: no longer on the map.
         /// </summary>
         public bool IsEvacuated { get { return isEvacuated; } }
-        public bool IsPanicking { get { return isPanicking; } }
         public bool IsEvacuating { get { return isEvacuating; } }
         public bool IsHuman { get { return personType == PersonType.civilian || personType == PersonType.scientist; } }
 

@@ -402,10 +402,6 @@ namespace TalnoNo
             return upgrades[(int)upgrade];
         }
 
-        public void SetUpgrade(UpgradeType upgrade, int level)
-        {
-            upgrades[(int)upgrade] = level;
-        }
         #endregion
 
         #region Zeppelins and loading

@@ -63,7 +63,6 @@ namespace TalnoNo
                 return;
             if (inputManager.PressEnter || inputManager.PressEsc)
             {
-                buttons[0].UpdateInput(elapsedTime, inputManager);
                 OnClickOK(this, EventArgs.Empty);
                 return;
             }

@@ -31,16 +31,6 @@ namespace TalnoNo
             bombManager = new BombManager(OnBombKill, null);
         }
 
-        public bool IsReloading
-        {
-            get { return bombManager.isReloading; }
-        }
-
-        public int AvailableBombs
-        {
-            get { return bombManager.GetAvailableBombs; }
-        }
-
         public override void Reset()
         {
             base.Reset();

@@ -68,7 +68,6 @@ namespace TalnoNo
         public int Population { get { return population; } }
         public int ZombieLevel { get { return zombieLevel; } }
         public int Scientists { get { return scientists; } }
-        public float ResearchFactor { get { return researchFactor; } }
         public Point[] ArtyLocations { get { return artyLocations; } }
         public Point[] LabLocations { get { return labLocations; } }
         public Color LandColor { get { return landColor; } }

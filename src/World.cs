@@ -145,9 +145,6 @@ namespace TalnoNo
                 textures[x, y] = sprite;
         }
 
-        public SpriteData GetTexture(int x, int y) { return textures[x, y]; }
-        public Cardinal GetDirection(int x, int y) { return directions[x, y]; }
-
         /// <summary>
         /// The roads, and from them the road tiles on each edge of the map: the gates zed enter by.
         /// North is up the Y axis, so the top border is the last row (BarricadeMode walks inward
@@ -209,10 +206,14 @@ namespace TalnoNo
         public int Detonate(int x, int y, Point[] footprint, int damage)
         {
             int killed = 0;
+            List<int> hitBuildings = new List<int>();
             for (int i = 0; i < footprint.Length; i++)
             {
                 int tx = x + footprint[i].X;
                 int ty = y + footprint[i].Y;
+                int building = GetBuildingIndex(tx, ty);
+                if (building >= 0 && !hitBuildings.Contains(building))
+                    hitBuildings.Add(building);
                 for (int p = 0; p < persons.Count; p++)
                 {
                     Person person = persons[p];
@@ -224,7 +225,52 @@ namespace TalnoNo
                     killed++;
                 }
             }
+            for (int i = 0; i < hitBuildings.Count; i++)
+            {
+                if (Buildings[hitBuildings[i]].Damage(damage))
+                    killed += DestroyBuilding(hitBuildings[i]);
+            }
             return killed;
+        }
+
+        /// <summary>
+        /// Tells whoever owns the units that a building came down (int01 is its index).
+        /// </summary>
+        public EventHandler<GenericArgs> BuildingDestroyedEvent;
+
+        /// <summary>
+        /// Leaves rubble where the building stood; an explosive one blows up in turn, with
+        /// GAME_EXPLOSIVEBUILDING_RADIUS and _DAMAGE. Returns the persons that blast killed.
+        /// </summary>
+        int DestroyBuilding(int index)
+        {
+            Building building = Buildings[index];
+            building.Delete(this);
+            for (int i = 0; i < building.Points.Length; i++)
+            {
+                if (InBounds(building.Points[i].X, building.Points[i].Y))
+                    buildingTiles[building.Points[i].X, building.Points[i].Y] = -1;
+            }
+            if (BuildingDestroyedEvent != null)
+                BuildingDestroyedEvent(this, new GenericArgs { int01 = index });
+            if (!building.IsExplosive)
+                return 0;
+
+            int cx = (building.MinX + building.MaxX) / 2;
+            int cy = (building.MinY + building.MaxY) / 2;
+            Assets.screenManager.particlemanager.DoBombExplosion(cx * Constants.TILESIZE, cy * Constants.TILESIZE);
+            Assets.screenManager.audiomanager.PlaySound("explosion");
+            int r = Constants.GAME_EXPLOSIVEBUILDING_RADIUS;
+            List<Point> circle = new List<Point>();
+            for (int j = -r; j <= r; j++)
+            {
+                for (int i = -r; i <= r; i++)
+                {
+                    if (i * i + j * j <= r * r)
+                        circle.Add(new Point(i, j));
+                }
+            }
+            return Detonate(cx, cy, circle.ToArray(), Constants.GAME_EXPLOSIVEBUILDING_DAMAGE);
         }
 
         /// <summary>

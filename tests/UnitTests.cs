@@ -352,5 +352,37 @@ namespace TalnoNo.Tests
             mines.Reset();
             Assert.Equal((int)Constants.STAT_LANDMINE_AMOUNTS[1], mines.FreeMineCount);
         }
+
+        [Fact]
+        public void ABlastBringsDownABuildingWithItsSnipersAndAnExplosiveOneBlowsUpAroundIt()
+        {
+            Enter();
+            GeoScape geo = new GeoScape(null, Constants.VICTORYPOINTS_SHORT, new bool[Constants.CAMPAIGNMODIFIERNAMES.Length]);
+            ((Goodie)New("GdSnipers")).OnPurchase("Squad", geo.player1);
+            CityScape city = new CityScape(geo, 0, MissionType.rescue, 20, 2f);
+            city.Initialize();
+            World world = city.gameworld;
+            SniperMode snipers = (SniperMode)geo.player1.controlmodes[1];
+            snipers.StationAt(0, world);
+            Building roof = world.Buildings[0];
+
+            world.Detonate(roof.MinX, roof.MinY, new[] { new Point(0, 0) }, 100000);
+
+            Assert.True(world.PositionIsFree(roof.MinX, roof.MinY));
+            Assert.Equal(-1, world.GetBuildingIndex(roof.MinX, roof.MinY));
+            Assert.Equal(-1, snipers.GetOccupiedBuilding());
+
+            Building explosive = world.Buildings[1];
+            explosive.SetExplosive(true);
+            int r = Constants.GAME_EXPLOSIVEBUILDING_RADIUS;
+            int cx = (explosive.MinX + explosive.MaxX) / 2, cy = (explosive.MinY + explosive.MaxY) / 2;
+            Point near = world.roadTiles.First(p => (p.X - cx) * (p.X - cx) + (p.Y - cy) * (p.Y - cy) <= r * r && world.GetBuildingIndex(p.X, p.Y) < 0);
+            Person zed = Zed(world, near.X, near.Y);
+
+            world.Detonate(explosive.MinX, explosive.MinY, new[] { new Point(0, 0) }, 100000);
+
+            Assert.True(explosive.IsDestroyed);
+            Assert.True(zed.IsDead);
+        }
     }
 }

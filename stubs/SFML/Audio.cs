@@ -11,7 +11,7 @@ namespace SFML.Audio
         Playing
     }
 
-    public class SoundBuffer : IDisposable
+    public class SoundBuffer
     {
         internal IntPtr Handle;
 
@@ -27,18 +27,9 @@ namespace SFML.Audio
                 throw new Exception("Failed to load sound buffer from file \"" + filename + "\"");
             }
         }
-
-        public void Dispose()
-        {
-            if (Handle != IntPtr.Zero)
-            {
-                Native.sfSoundBuffer_destroy(Handle);
-                Handle = IntPtr.Zero;
-            }
-        }
     }
 
-    public class Sound : IDisposable
+    public class Sound
     {
         private IntPtr handle;
         private SoundBuffer buffer;
@@ -46,12 +37,6 @@ namespace SFML.Audio
         public Sound()
         {
             handle = Native.sfSound_create();
-        }
-
-        public Sound(SoundBuffer buffer)
-            : this()
-        {
-            SoundBuffer = buffer;
         }
 
         public SoundBuffer SoundBuffer
@@ -67,11 +52,6 @@ namespace SFML.Audio
         public void Play()
         {
             Native.sfSound_play(handle);
-        }
-
-        public void Pause()
-        {
-            Native.sfSound_pause(handle);
         }
 
         public void Stop()
@@ -101,18 +81,9 @@ namespace SFML.Audio
             get { return Native.sfSound_getLoop(handle); }
             set { Native.sfSound_setLoop(handle, value); }
         }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.sfSound_destroy(handle);
-                handle = IntPtr.Zero;
-            }
-        }
     }
 
-    public class Music : IDisposable
+    public class Music
     {
         private IntPtr handle;
 
@@ -134,11 +105,6 @@ namespace SFML.Audio
             Native.sfMusic_play(handle);
         }
 
-        public void Pause()
-        {
-            Native.sfMusic_pause(handle);
-        }
-
         public void Stop()
         {
             Native.sfMusic_stop(handle);
@@ -155,25 +121,10 @@ namespace SFML.Audio
             set { Native.sfMusic_setVolume(handle, value); }
         }
 
-        public float Pitch
-        {
-            get { return Native.sfMusic_getPitch(handle); }
-            set { Native.sfMusic_setPitch(handle, value); }
-        }
-
         public bool Loop
         {
             get { return Native.sfMusic_getLoop(handle); }
             set { Native.sfMusic_setLoop(handle, value); }
-        }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.sfMusic_destroy(handle);
-                handle = IntPtr.Zero;
-            }
         }
     }
 }

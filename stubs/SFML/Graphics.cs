@@ -26,29 +26,9 @@ namespace SFML.Graphics
             return new Vector2(a.X - b.X, a.Y - b.Y);
         }
 
-        public static Vector2 operator -(Vector2 v)
-        {
-            return new Vector2(-v.X, -v.Y);
-        }
-
         public static Vector2 operator *(Vector2 v, float f)
         {
             return new Vector2(v.X * f, v.Y * f);
-        }
-
-        public static Vector2 operator *(float f, Vector2 v)
-        {
-            return new Vector2(v.X * f, v.Y * f);
-        }
-
-        public static Vector2 operator /(Vector2 v, float f)
-        {
-            return new Vector2(v.X / f, v.Y / f);
-        }
-
-        public override string ToString()
-        {
-            return "[Vector2] X(" + X + ") Y(" + Y + ")";
         }
 
         internal Native.Vec2f ToNative()
@@ -86,7 +66,6 @@ namespace SFML.Graphics
         public static readonly Color White = new Color(255, 255, 255);
         public static readonly Color Red = new Color(255, 0, 0);
         public static readonly Color Green = new Color(0, 255, 0);
-        public static readonly Color Blue = new Color(0, 0, 255);
         public static readonly Color Yellow = new Color(255, 255, 0);
 
         internal Native.ColorN ToNative()
@@ -129,40 +108,18 @@ namespace SFML.Graphics
 
     public struct FloatRect
     {
-        public float Left;
-        public float Top;
         public float Right;
         public float Bottom;
-
-        public FloatRect(float left, float top, float right, float bottom)
-        {
-            Left = left;
-            Top = top;
-            Right = right;
-            Bottom = bottom;
-        }
-
-        public float Width
-        {
-            get { return Right - Left; }
-        }
-
-        public float Height
-        {
-            get { return Bottom - Top; }
-        }
     }
 
     public enum BlendMode
     {
         Alpha,
-        Add,
-        Multiply,
-        None
+        Add
     }
 
     // The drawable image of SFML 1.6, held on the GPU as an sfTexture.
-    public class Image : IDisposable
+    public class Image
     {
         internal IntPtr Texture;
         private readonly uint width;
@@ -182,23 +139,6 @@ namespace SFML.Graphics
             Native.Vec2u size = Native.sfTexture_getSize(Texture);
             width = size.X;
             height = size.Y;
-        }
-
-        public Image(uint width, uint height, Color color)
-        {
-            IntPtr image = Native.sfImage_createFromColor(width, height, color.ToNative());
-            if (image == IntPtr.Zero)
-            {
-                throw new Exception("Failed to create a " + width + "x" + height + " image");
-            }
-            Texture = Native.sfTexture_createFromImage(image, IntPtr.Zero);
-            Native.sfImage_destroy(image);
-            if (Texture == IntPtr.Zero)
-            {
-                throw new Exception("Failed to create a " + width + "x" + height + " texture");
-            }
-            this.width = width;
-            this.height = height;
         }
 
         public uint Width
@@ -222,18 +162,9 @@ namespace SFML.Graphics
                 }
             }
         }
-
-        public void Dispose()
-        {
-            if (Texture != IntPtr.Zero)
-            {
-                Native.sfTexture_destroy(Texture);
-                Texture = IntPtr.Zero;
-            }
-        }
     }
 
-    public class Font : IDisposable
+    public class Font
     {
         internal IntPtr Handle;
         private static Font defaultFont;
@@ -262,15 +193,6 @@ namespace SFML.Graphics
                     defaultFont = new Font(DefaultFontFile);
                 }
                 return defaultFont;
-            }
-        }
-
-        public void Dispose()
-        {
-            if (Handle != IntPtr.Zero)
-            {
-                Native.sfFont_destroy(Handle);
-                Handle = IntPtr.Zero;
             }
         }
     }
@@ -306,7 +228,7 @@ namespace SFML.Graphics
         internal abstract void Render(IntPtr window, ref Native.RenderStates states);
     }
 
-    public class Sprite : Drawable, IDisposable
+    public class Sprite : Drawable
     {
         private IntPtr handle;
         private Image image;
@@ -342,16 +264,6 @@ namespace SFML.Graphics
             set { subRect = value; }
         }
 
-        public float Width
-        {
-            get { return subRect.Width * Scale.X; }
-        }
-
-        public float Height
-        {
-            get { return subRect.Height * Scale.Y; }
-        }
-
         internal override void Render(IntPtr window, ref Native.RenderStates states)
         {
             if (image == null || image.Texture == IntPtr.Zero)
@@ -372,19 +284,10 @@ namespace SFML.Graphics
             Native.sfSprite_setColor(handle, Color.ToNative());
             Native.sfRenderWindow_drawSprite(window, handle, ref states);
         }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.sfSprite_destroy(handle);
-                handle = IntPtr.Zero;
-            }
-        }
     }
 
     // SFML 1.6's drawable text.
-    public class String2D : Drawable, IDisposable
+    public class String2D : Drawable
     {
         private IntPtr handle;
         private string text = "";
@@ -392,26 +295,8 @@ namespace SFML.Graphics
         private float size = 30;
 
         public String2D()
-            : this("", null, 30)
-        {
-        }
-
-        public String2D(string text)
-            : this(text, null, 30)
-        {
-        }
-
-        public String2D(string text, Font font)
-            : this(text, font, 30)
-        {
-        }
-
-        public String2D(string text, Font font, float size)
         {
             handle = Native.sfText_create();
-            Text = text;
-            Font = font;
-            Size = size;
         }
 
         public string Text
@@ -440,7 +325,10 @@ namespace SFML.Graphics
         {
             Apply();
             Native.FloatRectN b = Native.sfText_getGlobalBounds(handle);
-            return new FloatRect(b.Left, b.Top, b.Left + b.Width, b.Top + b.Height);
+            FloatRect r;
+            r.Right = b.Left + b.Width;
+            r.Bottom = b.Top + b.Height;
+            return r;
         }
 
         private bool Apply()
@@ -468,42 +356,19 @@ namespace SFML.Graphics
                 Native.sfRenderWindow_drawText(window, handle, ref states);
             }
         }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.sfText_destroy(handle);
-                handle = IntPtr.Zero;
-            }
-        }
     }
 
-    public class RenderWindow : IDisposable
+    public class RenderWindow
     {
         private IntPtr handle;
         private IntPtr clock;
-        private bool preserveGL;
         private readonly Input input;
 
         public event EventHandler Closed;
-        public event EventHandler<SizeEventArgs> Resized;
-        public event EventHandler LostFocus;
-        public event EventHandler GainedFocus;
         public event EventHandler<TextEventArgs> TextEntered;
         public event EventHandler<KeyEventArgs> KeyPressed;
-        public event EventHandler<KeyEventArgs> KeyReleased;
         public event EventHandler<MouseWheelEventArgs> MouseWheelMoved;
         public event EventHandler<MouseButtonEventArgs> MouseButtonPressed;
-        public event EventHandler<MouseButtonEventArgs> MouseButtonReleased;
-        public event EventHandler<MouseMoveEventArgs> MouseMoved;
-        public event EventHandler MouseEntered;
-        public event EventHandler MouseLeft;
-
-        public RenderWindow(VideoMode mode, string title)
-            : this(mode, title, Styles.Titlebar | Styles.Resize | Styles.Close, new WindowSettings(24, 8, 0))
-        {
-        }
 
         public RenderWindow(VideoMode mode, string title, Styles style, WindowSettings settings)
         {
@@ -526,24 +391,9 @@ namespace SFML.Graphics
             input = new Input(handle);
         }
 
-        public IntPtr CPointer
-        {
-            get { return handle; }
-        }
-
         public Input Input
         {
             get { return input; }
-        }
-
-        public uint Width
-        {
-            get { return Native.sfRenderWindow_getSize(handle).X; }
-        }
-
-        public uint Height
-        {
-            get { return Native.sfRenderWindow_getSize(handle).Y; }
         }
 
         public bool IsOpened()
@@ -561,11 +411,6 @@ namespace SFML.Graphics
             Native.sfRenderWindow_display(handle);
         }
 
-        public void Clear()
-        {
-            Clear(Color.Black);
-        }
-
         public void Clear(Color color)
         {
             Native.sfRenderWindow_clear(handle, color.ToNative());
@@ -579,12 +424,6 @@ namespace SFML.Graphics
                 case BlendMode.Add:
                     SetBlend(ref states, Native.SrcAlpha, Native.One, Native.One, Native.One);
                     break;
-                case BlendMode.Multiply:
-                    SetBlend(ref states, Native.DstColor, Native.Zero, Native.DstColor, Native.Zero);
-                    break;
-                case BlendMode.None:
-                    SetBlend(ref states, Native.One, Native.Zero, Native.One, Native.Zero);
-                    break;
                 default:
                     SetBlend(ref states, Native.SrcAlpha, Native.OneMinusSrcAlpha, Native.One, Native.OneMinusSrcAlpha);
                     break;
@@ -592,20 +431,9 @@ namespace SFML.Graphics
             states.M0 = 1;
             states.M4 = 1;
             states.M8 = 1;
-            if (preserveGL)
-            {
-                Native.sfRenderWindow_pushGLStates(handle);
-            }
-            else
-            {
-                // SFML 1.6 set its own GL states on every draw; without this, SFML 2's state cache goes stale after raw GL.
-                Native.sfRenderWindow_resetGLStates(handle);
-            }
+            // SFML 1.6 set its own GL states on every draw; without this, SFML 2's state cache goes stale after raw GL.
+            Native.sfRenderWindow_resetGLStates(handle);
             drawable.Render(handle, ref states);
-            if (preserveGL)
-            {
-                Native.sfRenderWindow_popGLStates(handle);
-            }
         }
 
         private static void SetBlend(ref Native.RenderStates s, int colorSrc, int colorDst, int alphaSrc, int alphaDst)
@@ -624,11 +452,6 @@ namespace SFML.Graphics
             return Native.sfClock_restart(clock) / 1000000f;
         }
 
-        public void ShowMouseCursor(bool show)
-        {
-            Native.sfRenderWindow_setMouseCursorVisible(handle, show);
-        }
-
         public void UseVerticalSync(bool enabled)
         {
             Native.sfRenderWindow_setVerticalSyncEnabled(handle, enabled);
@@ -637,16 +460,6 @@ namespace SFML.Graphics
         public void SetFramerateLimit(uint limit)
         {
             Native.sfRenderWindow_setFramerateLimit(handle, limit);
-        }
-
-        public void SetActive(bool active)
-        {
-            Native.sfRenderWindow_setActive(handle, active);
-        }
-
-        public void PreserveOpenGLStates(bool preserve)
-        {
-            preserveGL = preserve;
         }
 
         public void DispatchEvents()
@@ -659,29 +472,11 @@ namespace SFML.Graphics
                     case Native.EvtClosed:
                         Closed?.Invoke(this, EventArgs.Empty);
                         break;
-                    case Native.EvtResized:
-                        Resized?.Invoke(this, new SizeEventArgs { Width = (uint)e.I4, Height = (uint)e.I8 });
-                        break;
-                    case Native.EvtLostFocus:
-                        LostFocus?.Invoke(this, EventArgs.Empty);
-                        break;
-                    case Native.EvtGainedFocus:
-                        GainedFocus?.Invoke(this, EventArgs.Empty);
-                        break;
                     case Native.EvtTextEntered:
                         TextEntered?.Invoke(this, new TextEventArgs { Unicode = CodePointToString(e.I4) });
                         break;
                     case Native.EvtKeyPressed:
-                    case Native.EvtKeyReleased:
-                        KeyEventArgs k = new KeyEventArgs { Code = (KeyCode)e.I4, Alt = e.I8 != 0, Control = e.I12 != 0, Shift = e.I16 != 0 };
-                        if (e.Type == Native.EvtKeyPressed)
-                        {
-                            KeyPressed?.Invoke(this, k);
-                        }
-                        else
-                        {
-                            KeyReleased?.Invoke(this, k);
-                        }
+                        KeyPressed?.Invoke(this, new KeyEventArgs { Code = (KeyCode)e.I4 });
                         break;
                     case Native.EvtMouseWheelScrolled:
                         // The deprecated sfEvtMouseWheelMoved is sent alongside this one and is ignored.
@@ -692,29 +487,11 @@ namespace SFML.Graphics
                             {
                                 delta = Math.Sign(e.F8);
                             }
-                            MouseWheelMoved?.Invoke(this, new MouseWheelEventArgs { Delta = delta, X = e.I12, Y = e.I16 });
+                            MouseWheelMoved?.Invoke(this, new MouseWheelEventArgs { Delta = delta });
                         }
                         break;
                     case Native.EvtMouseButtonPressed:
-                    case Native.EvtMouseButtonReleased:
-                        MouseButtonEventArgs b = new MouseButtonEventArgs { Button = (MouseButton)e.I4, X = e.I8, Y = e.I12 };
-                        if (e.Type == Native.EvtMouseButtonPressed)
-                        {
-                            MouseButtonPressed?.Invoke(this, b);
-                        }
-                        else
-                        {
-                            MouseButtonReleased?.Invoke(this, b);
-                        }
-                        break;
-                    case Native.EvtMouseMoved:
-                        MouseMoved?.Invoke(this, new MouseMoveEventArgs { X = e.I4, Y = e.I8 });
-                        break;
-                    case Native.EvtMouseEntered:
-                        MouseEntered?.Invoke(this, EventArgs.Empty);
-                        break;
-                    case Native.EvtMouseLeft:
-                        MouseLeft?.Invoke(this, EventArgs.Empty);
+                        MouseButtonPressed?.Invoke(this, new MouseButtonEventArgs { Button = (MouseButton)e.I4 });
                         break;
                 }
             }
@@ -727,20 +504,6 @@ namespace SFML.Graphics
                 return "\uFFFD";
             }
             return char.ConvertFromUtf32(codePoint);
-        }
-
-        public void Dispose()
-        {
-            if (handle != IntPtr.Zero)
-            {
-                Native.sfRenderWindow_destroy(handle);
-                handle = IntPtr.Zero;
-            }
-            if (clock != IntPtr.Zero)
-            {
-                Native.sfClock_destroy(clock);
-                clock = IntPtr.Zero;
-            }
         }
     }
 }

@@ -83,20 +83,14 @@ namespace SFML
         {
             [FieldOffset(0)] public int Type;
             [FieldOffset(4)] public int I4;
-            [FieldOffset(8)] public int I8;
             [FieldOffset(8)] public float F8;
-            [FieldOffset(12)] public int I12;
-            [FieldOffset(16)] public int I16;
-            [FieldOffset(20)] public int I20;
         }
 
-        internal const int EvtClosed = 0, EvtResized = 1, EvtLostFocus = 2, EvtGainedFocus = 3, EvtTextEntered = 4,
-            EvtKeyPressed = 5, EvtKeyReleased = 6, EvtMouseWheelMoved = 7, EvtMouseWheelScrolled = 8,
-            EvtMouseButtonPressed = 9, EvtMouseButtonReleased = 10, EvtMouseMoved = 11, EvtMouseEntered = 12,
-            EvtMouseLeft = 13;
+        internal const int EvtClosed = 0, EvtTextEntered = 4, EvtKeyPressed = 5, EvtMouseWheelScrolled = 8,
+            EvtMouseButtonPressed = 9;
 
         // sfBlendFactor / sfBlendEquation values
-        internal const int Zero = 0, One = 1, DstColor = 4, SrcAlpha = 6, OneMinusSrcAlpha = 7, EqAdd = 0;
+        internal const int One = 1, SrcAlpha = 6, OneMinusSrcAlpha = 7, EqAdd = 0;
 
         internal static uint[] Utf32(string s)
         {
@@ -121,7 +115,6 @@ namespace SFML
 
         // System
         [DllImport(Sys, CallingConvention = C)] internal static extern IntPtr sfClock_create();
-        [DllImport(Sys, CallingConvention = C)] internal static extern void sfClock_destroy(IntPtr clock);
         [DllImport(Sys, CallingConvention = C)] internal static extern long sfClock_restart(IntPtr clock);
 
         // Window
@@ -130,39 +123,27 @@ namespace SFML
 
         // Graphics: render window
         [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfRenderWindow_createUnicode(VideoModeN mode, uint[] title, uint style, ref ContextSettings settings);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_destroy(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_close(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern bool sfRenderWindow_isOpen(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern bool sfRenderWindow_pollEvent(IntPtr w, out Event e);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern Vec2u sfRenderWindow_getSize(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_setVerticalSyncEnabled(IntPtr w, bool enabled);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_setMouseCursorVisible(IntPtr w, bool show);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_setFramerateLimit(IntPtr w, uint limit);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern bool sfRenderWindow_setActive(IntPtr w, bool active);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_display(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_clear(IntPtr w, ColorN color);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_drawSprite(IntPtr w, IntPtr sprite, ref RenderStates states);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_drawText(IntPtr w, IntPtr text, ref RenderStates states);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_pushGLStates(IntPtr w);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_popGLStates(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfRenderWindow_resetGLStates(IntPtr w);
         [DllImport(Gfx, CallingConvention = C)] internal static extern Vec2i sfMouse_getPositionRenderWindow(IntPtr w);
 
         // Graphics: image, texture, font
-        [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfImage_createFromColor(uint width, uint height, ColorN color);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfImage_destroy(IntPtr image);
         [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfTexture_createFromFile(string filename, IntPtr area);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfTexture_createFromImage(IntPtr image, IntPtr area);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfTexture_destroy(IntPtr texture);
         [DllImport(Gfx, CallingConvention = C)] internal static extern Vec2u sfTexture_getSize(IntPtr texture);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfTexture_setSmooth(IntPtr texture, bool smooth);
         [DllImport(Gfx, CallingConvention = C)] internal static extern bool sfTexture_isSmooth(IntPtr texture);
         [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfFont_createFromFile(string filename);
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfFont_destroy(IntPtr font);
 
         // Graphics: sprite
         [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfSprite_create();
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfSprite_destroy(IntPtr sprite);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfSprite_setPosition(IntPtr sprite, Vec2f position);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfSprite_setRotation(IntPtr sprite, float angle);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfSprite_setScale(IntPtr sprite, Vec2f scale);
@@ -173,7 +154,6 @@ namespace SFML
 
         // Graphics: text
         [DllImport(Gfx, CallingConvention = C)] internal static extern IntPtr sfText_create();
-        [DllImport(Gfx, CallingConvention = C)] internal static extern void sfText_destroy(IntPtr text);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfText_setPosition(IntPtr text, Vec2f position);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfText_setRotation(IntPtr text, float angle);
         [DllImport(Gfx, CallingConvention = C)] internal static extern void sfText_setScale(IntPtr text, Vec2f scale);
@@ -186,11 +166,8 @@ namespace SFML
 
         // Audio
         [DllImport(Aud, CallingConvention = C)] internal static extern IntPtr sfSoundBuffer_createFromFile(string filename);
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfSoundBuffer_destroy(IntPtr buffer);
         [DllImport(Aud, CallingConvention = C)] internal static extern IntPtr sfSound_create();
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_destroy(IntPtr sound);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_play(IntPtr sound);
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_pause(IntPtr sound);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_stop(IntPtr sound);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_setBuffer(IntPtr sound, IntPtr buffer);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_setLoop(IntPtr sound, bool loop);
@@ -201,15 +178,11 @@ namespace SFML
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfSound_setVolume(IntPtr sound, float volume);
         [DllImport(Aud, CallingConvention = C)] internal static extern float sfSound_getVolume(IntPtr sound);
         [DllImport(Aud, CallingConvention = C)] internal static extern IntPtr sfMusic_createFromFile(string filename);
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_destroy(IntPtr music);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_play(IntPtr music);
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_pause(IntPtr music);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_stop(IntPtr music);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_setLoop(IntPtr music, bool loop);
         [DllImport(Aud, CallingConvention = C)] internal static extern bool sfMusic_getLoop(IntPtr music);
         [DllImport(Aud, CallingConvention = C)] internal static extern int sfMusic_getStatus(IntPtr music);
-        [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_setPitch(IntPtr music, float pitch);
-        [DllImport(Aud, CallingConvention = C)] internal static extern float sfMusic_getPitch(IntPtr music);
         [DllImport(Aud, CallingConvention = C)] internal static extern void sfMusic_setVolume(IntPtr music, float volume);
         [DllImport(Aud, CallingConvention = C)] internal static extern float sfMusic_getVolume(IntPtr music);
     }

@@ -9,11 +9,6 @@ namespace SFML.Window
         public uint Height;
         public uint BitsPerPixel;
 
-        public VideoMode(uint width, uint height)
-            : this(width, height, 32)
-        {
-        }
-
         public VideoMode(uint width, uint height, uint bitsPerPixel)
         {
             Width = width;
@@ -136,12 +131,6 @@ namespace SFML.Window
         }
     }
 
-    public class SizeEventArgs : EventArgs
-    {
-        public uint Width;
-        public uint Height;
-    }
-
     public class TextEventArgs : EventArgs
     {
         public string Unicode;
@@ -150,28 +139,15 @@ namespace SFML.Window
     public class KeyEventArgs : EventArgs
     {
         public KeyCode Code;
-        public bool Alt;
-        public bool Control;
-        public bool Shift;
     }
 
     public class MouseWheelEventArgs : EventArgs
     {
         public int Delta;
-        public int X;
-        public int Y;
     }
 
     public class MouseButtonEventArgs : EventArgs
     {
         public MouseButton Button;
-        public int X;
-        public int Y;
-    }
-
-    public class MouseMoveEventArgs : EventArgs
-    {
-        public int X;
-        public int Y;
     }
 }
