@@ -31,6 +31,9 @@ namespace TalnoNo
         float loadTime = 1f;
         float arrivalTime = 10f;
         int capacity = 20;
+        /// <summary>
+        /// The card's multiplier on the flight times: above 1 is slower.
+        /// </summary>
         float speedModifier = 1f;
 
         float stateTimer;
@@ -140,7 +143,7 @@ namespace TalnoNo
             {
                 case HeliState.waiting:
                     stateTimer += gameTime;
-                    if (stateTimer >= arrivalTime * 0.5f / speedModifier)
+                    if (stateTimer >= arrivalTime * 0.5f * speedModifier)
                     {
                         heliState = HeliState.entering;
                         stateTimer = 0f;
@@ -150,7 +153,7 @@ namespace TalnoNo
                     }
                     break;
                 case HeliState.entering:
-                    stateTimer = Helpers.Clamp(stateTimer + Helpers.GetDelta(gameTime, arrivalTime * 0.5f / speedModifier));
+                    stateTimer = Helpers.Clamp(stateTimer + Helpers.GetDelta(gameTime, arrivalTime * 0.5f * speedModifier));
                     position = Helpers.Lerp(origin, pad, stateTimer);
                     if (stateTimer >= 1f)
                     {
@@ -188,7 +191,7 @@ namespace TalnoNo
                         Liftoff(world, gameMessageManager);
                     break;
                 case HeliState.leaving:
-                    stateTimer = Helpers.Clamp(stateTimer + Helpers.GetDelta(gameTime, arrivalTime * 0.5f / speedModifier));
+                    stateTimer = Helpers.Clamp(stateTimer + Helpers.GetDelta(gameTime, arrivalTime * 0.5f * speedModifier));
                     position = Helpers.Lerp(origin, new Vector2(origin.X, -4 * Constants.TILESIZE), stateTimer);
                     if (stateTimer >= 1f)
                     {
