@@ -9,15 +9,6 @@ namespace TalnoNo
     public static class CampaignEnd
     {
         /// <summary>
-        /// Whether the campaign is over, and if so whether the player won.
-        /// </summary>
-        public static bool IsOver(Player player, out bool won)
-        {
-            won = player.HasWon;
-            return player.IsCampaignOver;
-        }
-
-        /// <summary>
         /// Records the end in the profile and the log; true when the player won.
         /// </summary>
         public static bool Record(Player player, ProfileData profile)

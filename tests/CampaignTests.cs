@@ -183,32 +183,29 @@ namespace TalnoNo.Tests
         public void TheCampaignEndsWhenASideReachesTheVictoryPoints()
         {
             EnterCampaignWorld();
-            Helpers.isDemo = false;
-            try
-            {
-                Player player = new Player(null);
-                player.SetVictoryPoints(200);
-                bool won;
-                player.AddHumanScore(150);
-                player.AddZombieScore(199);
-                Assert.False(CampaignEnd.IsOver(player, out won));
+            Constants.profileData = StorageManager.LoadProfile();
+            Player lost = new Player(null);
+            lost.SetVictoryPoints(200);
+            lost.AddZombieScore(200);
+            Assert.True(lost.IsCampaignOver);
+            Assert.False(lost.HasWon);
 
-                player.AddZombieScore(1);
-                Assert.True(CampaignEnd.IsOver(player, out won));
-                Assert.False(won);
+            GeoScape geo = NewCampaign();
+            Player player = geo.player1;
+            player.AddHumanScore(player.MaxVictoryPoints - 1);
+            Assert.False(player.IsCampaignOver);
+            player.AddHumanScore(1);
+            geo.AutosaveGame(null, null);
 
-                Player winner = new Player(null);
-                winner.SetVictoryPoints(200);
-                winner.AddHumanScore(200);
-                ProfileData profile = new ProfileData();
-                Assert.True(CampaignEnd.Record(winner, profile));
-                Assert.True(profile.hasCompletedCampaign);
-                Assert.True(StorageManager.LoadProfile().hasCompletedCampaign);
-            }
-            finally
-            {
-                Helpers.isDemo = true;
-            }
+            // The next month's card finds the campaign over.
+            object box = typeof(GeoScape).GetField("geoControlbox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(geo);
+            box.GetType().GetMethod("ActivateMode").Invoke(box, new object[] { 0, null });
+
+            System.Collections.Generic.List<Screen> screens = (System.Collections.Generic.List<Screen>)typeof(ScreenManager).GetField("screens", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Assets.screenManager);
+            Popup popup = Assert.IsType<Popup>(screens[screens.Count - 1]);
+            Assert.Equal("VICTORY", typeof(Popup).GetField("displayTitle", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup));
+            Assert.True(StorageManager.LoadProfile().hasCompletedCampaign);
+            Assert.Null(StorageManager.LoadCampaignData(geo.SaveFilename + StorageManager.AUTOSAVEPREFIX));
         }
     }
 }
