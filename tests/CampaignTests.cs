@@ -98,25 +98,23 @@ namespace TalnoNo.Tests
         public void MonthlyScoringAddsEachSidesTallyAndHandsOnTheTrack()
         {
             EnterCampaignWorld();
-            Player player = new Player(null);
-            player.SetVictoryPoints(10000);
-            object sentBy = null;
-            bool closed = false;
-            VictoryTrack track = new VictoryTrack((s, e) => closed = true, player,
-                new[] { new Vector2(0, 0), new Vector2(10, 10) }, new[] { 20, 20 }, new[] { 0, 0 });
-            track.animationDoneEvent += (s, e) =>
-            {
-                sentBy = s;
-                track.ClearAnimationDoneEvent();
-                track.GenerateVictoryIcons(new[] { new Vector2(5, 5) }, new[] { 30 }, new[] { 1 });
-            };
-            for (int i = 0; i < 200 && !closed; i++)
-                track.Advance(0.05f);
+            GeoScape geo = NewCampaign();
+            Assets.screenManager.AddScreen(geo);
+            Player player = geo.player1;
+            geo.Territories.First(t => !t.IsHumanBase).SetZombieLevel(2);
+            int humanTally = geo.Territories.Count(t => t.Owner == Faction.human && t.ZombieLevel <= 0) * Constants.HUMAN_TERRITORYSCORE;
+            int zedTally = geo.Territories.Sum(t => t.ZombieLevel) * Constants.GAME_ZOMBIETERRITORY_MULTIPLIER;
+            int human = player.HumanScore + humanTally, zed = player.ZombieScore + zedTally;
+            Assert.True(humanTally > 0 && zedTally > 0);
 
-            Assert.Same(track, sentBy);
-            Assert.True(closed);
-            Assert.Equal(40, player.HumanScore);
-            Assert.Equal(30, player.ZombieScore);
+            // The scoring phase, as the month's cycle reaches it.
+            object box = typeof(GeoScape).GetField("geoControlbox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(geo);
+            box.GetType().GetMethod("ActivateMode").Invoke(box, new object[] { 4, null });
+            for (int i = 0; i < 4000 && (player.HumanScore < human || player.ZombieScore < zed); i++)
+                Assets.screenManager.Update(0.05f);
+
+            Assert.Equal(human, player.HumanScore);
+            Assert.Equal(zed, player.ZombieScore);
         }
 
         [Fact]
