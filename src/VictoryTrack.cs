@@ -103,7 +103,7 @@ namespace TalnoNo
         /// <summary>
         /// Moves the icons and scores the ones that land; fires the events as the animation ends.
         /// </summary>
-        public void Advance(float elapsedTime)
+        void Advance(float elapsedTime)
         {
             bool anyFlying = false;
             for (int i = 0; i < icons.Count; i++)
