@@ -185,9 +185,8 @@ namespace TalnoNo
         {
             if (!inputManager.ActionPress(PlayerIndex) || Helpers.MouseOnControlBar(PlayerIndex))
                 return;
-            int tileX = Helpers.Clamp((int)Math.Round((float)cursorX / Constants.TILESIZE), 0, world.Width - 1);
-            int tileY = Helpers.Clamp((int)Math.Round((float)cursorY / Constants.TILESIZE), 0, world.Height - 1);
-            Fire(tileX, tileY);
+            Point tile = world.GetTileAt(cursorX, cursorY);
+            Fire(tile.X, tile.Y);
         }
 
         /// <summary>

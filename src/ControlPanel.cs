@@ -39,9 +39,10 @@ namespace TalnoNo
         /// <summary>
         /// The code stored in the options for the row.
         /// </summary>
-        protected abstract int GetBinding(int row);
-
-        protected abstract void SetBinding(int row, int code);
+        int GetBinding(int row)
+        {
+            return InputManager.GetBinding(player, row);
+        }
 
         public static string GetCodeName(int code)
         {
@@ -81,7 +82,7 @@ namespace TalnoNo
         /// </summary>
         public void CycleBinding(int row)
         {
-            SetBinding(row, (GetBinding(row) + 1) % CODENAMES.Length);
+            InputManager.SetBinding(player, row, (GetBinding(row) + 1) % CODENAMES.Length);
         }
 
         public virtual void UpdateInput(float elapsedTime, InputManager inputManager)

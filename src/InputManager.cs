@@ -189,28 +189,50 @@ namespace TalnoNo
 
         /// <summary>
         /// The player's binding: 0 select and place (the options' action code), 1 order (the
-        /// deselect code), 2 previous, 3 next, 4 deselect (the select code).
+        /// deselect code), 2 previous, 3 next, 4 deselect (the select code). Every player after
+        /// the first reads the p2_ set.
         /// </summary>
-        int Binding(int player, int which)
+        public static int GetBinding(int player, int which)
         {
             OptionsData o = Constants.optionsData;
-            int[] p1 = new int[] { o.p1_action, o.p1_deselect, o.p1_prev, o.p1_next, o.p1_select };
-            int[] p2 = new int[] { o.p2_action, o.p2_deselect, o.p2_prev, o.p2_next, o.p2_select };
-            return (player == 0 ? p1 : p2)[which];
+            switch (which)
+            {
+                case 0: return player == 0 ? o.p1_action : o.p2_action;
+                case 1: return player == 0 ? o.p1_deselect : o.p2_deselect;
+                case 2: return player == 0 ? o.p1_prev : o.p2_prev;
+                case 3: return player == 0 ? o.p1_next : o.p2_next;
+                default: return player == 0 ? o.p1_select : o.p2_select;
+            }
+        }
+
+        /// <summary>
+        /// Stores the player's binding, numbered as GetBinding numbers them.
+        /// </summary>
+        public static void SetBinding(int player, int which, int code)
+        {
+            OptionsData o = Constants.optionsData;
+            switch (which)
+            {
+                case 0: if (player == 0) o.p1_action = code; else o.p2_action = code; break;
+                case 1: if (player == 0) o.p1_deselect = code; else o.p2_deselect = code; break;
+                case 2: if (player == 0) o.p1_prev = code; else o.p2_prev = code; break;
+                case 3: if (player == 0) o.p1_next = code; else o.p2_next = code; break;
+                default: if (player == 0) o.p1_select = code; else o.p2_select = code; break;
+            }
         }
 
         /// <summary>
         /// The player pressed the button that selects and places.
         /// </summary>
-        public bool OnSelectPress(int player) { return CodePressed(Binding(player, 0)); }
+        public bool OnSelectPress(int player) { return CodePressed(GetBinding(player, 0)); }
 
         /// <summary>
         /// The player pressed the button that gives a unit its order in action.
         /// </summary>
-        public bool ActionPress(int player) { return CodePressed(Binding(player, 1)); }
-        public bool PreviousPress(int player) { return CodePressed(Binding(player, 2)); }
-        public bool NextPress(int player) { return CodePressed(Binding(player, 3)); }
-        public bool DeselectPress(int player) { return CodePressed(Binding(player, 4)); }
+        public bool ActionPress(int player) { return CodePressed(GetBinding(player, 1)); }
+        public bool PreviousPress(int player) { return CodePressed(GetBinding(player, 2)); }
+        public bool NextPress(int player) { return CodePressed(GetBinding(player, 3)); }
+        public bool DeselectPress(int player) { return CodePressed(GetBinding(player, 4)); }
 
         /// <summary>
         /// The index of the first player who pressed select this frame, or -1.

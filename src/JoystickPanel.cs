@@ -13,31 +13,5 @@ namespace TalnoNo
         {
             get { return string.Format("PLAYER {0}", player + 1); }
         }
-
-        protected override int GetBinding(int row)
-        {
-            OptionsData o = Constants.optionsData;
-            switch (row)
-            {
-                case 0: return o.p2_action;
-                case 1: return o.p2_deselect;
-                case 2: return o.p2_prev;
-                case 3: return o.p2_next;
-                default: return o.p2_select;
-            }
-        }
-
-        protected override void SetBinding(int row, int code)
-        {
-            OptionsData o = Constants.optionsData;
-            switch (row)
-            {
-                case 0: o.p2_action = code; break;
-                case 1: o.p2_deselect = code; break;
-                case 2: o.p2_prev = code; break;
-                case 3: o.p2_next = code; break;
-                default: o.p2_select = code; break;
-            }
-        }
     }
 }

@@ -11,31 +11,5 @@ namespace TalnoNo
         {
             get { return "PLAYER 1: MOUSE"; }
         }
-
-        protected override int GetBinding(int row)
-        {
-            OptionsData o = Constants.optionsData;
-            switch (row)
-            {
-                case 0: return o.p1_action;
-                case 1: return o.p1_deselect;
-                case 2: return o.p1_prev;
-                case 3: return o.p1_next;
-                default: return o.p1_select;
-            }
-        }
-
-        protected override void SetBinding(int row, int code)
-        {
-            OptionsData o = Constants.optionsData;
-            switch (row)
-            {
-                case 0: o.p1_action = code; break;
-                case 1: o.p1_deselect = code; break;
-                case 2: o.p1_prev = code; break;
-                case 3: o.p1_next = code; break;
-                default: o.p1_select = code; break;
-            }
-        }
     }
 }

@@ -330,8 +330,6 @@ namespace TalnoNo
             mercBases.Add(mode);
         }
 
-        public ControlMode[] MercBases { get { return mercBases.ToArray(); } }
-
         /// <summary>
         /// The first purchase brings the artillery into the roster; each adds to its shells.
         /// </summary>

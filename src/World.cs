@@ -192,6 +192,15 @@ namespace TalnoNo
         }
 
         /// <summary>
+        /// The tile nearest a world point (pixels), kept on the map.
+        /// </summary>
+        public Point GetTileAt(int x, int y)
+        {
+            return new Point(Helpers.Clamp((int)Math.Round((float)x / Constants.TILESIZE), 0, width - 1),
+                Helpers.Clamp((int)Math.Round((float)y / Constants.TILESIZE), 0, height - 1));
+        }
+
+        /// <summary>
         /// The index of the building on a tile, or -1.
         /// </summary>
         public int GetBuildingIndex(int x, int y)
