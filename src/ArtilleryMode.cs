@@ -157,7 +157,7 @@ namespace TalnoNo
         /// </summary>
         int GetFreeBuilding(int cursorX, int cursorY, World world)
         {
-            int index = world.GetBuildingIndex((int)Math.Round((float)cursorX / Constants.TILESIZE), (int)Math.Round((float)cursorY / Constants.TILESIZE));
+            int index = world.GetBuildingIndex(cursorX, cursorY);
             if (index < 0 || index == buildingIndex)
                 return index;
             if (Array.IndexOf(OwnerBox.GetOccupiedBuildings(), index) >= 0)
@@ -185,8 +185,7 @@ namespace TalnoNo
         {
             if (!inputManager.ActionPress(PlayerIndex) || Helpers.MouseOnControlBar(PlayerIndex))
                 return;
-            Point tile = world.GetTileAt(cursorX, cursorY);
-            Fire(tile.X, tile.Y);
+            Fire(cursorX, cursorY);
         }
 
         /// <summary>

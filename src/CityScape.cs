@@ -346,19 +346,21 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// Simulates one step of the action with game time already scaled.
+        /// Simulates one step with game time already scaled; the gates show from planning on, and
+        /// nothing but their fading runs once the mission is done.
         /// </summary>
         public void UpdateWorld(float elapsedTime, float gameTime)
         {
+            spawnManager.Update(elapsedTime, gameTime, gameworld);
             if (cityState == CityScapeState.action && !levelIsDone)
             {
                 levelTimer += gameTime;
                 gameworld.Update(gameTime, player.GameModifiers);
-                spawnManager.Update(elapsedTime, gameTime, gameworld);
                 cityTimer.Update(gameTime);
                 CheckZombiesGone();
             }
-            controlbox.Update(elapsedTime, gameTime, gameworld, cityState);
+            if (!levelIsDone)
+                controlbox.Update(elapsedTime, gameTime, gameworld, cityState);
         }
 
         public override void LostFocus()

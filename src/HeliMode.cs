@@ -133,6 +133,7 @@ namespace TalnoNo
         public override void VictoryCleanup()
         {
             helicopter.VictoryCleanup();
+            actionButtons[0].SetActive(false);
         }
 
         public override string ReadyForAction()

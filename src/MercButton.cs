@@ -22,6 +22,7 @@ namespace TalnoNo
         ControlMode mode;
         int startExperience;
         int missionExperience;
+        bool wentOnMission;
         string experienceLabel = string.Empty;
         float experienceTransition;
 
@@ -62,7 +63,10 @@ namespace TalnoNo
             GenericArgs args = new GenericArgs();
             if (mode.OwnerBox != null && mode.OwnerBox.OwnerCity != null)
                 args.int01 = mode.OwnerBox.OwnerCity.PeopleRescued;
-            missionExperience = Math.Max(0, mode.GetXP(args));
+            // Under the Elephantbird only the helicopter goes (ControlBox.SetupSuperArty); the
+            // others keep the last mission's counts and earn nothing here.
+            wentOnMission = player.ActiveCard == null || !player.ActiveCard.SuperArty || mode is HeliMode;
+            missionExperience = wentOnMission ? Math.Max(0, mode.GetXP(args)) : 0;
             experienceLabel = mode.GetXPString();
             active = mode.Upgradeables != null && mode.Upgradeables.Length > 0;
         }
@@ -77,7 +81,7 @@ namespace TalnoNo
         /// </summary>
         public void AdvanceMissionCount(ControlMode[] modes)
         {
-            if (hasClickedMercButton || associatedControlIndex < 0)
+            if (hasClickedMercButton || associatedControlIndex < 0 || !wentOnMission)
                 return;
             modes[associatedControlIndex].AddMissionExperience(missionExperience);
         }

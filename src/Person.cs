@@ -151,7 +151,7 @@ namespace TalnoNo
         {
             if (lastWorld == null || lastWorld.PositionIsFree(tilePosition))
                 return;
-            Point spot = Helpers.GetClosestValidSpot(tilePosition.X * Constants.TILESIZE, tilePosition.Y * Constants.TILESIZE, lastWorld);
+            Point spot = Helpers.GetClosestValidSpot(tilePosition.X, tilePosition.Y, lastWorld);
             if (spot.X >= 0 && spot.Y >= 0)
                 SetPosition(spot.X, spot.Y);
         }

@@ -140,7 +140,7 @@ namespace TalnoNo
         /// </summary>
         int GetFreeBuilding(int cursorX, int cursorY, World world)
         {
-            int index = world.GetBuildingIndex((int)Math.Round((float)cursorX / Constants.TILESIZE), (int)Math.Round((float)cursorY / Constants.TILESIZE));
+            int index = world.GetBuildingIndex(cursorX, cursorY);
             if (index < 0 || !IsRoofBigEnough(world.Buildings[index]))
                 return -1;
             if (index != buildingIndex && Array.IndexOf(OwnerBox.GetOccupiedBuildings(), index) >= 0)
@@ -237,8 +237,11 @@ namespace TalnoNo
                     break;
                 }
             }
-            missionKills++;
-            OwnerBox.AddCatbirdPoints(1);
+            if (target.IsDead)
+            {
+                missionKills++;
+                OwnerBox.AddCatbirdPoints(1);
+            }
             currentTarget = -1;
         }
 

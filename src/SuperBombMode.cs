@@ -64,8 +64,7 @@ namespace TalnoNo
         {
             if (!inputManager.ActionPress(PlayerIndex) || Helpers.MouseOnControlBar(PlayerIndex))
                 return;
-            Point tile = world.GetTileAt(cursorX, cursorY);
-            Fire(tile.X, tile.Y);
+            Fire(cursorX, cursorY);
         }
 
         /// <summary>

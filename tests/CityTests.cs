@@ -153,6 +153,24 @@ namespace TalnoNo.Tests
             Assert.Equal(CityScape.VictoryState.scorchedEarthFail, city.victorystate);
         }
 
+        [Fact]
+        public void TheHelicopterRescuesNobodyOnceTheMissionHasEnded()
+        {
+            CityScape city = OpenCity(MissionType.rescue, 40);
+            Point pad = city.gameworld.roadTiles[0];
+            ControlMode heli = city.OwnerGeoscape.player1.controlmodes.First(m => m.GetType().Name == "HeliMode");
+            heli.GetType().GetMethod("MoveLZ", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(heli, new object[] { pad.X, pad.Y });
+            for (int i = 0; i < 5; i++)
+                city.gameworld.persons.Add(new Person(pad.X, pad.Y));
+            Nightfall(city);
+            int shown = city.PeopleRescued;
+
+            for (int frame = 0; frame < 600; frame++)
+                city.UpdateWorld(0.05f, 0.05f);
+
+            Assert.Equal(shown, city.PeopleRescued);
+        }
+
         static void KillAllZed(CityScape city)
         {
             city.spawnmanager.Kill();

@@ -266,6 +266,41 @@ namespace TalnoNo.Tests
             Assert.All(spots.Take(amount + 1), p => Assert.False(world.PositionIsFree(p)));
         }
 
+        /// <summary>
+        /// One select press with the pointer over a tile, the view drawn so a screen pixel is a
+        /// world pixel.
+        /// </summary>
+        static void ClickTile(CityScape city, int x, int y)
+        {
+            InputManager input = Assets.screenManager.inputmanager;
+            input.BeginFrame();
+            float w = Constants.optionsData.VideoWidth, h = Constants.optionsData.VideoHeight;
+            DrawManager.lastProjection = new float[] { 2 / w, 0, 0, 0, 0, -2 / h, 0, 0, 0, 0, 1, 0, -1, 1, 0, 1 };
+            DrawManager.lastModelview = new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
+            typeof(InputManager).GetField("mousePos", ANY).SetValue(input, new Point(x * Constants.TILESIZE, y * Constants.TILESIZE));
+            int code = InputManager.GetBinding(0, 0);
+            ((HashSet<SFML.Window.MouseButton>)Get(input, "pressedButtons")).Add(code == 1 ? SFML.Window.MouseButton.Right : code == 2 ? SFML.Window.MouseButton.Left : SFML.Window.MouseButton.Middle);
+            city.controlBox.UpdateInput(0.01f, input, city.gameworld, city.cityState);
+        }
+
+        [Fact]
+        public void ClickingAPlacedBarricadeTakesItAway()
+        {
+            World world = GatedWorld();
+            CityScape city = OpenCity(world, false, (Goodie)New("GdBarricade"));
+            ControlMode barricades = city.OwnerGeoscape.player1.controlmodes[1];
+            Assets.screenManager.inputmanager.BeginFrame();
+            for (int i = 0; i < 10; i++)
+                city.controlBox.UpdateInput(0.5f, Assets.screenManager.inputmanager, world, city.cityState);
+            Call(city.controlBox, "SelectMode", Array.IndexOf((ControlMode[])Get(city.controlBox, "displayModes"), barricades), 0);
+
+            ClickTile(city, 3, 3);
+            Assert.False(world.PositionIsFree(3, 3));
+            ClickTile(city, 3, 3);
+            Assert.True(world.PositionIsFree(3, 3));
+            Assert.Empty(barricades.GetOccupiedTiles());
+        }
+
         [Fact]
         public void SnipersOnARoofShootTheClosestZedInRange()
         {
