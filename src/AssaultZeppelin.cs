@@ -34,11 +34,12 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// A territory can be assaulted while it holds Zed.
+        /// A territory can be assaulted while it holds Zed and people to evacuate.
         /// </summary>
         public static bool IsValidTarget(GeoScape geoscape, int territory)
         {
-            return territory >= 0 && territory < geoscape.Territories.Length && geoscape.Territories[territory].ZombieLevel > 0;
+            return territory >= 0 && territory < geoscape.Territories.Length && geoscape.Territories[territory].ZombieLevel > 0
+                && geoscape.Territories[territory].Population > 0;
         }
 
         static bool AnyTarget(GeoScape geoscape)
@@ -101,6 +102,8 @@ namespace TalnoNo
                 return;
             if (IsValidTarget(geoscape, hover))
                 Assets.screenManager.drawmanager.DrawHelpline(String.Format("Left-click to send {0} to {1}", name, geoscape.Territories[hover].Name));
+            else if (geoscape.Territories[hover].ZombieLevel > 0)
+                Assets.screenManager.drawmanager.DrawHelpline(String.Format("{0} has nobody left to evacuate", geoscape.Territories[hover].Name));
             else
                 Assets.screenManager.drawmanager.DrawHelpline(String.Format("{0} has no Zed to fight", geoscape.Territories[hover].Name));
         }

@@ -132,8 +132,10 @@ namespace TalnoNo
             lastMouse = mouse;
             if (inputManager.MouseWheelUp) targetZoom = Helpers.Clamp(targetZoom - ZOOMSTEP);
             if (inputManager.MouseWheelDown) targetZoom = Helpers.Clamp(targetZoom + ZOOMSTEP);
-            targetX = Helpers.Clamp(targetX, 0, width * Constants.TILESIZE);
-            targetY = Helpers.Clamp(targetY, 0, height * Constants.TILESIZE);
+            // The mercenary roster stands beyond the map's bottom-right corner (GeoScape.DrawMercenaries):
+            // the view pans up to half a screen past that corner to show all of it.
+            targetX = Helpers.Clamp(targetX, 0, width * Constants.TILESIZE + worldPerPixel * Constants.optionsData.VideoWidth / 2f);
+            targetY = Helpers.Clamp(targetY, 0, height * Constants.TILESIZE + worldPerPixel * Constants.optionsData.VideoHeight / 2f);
         }
 
         void Apply()

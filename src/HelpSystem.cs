@@ -11,7 +11,8 @@ namespace TalnoNo
     public class HelpSystem
     {
         const int NOTEWIDTH = 320;
-        const int NOTEHEIGHT = 110;
+        // The note's bottom stays clear of the map's help line (DrawManager.DrawHelpline).
+        const int HELPLINECLEARANCE = 130;
 
         static readonly Dictionary<string, string> texts = new Dictionary<string, string>
         {
@@ -49,9 +50,19 @@ namespace TalnoNo
             return hovering;
         }
 
-        Vector2 NotePosition()
+        /// <summary>
+        /// The note's height, sized to its wrapped text.
+        /// </summary>
+        float NoteHeight(Note note)
         {
-            return new Vector2(Constants.optionsData.VideoWidth - NOTEWIDTH - 20, Constants.optionsData.VideoHeight - NOTEHEIGHT - 70);
+            if (note.wrapped == null)
+                note.wrapped = Assets.screenManager.drawmanager.StringWrap(note.text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f);
+            return 32 + Assets.screenManager.drawmanager.GetStringHeight(note.wrapped, Assets.Fonts.share018, 0.5f) + 12;
+        }
+
+        Vector2 NotePosition(float noteHeight)
+        {
+            return new Vector2(Constants.optionsData.VideoWidth - NOTEWIDTH - 20, Constants.optionsData.VideoHeight - HELPLINECLEARANCE - noteHeight);
         }
 
         public void UpdateInput(float elapsedTime, InputManager inputManager, Player player)
@@ -61,9 +72,10 @@ namespace TalnoNo
                 return;
             Note note = notes[0];
             note.transition = Helpers.Transition(elapsedTime, note.transition, 0.3f);
-            Vector2 pos = NotePosition();
+            float noteHeight = NoteHeight(note);
+            Vector2 pos = NotePosition(noteHeight);
             Point mouse = inputManager.MousePos;
-            hovering = mouse.X >= pos.X && mouse.X <= pos.X + NOTEWIDTH && mouse.Y >= pos.Y && mouse.Y <= pos.Y + NOTEHEIGHT;
+            hovering = mouse.X >= pos.X && mouse.X <= pos.X + NOTEWIDTH && mouse.Y >= pos.Y && mouse.Y <= pos.Y + noteHeight;
             if (hovering && inputManager.MouseLeftClick)
             {
                 notes.RemoveAt(0);
@@ -76,10 +88,9 @@ namespace TalnoNo
             if (notes.Count <= 0)
                 return;
             Note note = notes[0];
-            Vector2 pos = NotePosition();
-            if (note.wrapped == null)
-                note.wrapped = Assets.screenManager.drawmanager.StringWrap(note.text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f);
-            Assets.screenManager.drawmanager.DrawPaper(pos.X, pos.Y, NOTEWIDTH, NOTEHEIGHT, Helpers.fadeColor(Color.White, note.transition));
+            float noteHeight = NoteHeight(note);
+            Vector2 pos = NotePosition(noteHeight);
+            Assets.screenManager.drawmanager.DrawPaper(pos.X, pos.Y, NOTEWIDTH, noteHeight, Helpers.fadeColor(Color.White, note.transition));
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.din018, note.title, pos + new Vector2(12, 8), Helpers.fadeColor(Color.Black, note.transition), 0, TextAlign.leftTop, 0.7f);
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, note.wrapped, pos + new Vector2(12, 32), Helpers.fadeColor(new Color(0, 0, 0, 200), note.transition), 0, TextAlign.leftTop, 0.5f);
         }

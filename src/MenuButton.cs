@@ -63,9 +63,18 @@ namespace TalnoNo
 
         public void UpdateInput(float elapsedTime, InputManager inputManager)
         {
+            UpdateHover(elapsedTime, inputManager);
+            UpdateClick(inputManager);
+        }
+
+        public void UpdateHover(float elapsedTime, InputManager inputManager)
+        {
             isHovering = active && Contains(inputManager.MousePos);
             hoverTransition = Helpers.Transition(elapsedTime, hoverTransition, isHovering ? HOVERTIME : -HOVERTIME);
+        }
 
+        public void UpdateClick(InputManager inputManager)
+        {
             if (isHovering && inputManager.MouseLeftClick)
             {
                 if (playClickSound)

@@ -28,8 +28,12 @@ namespace TalnoNo
         {
             if (Transition < 1 || IsExiting)
                 return;
+            // Every hover is brought up to date before a click is handled, as a click handler may
+            // read which button is hovered.
             for (int i = 0; i < menubuttons.Length; i++)
-                menubuttons[i].UpdateInput(elapsedTime, inputManager);
+                menubuttons[i].UpdateHover(elapsedTime, inputManager);
+            for (int i = 0; i < menubuttons.Length; i++)
+                menubuttons[i].UpdateClick(inputManager);
         }
 
         public void DrawButtons(float elapsedTime, Vector2 offset)

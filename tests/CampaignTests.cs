@@ -95,6 +95,23 @@ namespace TalnoNo.Tests
         }
 
         [Fact]
+        public void TheZeppelinTakesOnlyATerritoryWithZedAndPeopleToEvacuate()
+        {
+            EnterCampaignWorld();
+            GeoScape geo = NewCampaign();
+            int index = Array.FindIndex(geo.Territories, t => !t.IsHumanBase);
+            Territory territory = geo.Territories[index];
+            territory.ClearZombieLevel();
+            Assert.False(AssaultZeppelin.IsValidTarget(geo, index));
+            territory.SetZombieLevel(1);
+            Assert.True(AssaultZeppelin.IsValidTarget(geo, index));
+
+            territory.SetZombieLevel(Constants.GAME_MAXZOMBIELEVEL);
+            territory.SetPopulation(Constants.CITYPOPULATIONS[Constants.GAME_MAXZOMBIELEVEL]);
+            Assert.False(AssaultZeppelin.IsValidTarget(geo, index));
+        }
+
+        [Fact]
         public void MonthlyScoringAddsEachSidesTallyAndHandsOnTheTrack()
         {
             EnterCampaignWorld();

@@ -51,6 +51,19 @@ namespace TalnoNo.Tests
             return selector;
         }
 
+        /// <summary>
+        /// One frame of the screen's input with the pointer on the button, clicking or not.
+        /// </summary>
+        static void PointAt(MenuScreen screen, MenuButton button, bool click)
+        {
+            InputManager input = Assets.screenManager.inputmanager;
+            input.BeginFrame();
+            typeof(InputManager).GetField("mousePos", Private).SetValue(input, new Point(button.PositionX, button.PositionY));
+            if (click)
+                ((HashSet<SFML.Window.MouseButton>)typeof(InputManager).GetField("pressedButtons", Private).GetValue(input)).Add(SFML.Window.MouseButton.Left);
+            screen.UpdateInput(0.01f, input);
+        }
+
         [Fact]
         public void TheContractGivesTheSquadTheChosenOrTypedName()
         {
@@ -64,7 +77,9 @@ namespace TalnoNo.Tests
             Assert.Equal(4, buttons.Length);
             Assert.All(buttons.Take(3), b => Assert.False(String.IsNullOrEmpty(b.name)));
             string generated = buttons[1].name;
-            Call(selector, "OnConfirm", selector, new GenericArgs { string01 = generated });
+            selector.Update(5f);
+            PointAt(selector, buttons[3], false);
+            PointAt(selector, buttons[1], true);
 
             Assert.True(contract.IsExiting);
             Assert.True(selector.IsExiting);
@@ -82,6 +97,14 @@ namespace TalnoNo.Tests
             Assert.True(contract.IsExiting);
             Assert.Equal(3, player.controlmodes.Length);
             Assert.Equal("Night Owls", player.controlmodes[2].SquadName);
+        }
+
+        [Fact]
+        public void TypedNameTakesBackspacesAndStopsAtItsLength()
+        {
+            Assert.Equal("abde", NameCustomizer.ApplyTyping("ab", "c\bde\r\t"));
+            Assert.Equal(string.Empty, NameCustomizer.ApplyTyping("", "\b\b"));
+            Assert.Equal(NameCustomizer.MAXLENGTH, NameCustomizer.ApplyTyping("", new string('x', 40)).Length);
         }
 
         [Fact]
