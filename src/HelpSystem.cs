@@ -24,6 +24,7 @@ namespace TalnoNo
             public string title;
             public string text;
             public string wrapped;
+            public float height;
             public float transition;
         }
 
@@ -51,13 +52,16 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// The note's height, sized to its wrapped text.
+        /// The note's height, sized to its wrapped text; both are worked out once.
         /// </summary>
         float NoteHeight(Note note)
         {
             if (note.wrapped == null)
+            {
                 note.wrapped = Assets.screenManager.drawmanager.StringWrap(note.text, NOTEWIDTH - 24, Assets.Fonts.share018, 0.5f);
-            return 32 + Assets.screenManager.drawmanager.GetStringHeight(note.wrapped, Assets.Fonts.share018, 0.5f) + 12;
+                note.height = 32 + Assets.screenManager.drawmanager.GetStringHeight(note.wrapped, Assets.Fonts.share018, 0.5f) + 12;
+            }
+            return note.height;
         }
 
         Vector2 NotePosition(float noteHeight)

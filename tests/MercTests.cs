@@ -56,11 +56,8 @@ namespace TalnoNo.Tests
         /// </summary>
         static void PointAt(MenuScreen screen, MenuButton button, bool click)
         {
-            InputManager input = Assets.screenManager.inputmanager;
-            input.BeginFrame();
-            typeof(InputManager).GetField("mousePos", Private).SetValue(input, new Point(button.PositionX, button.PositionY));
-            if (click)
-                ((HashSet<SFML.Window.MouseButton>)typeof(InputManager).GetField("pressedButtons", Private).GetValue(input)).Add(SFML.Window.MouseButton.Left);
+            InputManager input = click ? TestWorld.Pointer(button.PositionX, button.PositionY, SFML.Window.MouseButton.Left)
+                : TestWorld.Pointer(button.PositionX, button.PositionY);
             screen.UpdateInput(0.01f, input);
         }
 

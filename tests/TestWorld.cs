@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using SFML.Window;
 
 namespace TalnoNo.Tests
 {
@@ -49,6 +52,22 @@ namespace TalnoNo.Tests
             foreach (Assets.Fonts font in Enum.GetValues(typeof(Assets.Fonts)))
                 Assets.LoadFont(font);
             Environment.CurrentDirectory = folder;
+        }
+
+        /// <summary>
+        /// A new input frame with the pointer at the screen point and the given mouse buttons
+        /// pressed, as the window's events would leave it.
+        /// </summary>
+        public static InputManager Pointer(int x, int y, params MouseButton[] pressed)
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            InputManager input = Assets.screenManager.inputmanager;
+            input.BeginFrame();
+            typeof(InputManager).GetField("mousePos", Private).SetValue(input, new Point(x, y));
+            HashSet<MouseButton> buttons = (HashSet<MouseButton>)typeof(InputManager).GetField("pressedButtons", Private).GetValue(input);
+            foreach (MouseButton button in pressed)
+                buttons.Add(button);
+            return input;
         }
 
         public static void Write(string relativePath, string text)

@@ -272,14 +272,12 @@ namespace TalnoNo.Tests
         /// </summary>
         static void ClickTile(CityScape city, int x, int y)
         {
-            InputManager input = Assets.screenManager.inputmanager;
-            input.BeginFrame();
             float w = Constants.optionsData.VideoWidth, h = Constants.optionsData.VideoHeight;
             DrawManager.lastProjection = new float[] { 2 / w, 0, 0, 0, 0, -2 / h, 0, 0, 0, 0, 1, 0, -1, 1, 0, 1 };
             DrawManager.lastModelview = new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
-            typeof(InputManager).GetField("mousePos", ANY).SetValue(input, new Point(x * Constants.TILESIZE, y * Constants.TILESIZE));
             int code = InputManager.GetBinding(0, 0);
-            ((HashSet<SFML.Window.MouseButton>)Get(input, "pressedButtons")).Add(code == 1 ? SFML.Window.MouseButton.Right : code == 2 ? SFML.Window.MouseButton.Left : SFML.Window.MouseButton.Middle);
+            InputManager input = TestWorld.Pointer(x * Constants.TILESIZE, y * Constants.TILESIZE,
+                code == 1 ? SFML.Window.MouseButton.Right : code == 2 ? SFML.Window.MouseButton.Left : SFML.Window.MouseButton.Middle);
             city.controlBox.UpdateInput(0.01f, input, city.gameworld, city.cityState);
         }
 
