@@ -81,10 +81,7 @@ namespace TalnoNo
             Point mouse = inputManager.MousePos;
             hovering = mouse.X >= pos.X && mouse.X <= pos.X + NOTEWIDTH && mouse.Y >= pos.Y && mouse.Y <= pos.Y + noteHeight;
             if (hovering && inputManager.MouseLeftClick)
-            {
-                notes.RemoveAt(0);
-                hovering = false;
-            }
+                notes.RemoveAt(0); // hovering stays set this frame, so the click doesn't reach the map
         }
 
         public void Draw()

@@ -123,7 +123,7 @@ namespace TalnoNo
             int experience = hasClickedMercButton ? unit.Experience : startExperience + (int)(missionExperience * experienceTransition);
             int level = ControlMode.GetLevel(experience);
             dm.DrawString(Assets.Fonts.share018, String.Format("{0}  -  Level {1}  -  Missions {2}", unit.Name, level,
-                unit.MissionsCompleted + (hasClickedMercButton ? 0 : 1)), text + new Vector2(0, 22), new Color(0, 0, 0, 192), 0, TextAlign.leftTop, 0.55f);
+                unit.MissionsCompleted + (hasClickedMercButton || !wentOnMission ? 0 : 1)), text + new Vector2(0, 22), new Color(0, 0, 0, 192), 0, TextAlign.leftTop, 0.55f);
             dm.DrawString(Assets.Fonts.share018, String.Format("+{0} {1}", (int)(missionExperience * experienceTransition), experienceLabel),
                 text + new Vector2(0, 42), new Color(0, 0, 0, 192), 0, TextAlign.leftTop, 0.55f);
             DrawExperienceBar(text + new Vector2(0, 68), experience, level);
