@@ -166,7 +166,7 @@ namespace TalnoNo
             Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran018, reportText, body, textColor, 0, TextAlign.leftTop, .5f);
 
             //Signature
-            Assets.screenManager.drawmanager.DrawSignatureLine(new Vector2(menubuttons[0].PositionX - 125, menubuttons[0].PositionY - 35), false, 1);
+            Assets.screenManager.drawmanager.DrawSignatureLine(new Vector2(menubuttons[0].PositionX - 125, menubuttons[0].PositionY - 35 + popyoff), false, 1);
 
 
             

@@ -54,10 +54,12 @@ namespace TalnoNo
 
         public void PlaceBarricade(int x, int y, World world)
         {
+            // Moving a placed barricade frees the tile it stood on.
+            if (this.isActive)
+                world.MarkPosition(this.posX, this.posY, false);
             this.isActive = true;
             this.posX = x;
             this.posY = y;
-            // Calling this again marks the new tile but leaves the old mark in place.
             world.MarkPosition(this.posX, this.posY, true);
         }
         

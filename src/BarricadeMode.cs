@@ -258,8 +258,8 @@ namespace TalnoNo
 			int walkX = startX;
 			int walkY = startY;
 
-			// The loop only ends on a tile with three or more free neighbours. Tiles outside the
-			// grid never count as free, so any walk that leaves the map stops once it is outside.
+			// The loop ends on a tile with three or more free neighbours, or once the walk has
+			// left the grid.
 			while (isWalking)
 			{
 				int liberties = GetLiberties(walkX, walkY, OwnerBox.OwnerCity.gameworld);
@@ -276,6 +276,10 @@ namespace TalnoNo
 							walkY <= OwnerBox.OwnerCity.gameworld.Height - 1)
 					{
 						spots[walkX, walkY] = false;
+					}
+					else
+					{
+						break;
 					}
 				}
 				else
@@ -396,8 +400,7 @@ namespace TalnoNo
 
 		private bool CheckPath(Point[] borderPoints, Point centerPoint)
 		{
-			// The upper bound is Length - 1, so the last border point is never tested.
-			for (int i = 0; i < borderPoints.Length - 1; i++)
+			for (int i = 0; i < borderPoints.Length; i++)
 			{
 				// A null path means this border point can no longer reach the center, and one
 				// failure is enough to reject the spot.
@@ -721,8 +724,6 @@ namespace TalnoNo
 			{
 
 				int index = GetFreeMineIndex;
-				// With no free slot left, no helpline is drawn, not even the removal hint.
-				if (index < 0) return;
 
 				if (cursorSpot != null)
 				{
@@ -733,6 +734,9 @@ namespace TalnoNo
 						return;
 					}
 				}
+
+				// With no free slot left, only the removal hint above is drawn.
+				if (index < 0) return;
 
 				Assets.screenManager.drawmanager.DrawHelpline("Left-click to place barricade", ActivateTransition);
 

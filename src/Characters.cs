@@ -94,12 +94,13 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// Jumping to 0.99 lets the next Update finish the move through the normal path, which sets
-        /// the final position, angle and state. This only has an effect while the squad is moving.
+        /// Jumping to the end lets the next Update finish the move through the normal path, which
+        /// sets the final position, angle and state. This only has an effect while the squad is
+        /// moving.
         /// </summary>
         public void SnapToFinalPosition()
         {
-            moveTransition = 0.99f;
+            moveTransition = 1f;
         }
 
         public void Update(float elapsedTime)

@@ -166,10 +166,11 @@ namespace TalnoNo
                 mouseLeftHoldTimer = 0;
             }
 
-            if (inputManager.PressRight)
+            if (inputManager.PressRight && continueButtonDelay >= 1f &&
+                victorystate != CityScape.VictoryState.insufficientRescued && victorystate != CityScape.VictoryState.scorchedEarthFail)
             {
-                // A right press runs the same path as the CONTINUE button, including the upgrade
-                // check.
+                // Once the CONTINUE button shows, a right press runs the same path, including the
+                // upgrade check. The failure layout has no CONTINUE.
                 OnClickContinue(null, null);
             }                
 

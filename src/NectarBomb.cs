@@ -110,6 +110,7 @@ namespace TalnoNo
         {
             nectarbombState = NectarBombState.dormant;
             nectarTiles = null;
+            stateTransition = 0f;
             
             try
             {

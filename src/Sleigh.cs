@@ -179,8 +179,6 @@ namespace TalnoNo
                 returnarray[i] = new Point(-1, -1);
             }
 
-            // The index is never advanced, so only slot 0 can hold a tile: the last occupied one
-            // scanned.
             int index = 0;
 
             for (int x = -1; x < 2; x++)
@@ -197,6 +195,7 @@ namespace TalnoNo
                     {
                         returnarray[index].X = mgTileX + x;
                         returnarray[index].Y = mgTileY + y;
+                        index++;
                     }
                 }
             }

@@ -104,6 +104,16 @@ namespace TalnoNo.Tests
             Assert.True(until());
         }
 
+        /// <summary>
+        /// One press of the right arrow on the results, the key that continues.
+        /// </summary>
+        static void PressRight(CityScape city)
+        {
+            InputManager input = TestWorld.Pointer(0, 0);
+            ((HashSet<SFML.Window.KeyCode>)Field(input, "pressedKeys")).Add(SFML.Window.KeyCode.Right);
+            Call(Results(city), "UpdateInput", 0.05f, input);
+        }
+
         [Fact]
         public void ARescueEarnsItsMedalByRescuesAboveTheGoalAndAnAssaultByItsTime()
         {
@@ -149,6 +159,9 @@ namespace TalnoNo.Tests
             Nightfall(city);
             int human = player.HumanScore, zed = player.ZombieScore, supplies = player.Supplies;
 
+            // The key continues only once the CONTINUE button shows.
+            PressRight(city);
+            Assert.DoesNotContain(Screens(), s => s is VictoryTrack);
             Call(Results(city), "OnClickContinue", null, null);
             Pump(() => Screens().Any(s => s.GetType().Name == "AfteractionReport"));
 
@@ -235,6 +248,9 @@ namespace TalnoNo.Tests
                 city.UpdateWorld(0.05f, 0.05f);
             Nightfall(city);
             Assert.Equal(CityScape.VictoryState.insufficientRescued, city.victorystate);
+            // A failure has no CONTINUE for the key to take.
+            PressRight(city);
+            Assert.DoesNotContain(Screens(), s => s is VictoryTrack);
 
             // Permadeath refuses the restart.
             geo.player1.SetGameModifiers(CampaignModifier.permadeath, true);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using SFML.Graphics;
 using Xunit;
 
@@ -247,6 +248,15 @@ namespace TalnoNo.Tests
             Assert.True(world.PositionIsFree(1, 4));
             Assert.False(((bool[,])Get(barricades, "validSpots"))[1, 4]);
             Assert.True((bool)Call(barricades, "PlacementCheck", 3, 3));
+            // The last gate listed counts too.
+            Assert.False((bool)Call(barricades, "PlacementCheck", 7, 4));
+
+            // A lane that runs from edge to edge: the walk from its gate ends at the far edge.
+            city.gameworld = OpenWorld(9, 3, Enumerable.Range(0, 9).SelectMany(x => new[] { new Point(x, 0), new Point(x, 2) }).ToArray());
+            Thread reset = new Thread(barricades.Reset) { IsBackground = true };
+            reset.Start();
+            Assert.True(reset.Join(20000));
+            Assert.False(((bool[,])Get(barricades, "validSpots"))[4, 1]);
         }
 
         [Fact]
