@@ -265,6 +265,7 @@ namespace TalnoNo
             InitializeGeo();
             PopulateArtillery();
             PopulateGoodies();
+            PopulateResearchFactors();
         }
 
         public void ShowResearchLlamaButton( bool value )
@@ -1478,7 +1479,7 @@ namespace TalnoNo
 
         void DrawModName()
         {
-            SFML.Graphics.Vector2 drawCoords = Helpers.GetCoordsFromWorld( Constants.TILESIZE * -3, height * ( Constants.TILESIZE + 3.5f ) );
+            SFML.Graphics.Vector2 drawCoords = Helpers.GetCoordsFromWorld( Constants.TILESIZE * -3, Constants.TILESIZE * ( height + 3.5f ) );
             Assets.screenManager.drawmanager.DrawString( Assets.Fonts.din015, Constants.loadedModName, drawCoords, new SFML.Graphics.Color( 0, 0, 0, 160 ), 0, TextAlign.leftBottom, 0.5f );
         }
 

@@ -264,12 +264,12 @@ namespace TalnoNo
 
         public String GenerateSquadNumber()
         {
-            // Three-digit numbers. 111 gets "st" and 112 gets "nd", because only the last digit
-            // decides the ending.
+            // Three-digit numbers. The last digit decides the ending, but 11, 12 and 13 take "th".
             String numStr = Helpers.RandInt(100, 1000).ToString();
             char c = numStr[numStr.Length - 1];
             
-            if (String.Compare(c.ToString(), "0", true) == 0 ||
+            if (numStr[numStr.Length - 2] == '1' ||
+                String.Compare(c.ToString(), "0", true) == 0 ||
                 String.Compare(c.ToString(), "4", true) == 0 ||
                 String.Compare(c.ToString(), "5", true) == 0 ||
                 String.Compare(c.ToString(), "6", true) == 0 ||

@@ -12,10 +12,7 @@ namespace TalnoNo
             this.zedpediaPage = "zedautopsy";
 
             // Unlocks
-            this.unlockItems = new System.Type[] { typeof(RI_SuperArtillery) };
-            // This assignment replaces the array set on the line above, so only RI_ScorchedEarth
-            // ends up in unlockItems.
-            this.unlockItems = new System.Type[] { typeof(RI_ScorchedEarth) };
+            this.unlockItems = new System.Type[] { typeof(RI_SuperArtillery), typeof(RI_ScorchedEarth) };
         }
 
         public override void OnComplete(Player player)

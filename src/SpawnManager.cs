@@ -153,8 +153,6 @@ namespace TalnoNo
 			// Levels until three are 3 spawn directions
 			if (outbreakLevel <= 3)
 			{
-				// Cases 0 and 2 return the same set, so north, west and south is twice as likely
-				// as the others.
 				int random = Helpers.RandInt(0, 4);
 				switch (random)
 				{
@@ -163,7 +161,7 @@ namespace TalnoNo
 					case 1:
 						return Cardinal.north | Cardinal.east | Cardinal.west;
 					case 2:
-						return Cardinal.north | Cardinal.west | Cardinal.south;
+						return Cardinal.north | Cardinal.east | Cardinal.south;
 					default:
 					case 3:
 						return Cardinal.east | Cardinal.west | Cardinal.south;

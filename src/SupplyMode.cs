@@ -63,9 +63,8 @@ namespace TalnoNo
             // Ordered east to west, so the icons tick in from the right side of the map.
             friendTerritoryList = GetFriendlyTerritories();
 
-            // Length is never negative, so this only rejects null. An empty list still builds a
-            // zero-length display array and centres the camera on no territories.
-            if (friendTerritoryList != null && friendTerritoryList.Length >= 0)
+            // With no safe home territory there is nothing to display.
+            if (friendTerritoryList != null && friendTerritoryList.Length > 0)
             {
                 supplyDisplays = new SupplyDisplay[friendTerritoryList.Length];
                 for (int i = 0; i < supplyDisplays.Length; i++)
@@ -146,9 +145,13 @@ namespace TalnoNo
                 supplyModeState == SupplyModeState.supplyMoving || supplyModeState == SupplyModeState.supplyDoneWait)
             {
 
-                // With no displays the state machine never advances, so onDone is never raised.
+                // With no displays there is nothing to tick in, so supplying is done at once.
                 if (supplyDisplays == null)
+                {
+                    supplyModeState = SupplyModeState.supplyDone;
+                    ExitSupplyMode();
                     return;
+                }
                 for (int i = 0; i < supplyDisplays.Length; i++)
                 {
                     supplyDisplays[i].Update(elapsedTime);
@@ -161,7 +164,6 @@ namespace TalnoNo
                     if (stateTransition >= 1)
                     {
                         stateTransition = 0;
-                        // With zero displays this index is out of range on the first tick.
                         supplyDisplays[supplyIndex].Activate();
                         supplyIndex++;
                         // Pitch rises per icon: the first beep is 0.45, the fifth 1.05, so long
