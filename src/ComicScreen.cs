@@ -573,9 +573,9 @@ namespace TalnoNo
                 curAngle = Helpers.Lerp(startAngle, targetAngle, v);
                 curSize = Helpers.Lerp(startSize, targetSize, v);
 
-                // The exit check uses the MOVETIME threshold. It fires before the general 1.0
-                // check, so the flick-off move never switches back to idle.
-                if (curTransition >= MOVETIME)
+                // The exit check fires before the general 1.0 check, so the flick-off move never
+                // switches back to idle.
+                if (curTransition >= 1.0f)
                 {
                     // if this is the end
                     // end
@@ -699,8 +699,9 @@ namespace TalnoNo
             }
 
             // Without a number key held, the numpad moves the panel in steps of 10. While a digit
-            // is held, HandleTextNudge moves that caption instead.
-            if (!inputManager.Hold1 && !inputManager.Hold2 && !inputManager.Hold3 && !inputManager.Hold4 && !inputManager.Hold5 &&
+            // is held, HandleTextNudge moves that caption instead. There is no panel to move
+            // during the exit move.
+            if (curIndex <= comicArray.Length - 1 && !inputManager.Hold1 && !inputManager.Hold2 && !inputManager.Hold3 && !inputManager.Hold4 && !inputManager.Hold5 &&
                 !inputManager.Hold6 && !inputManager.Hold7 && !inputManager.Hold8 && !inputManager.Hold9 && !inputManager.Hold0)
             {
                 if (inputManager.PressNum2)

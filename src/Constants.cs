@@ -132,10 +132,14 @@ namespace TalnoNo
 
 			string manifestPath = System.IO.Path.Combine(StorageManager.GetModFullPath(modName), StorageManager.MODFILE);
 			string contents = Helpers.io.GetFileContents(manifestPath);
-			// A missing or empty file leaves the table as it was. If the table is still null,
-			// every later lookup calls this method again and rereads the file.
+			// A missing or empty file empties the table, so no other mod's entries stay. If the
+			// table is still null, every later lookup calls this method again and rereads the file.
 			if(string.IsNullOrEmpty(contents))
 			{
+				if(manifestDictionary != null)
+				{
+					manifestDictionary.Clear();
+				}
 				return false;
 			}
 

@@ -47,14 +47,15 @@ namespace TalnoNo
             ScreenManager.drawmanager.Draw(Sprites.menu.glowBox, new Vector2(center.X - windowWidth / 2 - border, center.Y - windowHeight / 2 - border), new Color(0, 0, 0, 160), 0, new Vector2(0, 0), new Vector2(windowWidth + border * 2, windowHeight + border * 2));
             ScreenManager.drawmanager.DrawPaper(center.X - windowWidth / 2, center.Y - windowHeight / 2, windowWidth, windowHeight, Constants.PAPERCOLOR);
 
-            Vector2 pos = new Vector2(0, 0);
+            // Starts at the middle of the window's top edge.
+            Vector2 pos = center + new Vector2(0, windowHeight / -2);
             
             // image
             if (image != null)
             {
                 // The image is drawn centred on the top edge of the window plus half its height,
                 // so its top lines up with the window's top.
-                pos = center + new Vector2(0, windowHeight / -2) + new Vector2(0, image.rectangle.Height / 2);
+                pos += new Vector2(0, image.rectangle.Height / 2);
                 Assets.screenManager.drawmanager.Draw(image, pos, Color.White, 0, 1);
                 pos.Y += (image.rectangle.Height / 2); // go past the image
             }

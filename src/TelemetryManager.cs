@@ -96,6 +96,7 @@ namespace TalnoNo
                 // is swallowed, so reporting never interrupts play.
                 client.DownloadStringAsync(new Uri(URL));
                 client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(TelemetryDone);
+                return true;
             }
             catch
             {

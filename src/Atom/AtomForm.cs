@@ -57,6 +57,8 @@ namespace Atom
                 // any density of 1 or more always keeps it.
                 if (this.probDensity >= this.rand.NextDouble())
                 {
+                    if (this.grfx != null)
+                        this.grfx.Dispose();
                     this.grfx = this.picBox.CreateGraphics();
                     // This puts the origin at the picture centre so the sampled coordinates can
                     // stay signed.
