@@ -119,8 +119,7 @@ namespace TalnoNo
                                 hasModifier = true;
                                 logString += "Campaign modifiers:\n";
                             }
-                            string newMod = Constants.CAMPAIGNMODIFIERNAMES[i];
-                            logString += String.Format( "- {0}\n", newMod );
+                            logString += String.Format( "- {0}\n", Constants.CAMPAIGNMODIFIERNAMES[i] );
                         }
                     }
                 }
@@ -297,18 +296,15 @@ namespace TalnoNo
         void PopulateGoodies()
         {
             List<Goodie> goodies = new List<Goodie>();
-            int goodieCountSnipers = Constants.GAME_GOODIEAMOUNT_SNIPERS;
-            for( int i = 0; i < goodieCountSnipers; i++ )
+            for( int i = 0; i < Constants.GAME_GOODIEAMOUNT_SNIPERS; i++ )
             {
                 goodies.Add( new GdSnipers() );
             }
-            int goodieCountInfantry = Constants.GAME_GOODIEAMOUNT_INFANTRY;
-            for( int i = 0; i < goodieCountInfantry; i++ )
+            for( int i = 0; i < Constants.GAME_GOODIEAMOUNT_INFANTRY; i++ )
             {
                 goodies.Add( new GdInfantry() );
             }
-            int goodieCountLandmines = Constants.GAME_GOODIEAMOUNT_LANDMINES;
-            for( int i = 0; i < goodieCountLandmines; i++ )
+            for( int i = 0; i < Constants.GAME_GOODIEAMOUNT_LANDMINES; i++ )
             {
                 goodies.Add( new GdLandmine() );
             }
@@ -391,9 +387,9 @@ namespace TalnoNo
             for( int i = 0; i < territories.Length; i++ )
             {
                 int X = territories[i].CapitalPosition.X;
-                float transition = Helpers.Clamp( (float)X / (float)width );
+                float transition = Helpers.Clamp( (float)X / width );
                 float factor = GetResearchFactor( transition );
-                factor = (float)Math.Round( (double)factor, 1 );
+                factor = (float)Math.Round( factor, 1 );
                 territories[i].SetResearchFactor( factor );
             }
         }
@@ -457,23 +453,23 @@ namespace TalnoNo
 
         /// <summary>
         /// The capital with the largest X becomes the human starting base. A strict greater-than
-        /// means ties go to the lower index. If every capital has X of 0, eastWest stays -1.
+        /// means ties go to the lower index. If every capital has X of 0, easternmost stays -1.
         /// </summary>
         void InitializeGeo()
         {
             int maxX = 0;
-            int eastWest = -1;
+            int easternmost = -1;
             for( int i = 0; i < territories.Length; i++ )
             {
                 if( territories[i].CapitalPosition.X > maxX )
                 {
                     maxX = territories[i].CapitalPosition.X;
-                    eastWest = i;
+                    easternmost = i;
                 }
             }
 
-            territories[eastWest].SetOwner( Faction.human );
-            territories[eastWest].SetHumanBase( true );
+            territories[easternmost].SetOwner( Faction.human );
+            territories[easternmost].SetHumanBase( true );
 
             for( int i = 0; i < territories.Length; i++ )
             {
@@ -855,9 +851,8 @@ namespace TalnoNo
         }
 
         /// <summary>
-        /// Returns 0 to 3 in random order by rejection sampling. The flag named "duplicate" is
-        /// actually true when the value is new. In practice all four directions are found long
-        /// before ATTEMPTS runs out.
+        /// Returns 0 to 3 in random order by rejection sampling. In practice all four directions
+        /// are found long before ATTEMPTS runs out.
         /// </summary>
         int[] getRandomSearchDirections()
         {
@@ -865,16 +860,16 @@ namespace TalnoNo
             for( int tries = 0; tries < ATTEMPTS; tries++ )
             {
                 int newDir = Helpers.RandInt( 0, 4 );
-                bool duplicate = true;
+                bool isNew = true;
                 for( int i = 0; i < dirs.Count; i++ )
                 {
                     if( dirs[i] == newDir )
                     {
-                        duplicate = false;
+                        isNew = false;
                         break;
                     }
                 }
-                if( duplicate )
+                if( isNew )
                 {
                     dirs.Add( newDir );
 
