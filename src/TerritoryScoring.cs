@@ -93,12 +93,12 @@ namespace TalnoNo
             // zombie list also forces one.
             if (sender == null || sender.GetType() != typeof(VictoryTrack) || zombieRegions == null)
             {
-                Screen victoryTrackScreen = new VictoryTrack(
+                VictoryTrack victoryTrackScreen = new VictoryTrack(
                    new EventHandler<GenericArgs>(OnDoneVictoryTrack),
                    ownerGeoscape.player1);
 
                 Assets.screenManager.AddScreen(victoryTrackScreen);
-                originalScreen = (VictoryTrack)victoryTrackScreen;
+                originalScreen = victoryTrackScreen;
             }
             else
             {
@@ -219,8 +219,8 @@ namespace TalnoNo
             {
                 int index = territoryArray[i];
                 startingPositions[i] = Helpers.GetCoordsFromWorld(
-                    (float)(ownerGeoscape.Territories[index].CapitalPosition.X * Constants.TILESIZE),
-                    (float)(ownerGeoscape.Territories[index].CapitalPosition.Y * Constants.TILESIZE),
+                    ownerGeoscape.Territories[index].CapitalPosition.X * Constants.TILESIZE,
+                    ownerGeoscape.Territories[index].CapitalPosition.Y * Constants.TILESIZE,
                     false);
                 startingPositions[i] += new Vector2(24, -8);
             }
@@ -238,14 +238,14 @@ namespace TalnoNo
 
             // This screen is added first. The zombie tally later reuses it through the
             // animation-done event.
-            Screen victoryTrackScreen = new VictoryTrack(
+            VictoryTrack victoryTrackScreen = new VictoryTrack(
                 new EventHandler<GenericArgs>(OnDoneVictoryTrack),
                 ownerGeoscape.player1,
                 startingPositions,
                 influences,
                 destinations);
 
-            ((VictoryTrack)victoryTrackScreen).animationDoneEvent += new EventHandler<GenericArgs>(DoneHumanTally);
+            victoryTrackScreen.animationDoneEvent += new EventHandler<GenericArgs>(DoneHumanTally);
 
             Assets.screenManager.AddScreen(victoryTrackScreen);
 
@@ -262,8 +262,8 @@ namespace TalnoNo
             // Float division avoids integer truncation to 0. For example, 45 of 120 points gives
             // 37, and 37.5 is truncated toward zero. A MaxVictoryPoints of zero gives an infinite
             // or NaN float before the cast.
-            int nuevosPercent = (int)((float)nuevosScore / (float)ownerGeoscape.player1.MaxVictoryPoints * 100f);
-            int zedPercent = (int)((float)zedScore / (float)ownerGeoscape.player1.MaxVictoryPoints * 100f);
+            int nuevosPercent = (int)((float)nuevosScore / ownerGeoscape.player1.MaxVictoryPoints * 100f);
+            int zedPercent = (int)((float)zedScore / ownerGeoscape.player1.MaxVictoryPoints * 100f);
 
             string victoryStats = string.Format(
                 "END OF {0}\n" +
