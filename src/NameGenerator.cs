@@ -16,10 +16,10 @@ namespace TalnoNo
 
         public NameGenerator()
         {
-            GenerateRawFileListing();
+            LoadNameFile();
         }
 
-        private void GenerateRawFileListing()
+        private void LoadNameFile()
         {
             string content = "";
 
@@ -42,10 +42,10 @@ namespace TalnoNo
             // Extra spaces are added to the end of the text before parsing.
             content += "     "; // for safety
 
-            nameBank = ParseShader(content);
+            nameBank = ParseCategories(content);
         }
 
-        private String[][] ParseShader(String fileContents)
+        private String[][] ParseCategories(String fileContents)
         {
             List<String> categoryNames = new List<String>();
             List<String[]> allContents = new List<String[]>();
@@ -62,9 +62,9 @@ namespace TalnoNo
                 else
                 {
                     // Load category name
-                    String tmp_Name = fileContents.Substring(0, index_start);
-                    tmp_Name = tmp_Name.Trim();
-                    categoryNames.Add(tmp_Name);
+                    String categoryName = fileContents.Substring(0, index_start);
+                    categoryName = categoryName.Trim();
+                    categoryNames.Add(categoryName);
 
                     //remove name from front of file
                     fileContents = fileContents.Remove(0, index_start + 1);
@@ -160,29 +160,29 @@ namespace TalnoNo
             // Needs names of at least 2 characters, otherwise Remove gets a negative count.
             String end = nameStr.Remove(0, nameStr.Length - 2);
 
-            Char b = end[1];
+            Char lastLetter = end[1];
             // Endings checked here are lowercase only. For example, "fox" becomes "foxes" and
             // "pony" becomes "ponies".
-            if (String.Compare(b.ToString(), "s") == 0 ||
-                String.Compare(b.ToString(), "o") == 0 ||
-                String.Compare(b.ToString(), "x") == 0 || 
-                String.Compare(b.ToString(), "z") == 0)
+            if (String.Compare(lastLetter.ToString(), "s") == 0 ||
+                String.Compare(lastLetter.ToString(), "o") == 0 ||
+                String.Compare(lastLetter.ToString(), "x") == 0 || 
+                String.Compare(lastLetter.ToString(), "z") == 0)
             {
                 return (nameStr + "es");
             }
 
 
-            b = end[1];
-            if (String.Compare(b.ToString(), "y") == 0)
+            lastLetter = end[1];
+            if (String.Compare(lastLetter.ToString(), "y") == 0)
             {
-                Char a = end[0];
+                Char letterBefore = end[0];
 
                 // A "y" after a vowel just takes an "s", so "monkey" becomes "monkeys".
-                if (String.Compare(a.ToString(), "a") != 0 &&
-                    String.Compare(a.ToString(), "e") != 0 &&
-                    String.Compare(a.ToString(), "i") != 0 &&
-                    String.Compare(a.ToString(), "o") != 0 &&
-                    String.Compare(a.ToString(), "u") != 0)
+                if (String.Compare(letterBefore.ToString(), "a") != 0 &&
+                    String.Compare(letterBefore.ToString(), "e") != 0 &&
+                    String.Compare(letterBefore.ToString(), "i") != 0 &&
+                    String.Compare(letterBefore.ToString(), "o") != 0 &&
+                    String.Compare(letterBefore.ToString(), "u") != 0)
                 {
                     nameStr = nameStr.Remove(nameStr.Length - 1, 1);
                     return (nameStr + "ies");
@@ -238,16 +238,14 @@ namespace TalnoNo
 
             String numberpart = Helpers.RandInt(1, 99) + symbol + Helpers.RandInt(100, 99999);
 
-            String outname = String.Format("{0} {1} {2}", GetName("contract"), GetName("contracttype"), numberpart);
-            return outname;
+            return String.Format("{0} {1} {2}", GetName("contract"), GetName("contracttype"), numberpart);
         }
 
         public String GenerateSquadName()
         {
             // Two of the four cases give the same pattern, which makes number, adjective and
             // plural animal twice as likely.
-            Int32 i = Helpers.RandInt(0, 4);
-            switch (i)
+            switch (Helpers.RandInt(0, 4))
             {
                 case 0:
                     return String.Format("{0}'s {1}", GetName("surname"), GetNamePlural("animal"));
@@ -306,16 +304,14 @@ namespace TalnoNo
             }
 
             // Two parts of the city name are joined, then the result is put in sentence case.
-            String getname = GetName("cityname") + GetName("cityname");
-            citystr += Helpers.GetSentenceCase(getname);
+            citystr += Helpers.GetSentenceCase(GetName("cityname") + GetName("cityname"));
 
             return citystr;
         }
 
         public String GeneratePersonName()
         {
-            String name = String.Format("{0} {1}", GetName("surname"), GetName("initialname"));
-            return name;
+            return String.Format("{0} {1}", GetName("surname"), GetName("initialname"));
         }
 
         public String GenerateCareer()

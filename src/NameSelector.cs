@@ -41,12 +41,12 @@ namespace TalnoNo
             btn3 = new MenuButton((int)center.X, (int)center.Y + btnOffset + 80, btnWidth, btnHeight, OnChooseName);
             btn3.name = Assets.screenManager.namegenerator.GenerateSquadName();
 
-            MenuButton btn4;
-            btn4 = new MenuButton((int)center.X, (int)center.Y + btnOffset + 140, btnWidth, btnHeight, OnCustomName);
-            btn4.name = "Custom name";
+            MenuButton customButton;
+            customButton = new MenuButton((int)center.X, (int)center.Y + btnOffset + 140, btnWidth, btnHeight, OnCustomName);
+            customButton.name = "Custom name";
 
 
-            menuButtons = new[]{ btn, btn2, btn3, btn4};
+            menuButtons = new[]{ btn, btn2, btn3, customButton};
         }
 
         void OnChooseName(object sender, EventArgs e)
