@@ -16,11 +16,11 @@ namespace TalnoNo
         {
             base.OnComplete(player);
             // Only the first exact AssaultZeppelin counts. Subclasses fail the type check.
-            AssaultZeppelin ztar = FindAssaultZeppelin(player);
+            AssaultZeppelin zeppelin = FindAssaultZeppelin(player);
             // Without an assault airship the research completes and nothing else changes.
-            if (ztar == null)
+            if (zeppelin == null)
                 return;
-            ztar.SetScorchedEarth(true);
+            zeppelin.SetScorchedEarth(true);
         }
         private AssaultZeppelin FindAssaultZeppelin(Player player)
         {

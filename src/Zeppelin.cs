@@ -100,10 +100,10 @@ namespace TalnoNo
         /// <summary>
         /// Sets the behavior for when the zeppelin is done.
         /// </summary>
-        /// <param name="eventName"></param>
-        public void SetDoneEvent(EventHandler<EventArgs> eventName)
+        /// <param name="doneEvent"></param>
+        public void SetDoneEvent(EventHandler<EventArgs> doneEvent)
         {
-            OnDone = eventName;
+            OnDone = doneEvent;
         }
 
         /// <summary>
@@ -214,17 +214,17 @@ namespace TalnoNo
         /// Travels the Zeppelin to the destination.
         /// </summary>
         /// <param name="destination"></param>
-        /// <param name="eventName"></param>
-        /// <param name="doneName"></param>
-        public void GotoDestination(Vector2 destination, EventHandler<EventArgs> eventName, EventHandler<EventArgs> doneName)
+        /// <param name="arrivalEvent"></param>
+        /// <param name="arrivalDoneEvent"></param>
+        public void GotoDestination(Vector2 destination, EventHandler<EventArgs> arrivalEvent, EventHandler<EventArgs> arrivalDoneEvent)
         {
             //Wipe dark tiles
             geocontrolmode.ClearDarkTiles();
 
             destinationPosition = destination;
             zepState = Zeppelin.ZeppelinState.MoveToDestination;
-            OnArrival = eventName;
-            OnArrivalDone = doneName;
+            OnArrival = arrivalEvent;
+            OnArrivalDone = arrivalDoneEvent;
 
             //Audio
             Assets.screenManager.audiomanager.PlaySound("zepmove", Helpers.RandFloat(0.9f, 1.1f));

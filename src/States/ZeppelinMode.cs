@@ -8,7 +8,7 @@ namespace TalnoNo.States
     /// </summary>
     internal class ZeppelinMode : GeoControlMode
     {
-        private EngineerState currentState;
+        private ZeppelinModeState currentState;
         private event EventHandler<GenericArgs> onDone;
 
         // player owner.
@@ -59,7 +59,7 @@ namespace TalnoNo.States
 
         public override void StartOrders()
         {
-            this.currentState = EngineerState.orders;
+            this.currentState = ZeppelinModeState.orders;
             this.ActivateOrders();
 
             if (this.ownerGeoscape.player1.MissionCount >= 1)
@@ -100,7 +100,7 @@ namespace TalnoNo.States
 
         protected override void UpdateInput(float elapsedTime, InputManager inputManager, int cursorX, int cursorY, World world)
         {
-            if (this.currentState == EngineerState.orders)
+            if (this.currentState == ZeppelinModeState.orders)
             {
                 for (int i = 0; i < this.player.Zeppelins.Length; i++)
                 {
@@ -155,7 +155,7 @@ namespace TalnoNo.States
                 this.player.Zeppelins[i].Draw(isActive);
             }
 
-            if (this.currentState == EngineerState.orders)
+            if (this.currentState == ZeppelinModeState.orders)
             {
                 for (int i = 0; i < this.ownerGeoscape.Territories.Length; i++)
                 {
@@ -198,18 +198,18 @@ namespace TalnoNo.States
             // zeppelin's activation transition completes.
             namePos.Y += Helpers.PopLerp(200, -40f, 0.0f, this.player.Zeppelins[this.activeZeppelin].ActiveTransition);
 
-            float heli = Helpers.Pulse(2.0f, 3.0f);
+            float crestFloating = Helpers.Pulse(2.0f, 3.0f);
 
             Assets.screenManager.drawmanager.Draw(
                 Sprites.menu.glowRectangle,
-                namePos + new Vector2(0.0f, 56.0f) + new Vector2(0.0f, heli),
+                namePos + new Vector2(0.0f, 56.0f) + new Vector2(0.0f, crestFloating),
                 Helpers.fadeColor(new Color(0, 0, 0, 72), this.player.Zeppelins[this.activeZeppelin].ActiveTransition),
                 0.0f,
                 3.0f);
 
             Assets.screenManager.drawmanager.Draw(
                 Sprites.menu.nuevosCrest,
-                namePos + new Vector2(0.0f, heli - 4.0f),
+                namePos + new Vector2(0.0f, crestFloating - 4.0f),
                 Color.White,
                 0.0f,
                 0.8f);
@@ -240,7 +240,7 @@ namespace TalnoNo.States
 
             namePos.Y += 38f;
 
-            float floating2 = Helpers.Pulse(7.0f, 3.0f);
+            float promptFloating = Helpers.Pulse(7.0f, 3.0f);
 
             string zeppelinText = "Select territory to evacuate";
 
@@ -248,7 +248,7 @@ namespace TalnoNo.States
             Assets.screenManager.drawmanager.DrawString(
                 Assets.Fonts.accid036,
                 zeppelinText,
-                namePos + new Vector2(2, 2) + new Vector2(0.0f, floating2),
+                namePos + new Vector2(2, 2) + new Vector2(0.0f, promptFloating),
                 Color.Black,
                 0.0f,
                 TextAlign.CenterCenter,
@@ -257,7 +257,7 @@ namespace TalnoNo.States
             Assets.screenManager.drawmanager.DrawStringOutline(
                 Assets.Fonts.accid036,
                 zeppelinText,
-                namePos + new Vector2(0.0f, floating2),
+                namePos + new Vector2(0.0f, promptFloating),
                 new Color(255,200,0),
                 new Color(0, 0, 0, 96),
                 0.0f,
@@ -271,7 +271,7 @@ namespace TalnoNo.States
 
         public override void DrawLines()
         {
-            if (this.currentState != EngineerState.orders)
+            if (this.currentState != ZeppelinModeState.orders)
             {
                 return;
             }
@@ -301,7 +301,7 @@ namespace TalnoNo.States
             }
         }
 
-        private enum EngineerState
+        private enum ZeppelinModeState
         {
             orders,
             orderAnimation,
