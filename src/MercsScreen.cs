@@ -30,7 +30,7 @@ namespace TalnoNo {
         private float listOffsetTarget;
 
         private float[] signatureTransition;
-        private int[] purchaeableOffset;
+        private int[] purchaseableOffset;
 
         private Goodie[] purchaseables;
         private Vector2[] purchaseablePositions;
@@ -115,11 +115,11 @@ namespace TalnoNo {
             // Random positions & offsets for signature "poof" effect
             //
             purchaseableTransition = new float[purchaseables.Length];
-            purchaeableOffset = new int[purchaseables.Length];
-            for (int i = 0; i < purchaeableOffset.Length; i++) {
+            purchaseableOffset = new int[purchaseables.Length];
+            for (int i = 0; i < purchaseableOffset.Length; i++) {
                 // Per-item vertical start offset for the contract sliding in, in the range -48 to
                 // 48 px.
-                purchaeableOffset[i] = Helpers.RandInt(-48, 48);
+                purchaseableOffset[i] = Helpers.RandInt(-48, 48);
             }
             this.signatureTransition = new float[purchaseables.Length];
         }
@@ -485,7 +485,7 @@ namespace TalnoNo {
             int slidein = Constants.optionsData.VideoWidth - (int)topleft.X;
             Vector2 xformOffset = new Vector2(
                 Helpers.Lerp(slidein, 0, smoothed),
-                Helpers.Lerp(purchaeableOffset[index], 0, smoothed));
+                Helpers.Lerp(purchaseableOffset[index], 0, smoothed));
 
             topleft += xformOffset;
 

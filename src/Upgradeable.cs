@@ -136,7 +136,7 @@ namespace TalnoNo
             // the description zone, which reaches 130 to the left.
             bool insideBar = (y > this.ui_position.Y - 15 && y < this.ui_position.Y + 15);
 
-            if (insideBar && x > this.ui_position.X && x < this.ui_position.X + (105 - 20))
+            if (insideBar && x > this.ui_position.X && x < this.ui_position.X + (ADDPOS_OFFSET - 20))
             {
                 barHoverTransition = Helpers.Clamp(barHoverTransition + Helpers.GetDelta(elapsedTime, 0.2f));
             }
@@ -207,11 +207,11 @@ namespace TalnoNo
 
         public void Draw(float offset)
         {
-            string ds = String.Format("{0}:", name);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, ds, (this.ui_position + new Vector2(offset, -3)), new Color(0, 0, 0, 144), 0, TextAlign.RightCenter, 0.65f);
+            string statLabel = String.Format("{0}:", name);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, statLabel, (this.ui_position + new Vector2(offset, -3)), new Color(0, 0, 0, 144), 0, TextAlign.RightCenter, 0.65f);
 
-            string bs = String.Format("{0} {1}", GetCurrentStat(), unitName);
-            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, bs, (this.ui_position + new Vector2(offset + 12, -3)), Color.Black, 0, TextAlign.leftCenter, 0.65f);
+            string statValue = String.Format("{0} {1}", GetCurrentStat(), unitName);
+            Assets.screenManager.drawmanager.DrawString(Assets.Fonts.veteran027, statValue, (this.ui_position + new Vector2(offset + 12, -3)), Color.Black, 0, TextAlign.leftCenter, 0.65f);
 
 
             if (addHoverTransition > 0)
@@ -224,17 +224,13 @@ namespace TalnoNo
             }
             
             
-            Vector2 paditionPos = this.ui_position + new Vector2(16, 0);
-
-            paditionPos.X += offset;
-
             Color buttoncolor = Constants.UICOLOR;
-            float paditionsize = 0.9f;
+            float plusSize = 0.9f;
 
             if (( (int)(Constants.worldTimer * 3) ) % 2 == 0)
             {
                 buttoncolor = new Color(255, 240, 150);
-                paditionsize = 1.1f;
+                plusSize = 1.1f;
             }
 
             Color circlecolor = Helpers.Lerp(Constants.UI_BUTTONIDLEGLOW, Constants.UICOLOR, addHoverTransition);
@@ -252,7 +248,7 @@ namespace TalnoNo
 
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.checkbox28Frame, addPos, Color.White);
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.checkbox28Button, addPos, circlecolor);
-                Assets.screenManager.drawmanager.Draw(Sprites.menu.plusButton, addPos, buttoncolor, 0, paditionsize);
+                Assets.screenManager.drawmanager.Draw(Sprites.menu.plusButton, addPos, buttoncolor, 0, plusSize);
 
             }
         }
