@@ -26,8 +26,6 @@ namespace TalnoNo
             SniperMode sniperTower = new SniperMode();
             sniperTower.SetSquadName(name);
             player.AddMercBase(sniperTower);
-            // Bait purchases add one bomb under the given name. The amount of 1 set in the
-            // constructor matches this single bomb.
             player.AddMode(sniperTower);
         }
     }
@@ -52,6 +50,8 @@ namespace TalnoNo
 
         public override void OnPurchase(string name, Player player)
         {
+            // Bait purchases add one bomb under the given name. The amount of 1 set in the
+            // constructor matches this single bomb.
             player.AddNectarBomb(name);
         }
     }
