@@ -51,7 +51,7 @@ namespace Atom
                 // Next excludes its upper bound, so X and Y range from -rAtom to rAtom − 1.
                 this.p.X = this.randX.Next(-this.rAtom, this.rAtom);
                 this.p.Y = this.randX.Next(-this.rAtom, this.rAtom);
-                this.r = Math.Sqrt((double) ((this.p.X * this.p.X) + (this.p.Y * this.p.Y)));
+                this.r = Math.Sqrt((this.p.X * this.p.X) + (this.p.Y * this.p.Y));
                 this.probDensity = this.CalculateProbabilityDensity(this.r);
                 // This is rejection sampling: a point is kept with probability probDensity, and
                 // any density of 1 or more always keeps it.
@@ -62,7 +62,7 @@ namespace Atom
                     this.grfx = this.picBox.CreateGraphics();
                     // This puts the origin at the picture centre so the sampled coordinates can
                     // stay signed.
-                    this.grfx.TranslateTransform((float) (this.picBox.Width / 2), (float) (this.picBox.Height / 2));
+                    this.grfx.TranslateTransform(this.picBox.Width / 2, this.picBox.Height / 2);
                     // Flipping Y makes positive Y point up on screen.
                     this.grfx.ScaleTransform(1f, -1f);
                     this.grfx.FillEllipse(this.brush, this.p.X, this.p.Y, 2f, 2f);
@@ -72,12 +72,12 @@ namespace Atom
 
         private double CalculateProbabilityDensity(double r)
         {
-            // num is the radius in Bohr units at 10 pixels each, so r = 20 gives num = 2.
-            double num = r / ((double) this.rBohr);
+            // bohrRadii is the radius in Bohr units at 10 pixels each, so r = 20 gives bohrRadii = 2.
+            double bohrRadii = r / this.rBohr;
             // The r² factor turns density into radial probability. With 0.02, a 1s point at r = 10
             // gives 100 · 0.02 · e⁻² ≈ 0.27.
-            double x = Math.Pow(r, 2.0);
-            double num3 = 0.02;
+            double rSquared = Math.Pow(r, 2.0);
+            double scale = 0.02;
             switch (this.qState)
             {
                 case "Free":
@@ -90,26 +90,26 @@ namespace Atom
                     break;
 
                 case "1s":
-                    return (((x * num3) * Math.Exp((double) (-2.0 * num))));
+                    return (((rSquared * scale) * Math.Exp(-2.0 * bohrRadii)));
 
                 case "2s":
-                    return ((((x * num3) / 32.0) * Math.Pow(2.0 - num, 2.0)) * Math.Exp(-num));
+                    return ((((rSquared * scale) / 32.0) * Math.Pow(2.0 - bohrRadii, 2.0)) * Math.Exp(-bohrRadii));
 
                 case "2p":
                     // (Y/r)² is cos²θ measured from the vertical axis, so the p lobes point up and
                     // down.
-                    return (((((x * num3) / 32.0) * Math.Pow(num, 2.0)) * Math.Exp(-num)) * Math.Pow(this.p.Y / r, 2.0));
+                    return (((((rSquared * scale) / 32.0) * Math.Pow(bohrRadii, 2.0)) * Math.Exp(-bohrRadii)) * Math.Pow(this.p.Y / r, 2.0));
 
                 case "3s":
-                    return ((((x * num3) / 19683.0) * Math.Pow(((27.0 - (18.0 * num)) + (2.0 * Math.Pow(num, 2.0))), 2.0)) * Math.Exp((double) ((-2.0 * num) / 3.0)));
+                    return ((((rSquared * scale) / 19683.0) * Math.Pow(((27.0 - (18.0 * bohrRadii)) + (2.0 * Math.Pow(bohrRadii, 2.0))), 2.0)) * Math.Exp((-2.0 * bohrRadii) / 3.0));
 
                 case "3p":
-                    return (((((x * num3) / 3280.5) * Math.Pow(((6.0 - num) * num), 2.0)) * Math.Exp((double) ((-2.0 * num) / 3.0))) * Math.Pow(this.p.Y / r, 2.0));
+                    return (((((rSquared * scale) / 3280.5) * Math.Pow(((6.0 - bohrRadii) * bohrRadii), 2.0)) * Math.Exp((-2.0 * bohrRadii) / 3.0)) * Math.Pow(this.p.Y / r, 2.0));
 
                 case "3d":
                     // (3cos²θ − 1)² gives the d lobes along the vertical axis and a weaker ring at
                     // the equator.
-                    return ((((x * num3) / 39366.0) * Math.Pow(num, 4.0)) * (Math.Exp((double) ((-2.0 * num) / 3.0)) * Math.Pow(((3.0 * Math.Pow(this.p.Y / r, 2.0)) - 1.0), 2.0)));
+                    return ((((rSquared * scale) / 39366.0) * Math.Pow(bohrRadii, 4.0)) * (Math.Exp((-2.0 * bohrRadii) / 3.0) * Math.Pow(((3.0 * Math.Pow(this.p.Y / r, 2.0)) - 1.0), 2.0)));
 
                 default:
                     return 1.0;
