@@ -210,7 +210,7 @@ namespace TalnoNo
             if (!Constants.soundEnabled)
                 return;
 
-            string path = Helpers.ContentPath("content", "sounds", Assets.screenManager.audiomanager.RawFileNames[index]);
+            string path = Helpers.ContentPath("content", SOUNDFOLDER, Assets.screenManager.audiomanager.RawFileNames[index]);
             try
             {
                 this.soundBuffer[index] = new SoundBuffer(path);
@@ -379,9 +379,7 @@ namespace TalnoNo
                     }
                 }
 
-                SoundCue saCue = new SoundCue(sounds.ToArray());
-
-                cueEnumerated.Add(saCue);
+                cueEnumerated.Add(new SoundCue(sounds.ToArray()));
             }
 
             names = namesEnumerated.ToArray();
@@ -427,12 +425,11 @@ namespace TalnoNo
 		/// <param name="pitch">pitch</param>
 		public void PlaySound(string cueName, float pitch)
         {
-            int dindx = Helpers.GetDictionaryIndex(cueName, soundDictionary);
-            if (dindx >= 0)
+            int cueIndex = Helpers.GetDictionaryIndex(cueName, soundDictionary);
+            if (cueIndex >= 0)
             {
-				// Despite the name this returns the buffer index to play, or -1 if the cue is
-				// empty.
-				int playIndex = GetSoundCueHistory(dindx);
+				// Returns the buffer index to play, or -1 if the cue is empty.
+				int playIndex = GetNextSoundIndex(cueIndex);
 				if (playIndex < 0)
                     return;
 				
@@ -440,28 +437,28 @@ namespace TalnoNo
             }
             else
             {
-                string sx = String.Format("Missing sound shader: \"{0}\"", cueName);
-                Assets.screenManager.console.AddMessage(sx);
+                string msg = String.Format("Missing sound shader: \"{0}\"", cueName);
+                Assets.screenManager.console.AddMessage(msg);
             }
         }
 
-        private int GetSoundCueHistory(int bufferIndex)
+        private int GetNextSoundIndex(int cueIndex)
 		{
 			//get audioshader
-			int count = soundCues[bufferIndex].Sounds.Length;
+			int count = soundCues[cueIndex].Sounds.Length;
 			if (count <= 0) return -1;
 
 			if (count <= 1)
-                return soundCues[bufferIndex].Sounds[0];
+                return soundCues[cueIndex].Sounds[0];
 			
 			// A cue with several sounds plays through its order once and reshuffles after the
 			// last, so a sound is not repeated until the rest have played.
-			if (soundCues[bufferIndex].PlayHistory >= soundCues[bufferIndex].Sounds.Length - 1)
-				soundCues[bufferIndex].ShuffleArray();
+			if (soundCues[cueIndex].PlayHistory >= soundCues[cueIndex].Sounds.Length - 1)
+				soundCues[cueIndex].ShuffleArray();
 			else 
-				soundCues[bufferIndex].UpdateHistory();
+				soundCues[cueIndex].UpdateHistory();
 
-			return soundCues[bufferIndex].Sounds[soundCues[bufferIndex].PlayHistory];
+			return soundCues[cueIndex].Sounds[soundCues[cueIndex].PlayHistory];
         }
 
 		/// <param name="bufferIndex"></param>
@@ -522,9 +519,9 @@ namespace TalnoNo
 
 			for (int i = 0; i < musicNames.Length; i++)
 			{
-				MusicCue temp = LoadMusicFile(musicNames[i]);
-				if (temp != null)
-					musicCues.Add(temp);
+				MusicCue musicCue = LoadMusicFile(musicNames[i]);
+				if (musicCue != null)
+					musicCues.Add(musicCue);
 			}
             
             // Cues that failed to load are left out, so indexes shift and the fixed tracks no
