@@ -292,8 +292,7 @@ namespace TalnoNo
                 // Substring throws and this returns null, which GetImages then reports as missing
                 // images.
                 string startedFile = fileContents.Substring(0, firstBracket);
-                string[] lines = Helpers.CommentStrip(startedFile);
-                return lines;
+                return Helpers.CommentStrip(startedFile);
             }
             catch { }
 
@@ -387,7 +386,7 @@ namespace TalnoNo
 
             if (entryContent.Length <= 4)
             {
-                return new ComicInfo(new Vector2((float)posx, (float)posy), angle, zoom, idletime);
+                return new ComicInfo(new Vector2(posx, posy), angle, zoom, idletime);
             }
             else
             {
@@ -398,7 +397,7 @@ namespace TalnoNo
                     Assets.screenManager.console.AddMessage(error);
                     return null;
                 }
-                return new ComicInfo(new Vector2((float)posx, (float)posy), angle, zoom, idletime, compTexts);
+                return new ComicInfo(new Vector2(posx, posy), angle, zoom, idletime, compTexts);
             }
         }
 
@@ -436,15 +435,15 @@ namespace TalnoNo
                     return null;
                 }
 
-                string val = string.Empty;
+                string caption = string.Empty;
 
                 for (int j = 2; j < parts.Length; j++)
                 {
                     // The words are joined back with single spaces, so runs of spaces or tabs in
                     // the file collapse, and every caption ends with a trailing space.
-                    val += parts[j] + " ";
+                    caption += parts[j] + " ";
                 }
-                compTexts.Add(new ComicText(val, new Vector2(posx, posy)));
+                compTexts.Add(new ComicText(caption, new Vector2(posx, posy)));
             }
 
             return compTexts.ToArray();
@@ -1036,7 +1035,7 @@ namespace TalnoNo
                         {
                             // The visible character count scales with trans. For example, a
                             // 20-character caption at trans 0.5 shows 10 characters.
-                            int length = (int)Helpers.Lerp(0, (float)outtext.Length, comicArray[i].texts[j].trans);
+                            int length = (int)Helpers.Lerp(0, outtext.Length, comicArray[i].texts[j].trans);
                             outtext = outtext.Remove(length);
                         }
 
