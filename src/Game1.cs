@@ -42,17 +42,17 @@ namespace TalnoNo
                 "If this problem persists, please visit the Teltavel Games messageboard (http://studio-forum.example/forum)", Resources.gameTitle + " Catastrophic Error");
 
             string path = Directory.GetCurrentDirectory();
-            string exe01 = Path.Combine(path, "atom_net.exe");
-            if (!File.Exists(exe01))
+            string netExe = Path.Combine(path, "atom_net.exe");
+            if (!File.Exists(netExe))
             {
                 GenerateErrorMessage(message);
                 return;
             }
 
-            string exe02 = Path.Combine(path, "atomzombiesmasher.exe");
-            string exe03 = Path.Combine(path, "atom_mono.exe");
+            string gameExe = Path.Combine(path, "atomzombiesmasher.exe");
+            string monoExe = Path.Combine(path, "atom_mono.exe");
 
-            if (!File.Exists(exe02))
+            if (!File.Exists(gameExe))
             {
                 GenerateErrorMessage(message);
                 return;
@@ -60,12 +60,12 @@ namespace TalnoNo
 
             // The order matters: the current executable is moved aside first so the other one can
             // take its name. If the first move fails, the second is never attempted.
-            File.Move(exe02, exe03);
-            File.Move(exe01, exe02);
+            File.Move(gameExe, monoExe);
+            File.Move(netExe, gameExe);
 
             if (MessageBox.Show("Do you want to revert to .NET Framework and try running Atom Zombie Smasher again?", Resources.gameTitle + " Catastrophic Error", MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
-                Process.Start(exe02);
+                Process.Start(gameExe);
             }
             else
             {
@@ -75,13 +75,13 @@ namespace TalnoNo
 
         private static void GenerateErrorMessage(string message)
         {
-            string s = "\"" + message + "\"";
+            string quoted = "\"" + message + "\"";
 
-            if (MessageBox.Show(Resources.gameTitle + " has encountered a catastrophic error:\n\n" + s + "\n\n\nPlease visit the studio-forum.example messageboard for technical assistance.\n\nSend this crash report to studio-forum.example?", Resources.gameTitle + " Catastrophic Error", MessageBoxButtons.YesNo) == DialogResult.Yes)
+            if (MessageBox.Show(Resources.gameTitle + " has encountered a catastrophic error:\n\n" + quoted + "\n\n\nPlease visit the studio-forum.example messageboard for technical assistance.\n\nSend this crash report to studio-forum.example?", Resources.gameTitle + " Catastrophic Error", MessageBoxButtons.YesNo) == DialogResult.Yes)
             {
                 string subject = string.Format("[{0} crash]", Resources.gameTitle);
                 // The quoted exception message is the whole report body.
-                if (Helpers.SendEmail(subject, s, null))
+                if (Helpers.SendEmail(subject, quoted, null))
                 {
                     MessageBox.Show("Message has been sent to studio-forum.example.\n\nAtom Zombie Smasher will now shut down.", "Message sent");
                 }
@@ -96,16 +96,16 @@ namespace TalnoNo
             // InitializeVariables and option loading run.
             if (!Helpers.isDemo)
             {
-                string s = String.Empty;
-                Helpers.ParseCommandline(args, "-mod", out s);
+                string modFolder = String.Empty;
+                Helpers.ParseCommandline(args, "-mod", out modFolder);
 
-                if (Constants.GetManifestDictionary(s))
+                if (Constants.GetManifestDictionary(modFolder))
                 {
-                    if (!String.IsNullOrEmpty(s))
+                    if (!String.IsNullOrEmpty(modFolder))
                     {
-                        string modpath = StorageManager.GetModFullPath(s);
-                        string temp; string modname; string modfilename;
-                        if (Helpers.LoadModDataFile(modpath, out temp, out modname, out modfilename))
+                        string modpath = StorageManager.GetModFullPath(modFolder);
+                        string description; string modname; string modfilename;
+                        if (Helpers.LoadModDataFile(modpath, out description, out modname, out modfilename))
                         {
                             Constants.loadedModName = modname;
                             Constants.loadedModPath = modpath;
