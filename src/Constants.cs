@@ -846,15 +846,15 @@ namespace TalnoNo
 		/// </summary>
 		static SFML.Graphics.Color GetModColor(int R, int G, int B, string keyName)
 		{
-			int R2 = GetData(R, keyName + "_R");
-			R2 = Helpers.Clamp(R2, 0, 255);
-			int G2 = GetData(G, keyName + "_G");
-			G2 = Helpers.Clamp(G2, 0, 255);
-			int B2 = GetData(B, keyName + "_B");
-			B2 = Helpers.Clamp(B2, 0, 255);
+			int red = GetData(R, keyName + "_R");
+			red = Helpers.Clamp(red, 0, 255);
+			int green = GetData(G, keyName + "_G");
+			green = Helpers.Clamp(green, 0, 255);
+			int blue = GetData(B, keyName + "_B");
+			blue = Helpers.Clamp(blue, 0, 255);
 
 
-			return new SFML.Graphics.Color((byte)R2, (byte)G2, (byte)B2);
+			return new SFML.Graphics.Color((byte)red, (byte)green, (byte)blue);
 		}
 
 		public static ProfileData profileData;

@@ -142,17 +142,17 @@ namespace TalnoNo
         /// </summary>
         private string removeDescription(string rawString)
         {
-            int indx0 = rawString.IndexOf("{",System.StringComparison.CurrentCultureIgnoreCase);
-            if (indx0 < 0) return rawString;
+            int openBracket = rawString.IndexOf("{",System.StringComparison.CurrentCultureIgnoreCase);
+            if (openBracket < 0) return rawString;
 
-            int indx1 = rawString.IndexOf("}",System.StringComparison.CurrentCultureIgnoreCase);
-            if (indx1 < 0) return rawString;
+            int closeBracket = rawString.IndexOf("}",System.StringComparison.CurrentCultureIgnoreCase);
+            if (closeBracket < 0) return rawString;
 
-            if (indx1 <= indx0) return rawString;
+            if (closeBracket <= openBracket) return rawString;
 
-            int len = indx1 - indx0;
+            int len = closeBracket - openBracket;
 
-            rawString = rawString.Remove(indx0, len + 1);
+            rawString = rawString.Remove(openBracket, len + 1);
 
             return rawString;
         }

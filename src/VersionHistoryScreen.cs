@@ -34,13 +34,13 @@ namespace TalnoNo
             yLine = Math.Min(yLine, Constants.optionsData.VideoHeight - 30); //Ignore black bars
 
             //Menu buttons
-            MenuButton menuResearchButton = new MenuButton(centerX - 85, yLine, 720, 50, OnClickView);
-            menuResearchButton.name = "VIEW PREVIOUS CHANGELOGS";
+            MenuButton menuViewButton = new MenuButton(centerX - 85, yLine, 720, 50, OnClickView);
+            menuViewButton.name = "VIEW PREVIOUS CHANGELOGS";
 
             MenuButton menuDismissButton = new MenuButton(centerX + 370, yLine, 150, 50, OnClickExit);
             menuDismissButton.name = "DONE";
 
-            menuButtons = new MenuButton[]{menuResearchButton, menuDismissButton};
+            menuButtons = new MenuButton[]{menuViewButton, menuDismissButton};
 
             Assets.screenManager.audiomanager.PlaySound("whoosh");
 
