@@ -790,7 +790,7 @@ namespace TalnoNo
 						// between 0.01 and 0.99, so the overlay alpha swings between about 129 and
 						// 223.
 						Color overlayColor = Helpers.Lerp(new Color(255, 0, 0, 128), new Color(255, 0, 0, 224), 0.5f + Helpers.Pulse(0.49f, 2));
-						Assets.screenManager.drawmanager.DrawPoly((int)(i * Constants.TILESIZE), (int)(j * Constants.TILESIZE), 3.0f, 0.0f, 0.0f, (int)Constants.TILESIZE, (int)Constants.TILESIZE, 0.0f, Sprites.blank, Cardinal.north, overlayColor);
+						Assets.screenManager.drawmanager.DrawPoly(i * Constants.TILESIZE, j * Constants.TILESIZE, 3.0f, 0.0f, 0.0f, Constants.TILESIZE, Constants.TILESIZE, 0.0f, Sprites.blank, Cardinal.north, overlayColor);
 					}
 				}
 			}

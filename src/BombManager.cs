@@ -91,7 +91,7 @@ namespace TalnoNo
         {
             statFuseTime = fuse;
             statReloadTime = reload;
-            int level = Helpers.Clamp(barrageLevel, 0, (int)Constants.BARRAGEAMOUNTS.Length - 1);
+            int level = Helpers.Clamp(barrageLevel, 0, Constants.BARRAGEAMOUNTS.Length - 1);
             statBarrageAmount = Constants.BARRAGEAMOUNTS[level];
             deviation = Deviation;
         }

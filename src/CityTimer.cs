@@ -86,11 +86,9 @@ namespace TalnoNo
             {
                 // The time is formatted through DateTime ticks as m:ss. Values of an hour or more
                 // wrap the minutes, and a negative time throws and returns an empty string.
-                TimeSpan ts = TimeSpan.FromSeconds((double)currentTime);
+                TimeSpan ts = TimeSpan.FromSeconds(currentTime);
                 DateTime dt = new DateTime(ts.Ticks);
-                string s = dt.ToString("m:ss");
-
-                return s;
+                return dt.ToString("m:ss");
             }
             catch
             {
@@ -178,7 +176,7 @@ namespace TalnoNo
                     cricketActive = false;
                 }
 
-                currentTime = (float)GetDaySeconds();
+                currentTime = GetDaySeconds();
             }
         }
 
@@ -211,7 +209,7 @@ namespace TalnoNo
                     // example, with a 100-second day and 51.5 seconds left, (51.5 - 3) / 97 = 0.5,
                     // so the colour is halfway from day to dusk.
                     float transition = currentTime - DAYTRANSITIONTIME;
-                    transition /= (float)(GetDaySeconds() - DAYTRANSITIONTIME);
+                    transition /= GetDaySeconds() - DAYTRANSITIONTIME;
                     transition = Helpers.Clamp(1f - (transition));
 
                     // reset night transition bool
@@ -247,7 +245,7 @@ namespace TalnoNo
                 if (currentTime > DAYTRANSITIONTIME)
                 {
                     float transition = currentTime - DAYTRANSITIONTIME;
-                    transition /= (float)(GetDaySeconds() - DAYTRANSITIONTIME);
+                    transition /= GetDaySeconds() - DAYTRANSITIONTIME;
                     transition = Helpers.Clamp(1f - (transition));
 
                     return Helpers.Lerp(colorNight, colorNightDusk, transition);
@@ -293,7 +291,7 @@ namespace TalnoNo
             // draw time
             try
             {
-                TimeSpan ts = TimeSpan.FromSeconds((double)currentTime);
+                TimeSpan ts = TimeSpan.FromSeconds(currentTime);
                 DateTime dt = new DateTime(ts.Ticks);
                 string s = dt.ToString("m:ss");
 

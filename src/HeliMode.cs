@@ -229,7 +229,7 @@ namespace TalnoNo
         {
             // The landing zone can only be cleared during planning. Once the action phase starts,
             // deactivating keeps the helicopter's destination.
-            if (OwnerBox.OwnerCity.cityState != global::TalnoNo.CityScape.CityScapeState.planning)
+            if (OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.planning)
                 return;
             destinationX = -1;
             destinationY = -1;
@@ -295,14 +295,14 @@ namespace TalnoNo
 
         public override bool isCurrentlyPlacing()
         {
-            if (IsActive && OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.planning)
+            if (IsActive && OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning)
                 return true;
             return false;
         }
 
         protected override bool isBarButtonClickable()
         {
-            if (OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.planning && IsActive)
+            if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning && IsActive)
                 return false;
             return true;
         }
@@ -346,14 +346,14 @@ namespace TalnoNo
         {
             // The helicopter is only simulated outside planning and only once a landing zone
             // exists. Otherwise it would fly toward (-1,-1).
-            if (destinationX >= 0 && destinationY >= 0 && OwnerBox.OwnerCity.cityState != global::TalnoNo.CityScape.CityScapeState.planning)
+            if (destinationX >= 0 && destinationY >= 0 && OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.planning)
             {
                 helicopter.Update(elapsedTime, gameTime, world, destinationX, destinationY,
                     OwnerBox.OwnerCity.cityState, OwnerBox.OwnerCity.gamemessagemanager, OwnerBox.OwnerCity.OwnerGeoscape.player1.TimeScale);
             }
 
             // The T hotkey does the same as the action button, but only in the action phase.
-            if (OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.action && Assets.screenManager.inputmanager.PressT == true)
+            if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.action && Assets.screenManager.inputmanager.PressT == true)
                 OnManualTakeoff(null, null);
 
             // Moves sizeTransition toward 1 at a rate given by 0.2f, clamped to the range 0 to 1.
@@ -412,7 +412,7 @@ namespace TalnoNo
         /// </summary>
         public override void Draw(float elapsedTime)
         {
-            if (OwnerBox.OwnerCity.cityState != global::TalnoNo.CityScape.CityScapeState.planning
+            if (OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.planning
                 && Helpers.MouseOnControlBar(PlayerIndex) == false)
                 DrawSelector();
 
@@ -421,7 +421,7 @@ namespace TalnoNo
 
             helicopter.DrawUI();
 
-            if (OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.planning
+            if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning
                 && Helpers.MouseOnControlBar(PlayerIndex) == true && IsActive == true)
                 return;
 
@@ -446,7 +446,7 @@ namespace TalnoNo
                     Vector2 PosHoloBase = Helpers.GetCoordsFromWorld(destinationX * Constants.TILESIZE, destinationY * Constants.TILESIZE);
                     Assets.screenManager.drawmanager.Draw(Sprites.menu.dottedCircle64, PosHoloBase, Constants.UICOLOR, Constants.worldTimer * -0.5f, 0.8f, BlendMode.Add);
 
-                    if (OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.planning)
+                    if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning)
                         DrawRadius(worldPos, 1.0f);
                 }
 
@@ -461,13 +461,13 @@ namespace TalnoNo
             if (Helpers.MouseOnControlBar(PlayerIndex) == true)
                 return;
 
-            if (OwnerBox.OwnerCity.cityState != global::TalnoNo.CityScape.CityScapeState.planning && IsActive == true)
+            if (OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.planning && IsActive == true)
             {
                 Assets.screenManager.drawmanager.DrawHelpline("Right-click to reposition landing zone", ActivateTransition);
                 return;
             }
 
-            if (OwnerBox.OwnerCity.cityState == global::TalnoNo.CityScape.CityScapeState.planning && IsActive == true)
+            if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning && IsActive == true)
             {
                 Assets.screenManager.drawmanager.DrawHelpline("Left-click to place landing zone", ActivateTransition);
                 return;

@@ -277,7 +277,7 @@ namespace TalnoNo
                 return;
             DrawManager dm = Assets.screenManager.drawmanager;
             float scale = 1f + height / FLYHEIGHT * 0.5f;
-            dm.DrawPoly(position.X + height * 0.3f, position.Y + height * 0.3f, 0f, 0f, 0f, (int)(48), (int)(96), 0f, Sprites.blank, Cardinal.north, new Color(0, 0, 0, 100));
+            dm.DrawPoly(position.X + height * 0.3f, position.Y + height * 0.3f, 0f, 0f, 0f, 48, 96, 0f, Sprites.blank, Cardinal.north, new Color(0, 0, 0, 100));
             dm.DrawPoly(position.X, position.Y, height, 0f, 0f, (int)(48 * scale), (int)(96 * scale), 0f, Sprites.helicopter.hull, Cardinal.north, Constants.HELICOLOR);
             dm.DrawPoly(position.X, position.Y, height + 1, 0f, 0f, (int)(110 * scale), (int)(8 * scale), rotorAngle, Sprites.helicopter.rotor, Cardinal.north, new Color(40, 40, 40, 200));
         }

@@ -221,7 +221,7 @@ namespace TalnoNo
                         if (dist < closestDistance)
                         {
                             closestDistance = dist;
-                            closestTarget = (int)world.zombietile[i, j].characterIndex[k];
+                            closestTarget = world.zombietile[i, j].characterIndex[k];
                         }
                     }
 

@@ -364,8 +364,8 @@ namespace TalnoNo
 			
 			Vector2 pos = Helpers.GetCoordsFromWorld(squadron.Position.X, squadron.Position.Y, 1.0f, true);
 			// Offsets the hotkey label 24 pixels up and left of the squad centre.
-			pos.X = (float)(pos.X - 24.0f);
-			pos.Y = (float)(pos.Y - 24.0f);
+			pos.X = pos.X - 24.0f;
+			pos.Y = pos.Y - 24.0f;
 			DrawSquadHotkey(pos);
 		}
 		
@@ -439,7 +439,7 @@ namespace TalnoNo
 			
 			float scale = 1.2f + Helpers.Pulse(0.1f, 8.0f);
 
-			Vector2 location = Helpers.GetCoordsFromWorld((float)(cursorSpot.X * Constants.TILESIZE), (float)(cursorSpot.Y * Constants.TILESIZE));
+			Vector2 location = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 			
 			Assets.screenManager.drawmanager.Draw(Sprites.menu.infantrySelector, location, Constants.INFANTRYCOLOR, 0.0f, scale);
 		}
@@ -454,7 +454,7 @@ namespace TalnoNo
 			Color drawColor = (IsActive ? Color.White : Color.Black);
 			
 			Assets.screenManager.drawmanager.Draw(Sprites.menu.infantryIcon,
-			                                      new Vector2((float)PositionX,
+			                                      new Vector2(PositionX,
 			                                                  PositionY + offset),
 			                                      drawColor,
 			                                      0.0f,

@@ -152,7 +152,7 @@ namespace TalnoNo
                 nectarBombs[i] = new NectarBomb(statLifetime, (int)statRange, OnZombieAttract);
             }
 
-            hovertipDescription = String.Format("Zed beacon. Attracts all Zed within its effective radius. Active for {0} seconds.", (object)statLifetime);
+            hovertipDescription = String.Format("Zed beacon. Attracts all Zed within its effective radius. Active for {0} seconds.", statLifetime);
             InitializeHovertip();
         }
 

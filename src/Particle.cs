@@ -89,7 +89,7 @@ namespace TalnoNo
             lifeTransition = Helpers.Clamp(lifeTransition + Helpers.GetDelta(elapsedTime, lifeMax));
 			color = Helpers.Lerp(startColor, endColor, lifeTransition);
 			// The size is truncated to int, so small size ranges move in whole-pixel steps.
-			size = (int)Helpers.Lerp((float)startSize, (float)endSize, lifeTransition);
+			size = (int)Helpers.Lerp(startSize, endSize, lifeTransition);
 			// Rotation uses elapsed time directly and is not tied to the lifetime, so it keeps
 			// spinning at a steady rate.
 			rotation += rotateSpeed * elapsedTime;

@@ -388,7 +388,7 @@ namespace TalnoNo
 			{
 				endx = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.X * Constants.TILESIZE;
 				endy = geoscape.Territories[geoscape.HoverTerritory].CapitalPosition.Y * Constants.TILESIZE;
-				color = new Color((byte)255, (byte)200, (byte)0);
+				color = new Color(255, 200, 0);
 			}
 			
 			Assets.screenManager.drawmanager.DrawDottedLine(startx,

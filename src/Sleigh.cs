@@ -222,7 +222,7 @@ namespace TalnoNo
             float angleDiff = Helpers.GetAngleDifference(angle, wantAngle);
             // A dead zone of 0.05 stops the hull jittering once it roughly faces the target.
             if (Math.Abs(angleDiff) > .05f)
-                angle = (float)Helpers.TurnToFaceAngle(angle, wantAngle, .06f);
+                angle = Helpers.TurnToFaceAngle(angle, wantAngle, .06f);
 
             // The guns aim at the cursor tile, not the craft's own tile.
             mgTileX = tileX;

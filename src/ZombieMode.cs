@@ -625,9 +625,9 @@ namespace TalnoNo
 
                     // x and y hold the text and icon scales, shrinking from large to small as the
                     // icon flies toward the territory.
-                    float x = Helpers.Lerp(textScaleTo, textScaleFrom, (float)newOutbreakTransition[index]);
-                    float y = Helpers.Lerp(iconScaleTo, iconScaleFrom, (float)newOutbreakTransition[index]);
-                    float textOffset = Helpers.Lerp(-6, -3, (float)newOutbreakTransition[index]);
+                    float x = Helpers.Lerp(textScaleTo, textScaleFrom, newOutbreakTransition[index]);
+                    float y = Helpers.Lerp(iconScaleTo, iconScaleFrom, newOutbreakTransition[index]);
+                    float textOffset = Helpers.Lerp(-6, -3, newOutbreakTransition[index]);
 
 
 
@@ -639,7 +639,7 @@ namespace TalnoNo
                     if (newOutbreakTransition[index] > 0)
                     {
 
-                        float transition = Helpers.smoothstep((float)newOutbreakTransition[index]);
+                        float transition = Helpers.smoothstep(newOutbreakTransition[index]);
                         // Capital positions are in tiles, so they are scaled to world pixels
                         // before conversion to screen coordinates.
                         Vector2 icontarget = Helpers.GetCoordsFromWorld(ownerGeoscape.Territories[newOutbreakTargetTerritory].CapitalPosition.X * Constants.TILESIZE, ownerGeoscape.Territories[newOutbreakTargetTerritory].CapitalPosition.Y * Constants.TILESIZE);
@@ -658,7 +658,7 @@ namespace TalnoNo
                     }
 
                     //Glow Disappear
-                    Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), (float)newOutbreakTransition[index]);
+                    Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), newOutbreakTransition[index]);
                     Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, position, glowColor, 0, 5);
 
                     Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, position, new Color(255, 255, 255), 0, y);
