@@ -154,7 +154,7 @@ namespace TalnoNo
             {
                 // The ignition delay ramps progress from 0 to 1 over 1 second. The active phase
                 // reuses this field, which is why it is reset to 0 on entry.
-                stateTransition = Helpers.Transition(elapsedTime, stateTransition, 1f);
+                stateTransition = Helpers.Transition(elapsedTime, stateTransition, IGNITETIME);
 
                 if (stateTransition >= 1f)
                 {

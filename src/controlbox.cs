@@ -939,7 +939,7 @@ namespace TalnoNo
 
             //draw empty buttons
             int maxButtons = 7;
-            int GAP = 4 + Sprites.menu.modebutton.rectangle.Width;
+            int GAP = BUTTONGAP + Sprites.menu.modebutton.rectangle.Width;
             Vector2 Pos = new Vector2(buttonStartX(), Constants.optionsData.VideoHeight - Constants.BARHEIGHT / 2 + y);
             for (int i = 0; i < maxButtons; i++)
             { 
