@@ -389,12 +389,12 @@ namespace TalnoNo
 			// Toggle value
 			OwnerBox.OwnerCity.gameworld.MarkPosition(blockadeX, blockadeY, true);
 
-			bool p = CheckPath(borderPoints, centerPoint);
+			bool isPathable = CheckPath(borderPoints, centerPoint);
 
 			// Reset markPosition
 			OwnerBox.OwnerCity.gameworld.MarkPosition(blockadeX, blockadeY, false);
 
-			return p;
+			return isPathable;
 
 		}
 
@@ -487,14 +487,14 @@ namespace TalnoNo
                     return;
                 }
 
-				// See if a mine is on position
-				int index = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
+				// See if a barricade is on position
+				int index = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
 				// Clicking an existing barricade removes it, and clicking anywhere else tries to
 				// place one.
 				if (index >= 0)
 				{
 					// Position is occupied
-					DeactivateDynamite(index);
+					DeactivateBarricade(index);
 				}
 				else
 				{
@@ -505,7 +505,7 @@ namespace TalnoNo
 
 		private Point GetClosestValidSpot(int cursorX, int cursorY, World world)
 		{
-			// Allow selecting mine even if position is not marked valid
+			// Allow selecting a barricade even if position is not marked valid
 			for (int i = 0; i < barricades.Length; i++)
 			{
 				if (barricades[i].isactive && barricades[i].PosX == cursorX &&
@@ -535,7 +535,7 @@ namespace TalnoNo
 			return Helpers.GetClosestValidSpot(cursorX, cursorY, world, occupiedPositions);
 		}
 
-		private int CheckMinePosition(int x, int y)
+		private int CheckBarricadePosition(int x, int y)
 		{
 			// This loop is bounded by maxBarricade rather than the array length, so it relies on
 			// the two being equal.
@@ -549,7 +549,7 @@ namespace TalnoNo
 			return -1;
 		}
 
-		private void DeactivateDynamite(int index)
+		private void DeactivateBarricade(int index)
 		{
 			//Deactivate the barricade
 			barricades[index].Deactivate(OwnerBox.OwnerCity.gameworld);
@@ -558,7 +558,7 @@ namespace TalnoNo
 
 		private void PlaceBarricade(int x, int y, bool playSound)
 		{
-			int index = GetFreeMineIndex;
+			int index = GetFreeBarricadeIndex;
 			if (index < 0)
 			{
 				Assets.screenManager.audiomanager.PlaySound("clickerror");
@@ -644,7 +644,7 @@ namespace TalnoNo
 		/// A count of the free slots, shown on the button and used to tint the selector red when
 		/// none are left.
 		/// </summary>
-		private int GetFreeMineCount
+		private int GetFreeBarricadeCount
 		{
 			get
 			{
@@ -664,7 +664,7 @@ namespace TalnoNo
 		/// <summary>
 		/// Returns the first inactive slot, or -1 when every barricade is placed.
 		/// </summary>
-		private int GetFreeMineIndex
+		private int GetFreeBarricadeIndex
 		{
 			get
 			{
@@ -683,7 +683,7 @@ namespace TalnoNo
 
 		public override void DrawButtonIcon(float offset)
 		{
-			if (GetFreeMineCount <= 0)
+			if (GetFreeBarricadeCount <= 0)
 			{
 				DrawButtonPlacedIcon(PositionX, PositionY, offset);
 			}
@@ -695,7 +695,7 @@ namespace TalnoNo
 			Color iconColor = IsActive ? Color.White : Color.Black;
 			Assets.screenManager.drawmanager.Draw(Sprites.Barricade.icon, new Vector2(PositionX, PositionY + offset), iconColor, 0f, 1f);
 
-			DrawButtonAmmoCounter(PositionX, PositionY + offset, "" + GetFreeMineCount);
+			DrawButtonAmmoCounter(PositionX, PositionY + offset, "" + GetFreeBarricadeCount);
 		}
 
 		private void DrawButtonAmmoCounter(float baseX, float baseY, string text)
@@ -723,12 +723,12 @@ namespace TalnoNo
 			if (OwnerBox.OwnerCity.cityState == CityScape.CityScapeState.planning && IsActive)
 			{
 
-				int index = GetFreeMineIndex;
+				int index = GetFreeBarricadeIndex;
 
 				if (cursorSpot != null)
 				{
-					int btindex = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
-					if (btindex >= 0)
+					int placedIndex = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
+					if (placedIndex >= 0)
 					{
 						Assets.screenManager.drawmanager.DrawHelpline("Left-click to remove barricade", ActivateTransition);
 						return;
@@ -749,17 +749,17 @@ namespace TalnoNo
 			if (!IsActive) return;
 			if (cursorSpot == null) return;
 
-			Vector2 minePos = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
+			Vector2 barricadePos = Helpers.GetCoordsFromWorld(cursorSpot.X * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 			// The circle radius is three tiles converted to screen units. The sprite is sized for
 			// 64 screen units, so a distance of 192 gives a scale of 3.
-			Vector2 mineRange = Helpers.GetCoordsFromWorld((cursorSpot.X + 3) * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
+			Vector2 barricadeRange = Helpers.GetCoordsFromWorld((cursorSpot.X + 3) * Constants.TILESIZE, cursorSpot.Y * Constants.TILESIZE);
 
-			float dist = Math.Abs(minePos.X - mineRange.X);
+			float dist = Math.Abs(barricadePos.X - barricadeRange.X);
 			float scale = dist / 64;
 
 			Color damageColor = new Color(255, 110, 0);
 
-			Assets.screenManager.drawmanager.Draw(Sprites.menu.damageCircle, minePos, damageColor, Constants.worldTimer * -0.5f, scale, BlendMode.Add);
+			Assets.screenManager.drawmanager.Draw(Sprites.menu.damageCircle, barricadePos, damageColor, Constants.worldTimer * -0.5f, scale, BlendMode.Add);
 		}
 
 		public override void Draw3D()
@@ -803,11 +803,11 @@ namespace TalnoNo
             if (OwnerBox.OwnerCity.cityState != CityScape.CityScapeState.planning) return;
             if (Helpers.MouseOnControlBar(PlayerIndex)) return;
 
-			int index = CheckMinePosition(cursorSpot.X, cursorSpot.Y);
+			int index = CheckBarricadePosition(cursorSpot.X, cursorSpot.Y);
 			if (index >= 0) return;
 
 			Color color = Color.White;
-			if (GetFreeMineCount <= 0)
+			if (GetFreeBarricadeCount <= 0)
 			{
 				color = new Color(255, 60, 60);
 			}
