@@ -131,8 +131,8 @@ namespace TalnoNo
 			SFML.Graphics.Color resourceColor = (player.Scientists >= Constants.GAME_RESEARCHLAB_SCIENTISTCOST ) ? SFML.Graphics.Color.White : Constants.INSUFFICIENTCOSTCOLOR;
 
 			Assets.screenManager.drawmanager.DrawScientistIcon(boxPos + new SFML.Graphics.Vector2(10f, 0f));
-			string scimx = String.Format("{0}", Constants.GAME_RESEARCHLAB_SCIENTISTCOST);
-			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, scimx, boxPos + new SFML.Graphics.Vector2(24f, -3f), resourceColor, 0f, TextAlign.leftCenter, 0.6f);
+			string costText = String.Format("{0}", Constants.GAME_RESEARCHLAB_SCIENTISTCOST);
+			Assets.screenManager.drawmanager.DrawString(Assets.Fonts.share018, costText, boxPos + new SFML.Graphics.Vector2(24f, -3f), resourceColor, 0f, TextAlign.leftCenter, 0.6f);
 		}
 	}
 }

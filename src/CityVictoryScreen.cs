@@ -321,9 +321,9 @@ namespace TalnoNo
             // The seconds are turned into ticks on a DateTime so they can be formatted as m:ss.
             // For example, 75 s shows as "1:15".
             DateTime dateTime = new DateTime(t.Ticks);
-            string rstrTime = dateTime.ToString("m:ss");
+            string timeText = dateTime.ToString("m:ss");
             StatLine level_time = new StatLine(linePosition.X, linePosition.Y,
-                "Mission time", new string[] { "Total time spent", "in planning and", "evacuation phases." }, DrawGenericLine, rstrTime, 0, new Color(224, 224, 224));
+                "Mission time", new string[] { "Total time spent", "in planning and", "evacuation phases." }, DrawGenericLine, timeText, 0, new Color(224, 224, 224));
             stats.Add(level_time);
 
             // This outcome shows fixed reward lines and returns early, skipping the rescue,
@@ -365,29 +365,29 @@ namespace TalnoNo
             // gives 55, not 56. OnClickContinue recomputes this value the same way for the tally.
             int finalScore = (int)(peopleRescued * outbreakMod);
             linePosition.Y += 50;
-            StatLine resuced = new StatLine(linePosition.X, linePosition.Y, 
+            StatLine rescued = new StatLine(linePosition.X, linePosition.Y, 
                 "You rescued", new string[] { string.Format("You rescued {0} out of {1}", peopleRescued, cityScape.MaxPopulation),
                     "civilians.", "", "Multiply with this mission's", string.Format("Difficulty Modifier ({0}x)", Math.Round(outbreakMod, 2)),
                     "to get your final score:", string.Format("{0} x {1}x = {2} pts.", peopleRescued, Math.Round(outbreakMod, 2), finalScore)}, DrawCivRescueLine, string.Empty, peopleRescued, Constants.UICOLOR);
-            resuced.secondLabel = string.Format("{0}x Difficulty Modifier: {1} pts.", Math.Round(outbreakMod, 2), finalScore);
-            stats.Add(resuced);
+            rescued.secondLabel = string.Format("{0}x Difficulty Modifier: {1} pts.", Math.Round(outbreakMod, 2), finalScore);
+            stats.Add(rescued);
            
 
             //SCIENTISTS RESCUED
             linePosition.Y += 75;
-            StatLine sciResuced = new StatLine(linePosition.X, linePosition.Y,
+            StatLine sciRescued = new StatLine(linePosition.X, linePosition.Y,
                 "Scientists rescued", new string[] { "You rescued " + scientistsRescued + " out", "of " + cityScape.MaxScientists + " scientists." },
                 DrawSciRescueLine, string.Empty, scientistsRescued, Helpers.Lerp(Constants.RESEARCHCOLOR, Color.White, 0.2f));
             // The scientist line only appears once the research milestone is set.
             if (ownerPlayer.MilestoneFlag(MilestoneTypes.VM_Research))
-                stats.Add(sciResuced);
+                stats.Add(sciRescued);
 
 
             //INFECTIONS
-            int zins = cityScape.gameworld.InfectionCounter;
+            int infectionCount = cityScape.gameworld.InfectionCounter;
             linePosition.Y += 50;
             StatLine infections = new StatLine(linePosition.X, linePosition.Y,
-                "Zed infections", new string[] { "Civilians infected", "by Zed." }, DrawGenericLine, zins.ToString(), 0, Helpers.Lerp(Constants.ZOMBIECOLOR, Color.White, 0.2f));
+                "Zed infections", new string[] { "Civilians infected", "by Zed." }, DrawGenericLine, infectionCount.ToString(), 0, Helpers.Lerp(Constants.ZOMBIECOLOR, Color.White, 0.2f));
 
             stats.Add(infections);
 
@@ -420,10 +420,10 @@ namespace TalnoNo
         {   
             // The buttons stack downward from a point right of and above the screen centre. Each
             // row is 96 + 8 = 104 px below the last.
-            int width = Constants.optionsData.VideoWidth / 2;
-            int height = Constants.optionsData.VideoHeight / 2;
-            height -= 180;
-            width += 230;            
+            int buttonX = Constants.optionsData.VideoWidth / 2;
+            int buttonY = Constants.optionsData.VideoHeight / 2;
+            buttonY -= 180;
+            buttonX += 230;            
             int count = 0;
             List<MercButton> merclist = new List<MercButton>();
             for (int i = 0; i < ownerPlayer.controlmodes.Length; i++)
@@ -432,7 +432,7 @@ namespace TalnoNo
                 // separate variable so the skipped modes leave no gaps.
                 if (ownerPlayer.controlmodes[i].IsAvailable && Helpers.MissionCompare(ownerPlayer.controlmodes[i].missionfilters, cityScape.missiontype))
                 {
-                    MercButton newButton = new MercButton(width, height + (count * (MERCBUTTONHEIGHT + MERCBUTTONGAP)), 
+                    MercButton newButton = new MercButton(buttonX, buttonY + (count * (MERCBUTTONHEIGHT + MERCBUTTONGAP)), 
                         MERCBUTTONWIDTH, MERCBUTTONHEIGHT,
                         OnClickMerc);
                     // The button keeps the control-mode index i, not its position in the list.
@@ -461,8 +461,8 @@ namespace TalnoNo
             // Upgrades are committed before the upgrade screen opens, and CommitMercUpgrades runs
             // only once whatever the click count.
             CommitMercUpgrades();            
-            int opindex = ((MercButton)sender).AssociatedControlIndex;
-            Assets.screenManager.AddScreen(new UpgradeScreen(ownerPlayer, opindex));
+            int modeIndex = ((MercButton)sender).AssociatedControlIndex;
+            Assets.screenManager.AddScreen(new UpgradeScreen(ownerPlayer, modeIndex));
         }
 
         private void CommitMercUpgrades()
@@ -556,11 +556,11 @@ namespace TalnoNo
 
         private void OnDoneUpgradePopup(object sender, EventArgs e)
         {
-            int opindex = UpgradeIndexAvailable();
+            int modeIndex = UpgradeIndexAvailable();
             // Falls back to mode 0 if no mode has points or the index is out of range.
-            if (opindex < 0 || opindex > ownerPlayer.controlmodes.Length - 1)
-                opindex = 0;
-            Assets.screenManager.AddScreen(new UpgradeScreen(ownerPlayer, opindex));
+            if (modeIndex < 0 || modeIndex > ownerPlayer.controlmodes.Length - 1)
+                modeIndex = 0;
+            Assets.screenManager.AddScreen(new UpgradeScreen(ownerPlayer, modeIndex));
         }
 
         private void OnClickContinue(object sender, EventArgs e)
@@ -577,7 +577,7 @@ namespace TalnoNo
                 return;
             }
                 
-            int zins = cityScape.gameworld.InfectionCounter;
+            int infectionCount = cityScape.gameworld.InfectionCounter;
             Vector2[] vicpositions;
             int[] vicvalues;
             int[] vicSentiments;
@@ -596,7 +596,7 @@ namespace TalnoNo
                 vicpositions = new Vector2[] { Helpers.GetScreenCenter() + new Vector2(-70, -78), 
                     Helpers.GetScreenCenter() + new Vector2(-70, 47)};
                 // Same formula as the score stat line, so the tally matches the panel.
-                vicvalues = new int[] { (int)(peopleRescued * GetOutbreakModifier()), zins };
+                vicvalues = new int[] { (int)(peopleRescued * GetOutbreakModifier()), infectionCount };
                 vicSentiments = new int[] { 0, 1};
             }
             

@@ -12,7 +12,7 @@ namespace TalnoNo
         private SFML.Graphics.Color color;
         private string name, career;
         public SFML.Graphics.Vector2 Position { get { return position; } }
-        public SFML.Graphics.Color color1 { get { return color; } }
+        public SFML.Graphics.Color PeepColor { get { return color; } }
         public string Name { get { return name; } }
         public string Career { get { return career; } }
 

@@ -623,10 +623,10 @@ namespace TalnoNo
                     float iconScaleFrom = 1f;
                     float iconScaleTo = 1.8f;
 
-                    // x and y hold the text and icon scales, shrinking from large to small as the
-                    // icon flies toward the territory.
-                    float x = Helpers.Lerp(textScaleTo, textScaleFrom, newOutbreakTransition[index]);
-                    float y = Helpers.Lerp(iconScaleTo, iconScaleFrom, newOutbreakTransition[index]);
+                    // The text and icon scales shrink from large to small as the icon flies toward
+                    // the territory.
+                    float textScale = Helpers.Lerp(textScaleTo, textScaleFrom, newOutbreakTransition[index]);
+                    float iconScale = Helpers.Lerp(iconScaleTo, iconScaleFrom, newOutbreakTransition[index]);
                     float textOffset = Helpers.Lerp(-6, -3, newOutbreakTransition[index]);
 
 
@@ -661,10 +661,10 @@ namespace TalnoNo
                     Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), newOutbreakTransition[index]);
                     Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, position, glowColor, 0, 5);
 
-                    Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, position, new Color(255, 255, 255), 0, y);
+                    Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, position, new Color(255, 255, 255), 0, iconScale);
 
                     string value = newOutbreakLevels[index].ToString();
-                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, value, position + new Vector2(0, textOffset), Color.White, 0, TextAlign.CenterCenter, x);
+                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, value, position + new Vector2(0, textOffset), Color.White, 0, TextAlign.CenterCenter, textScale);
                 }
             }
 
