@@ -97,11 +97,11 @@ namespace TalnoNo
             sprites = new SpriteData[] { Sprites.blood.frame00, Sprites.blood.frame01, Sprites.blood.frame02, Sprites.blood.frame03, Sprites.blood.frame04, Sprites.blood.frame05, Sprites.blood.frame06 };
         }
 
-        public void Activate(float x, float y, float z, Color color1)
+        public void Activate(float x, float y, float z, Color bloodColor)
         {
             frameTransition = 0f;
             curFrame = 0;
-            color = color1;
+            color = bloodColor;
             isActive = true;
             angle = Helpers.RandFloat(-6f, 6f);
 

@@ -139,10 +139,10 @@ namespace TalnoNo
                 Assets.screenManager.drawmanager.DrawPerson(Constants.PERSONWIDTH, xpos, ypos, bldHeight, Constants.PERSONHEIGHT, Constants.SNIPERCOLOR.R, Constants.SNIPERCOLOR.G, Constants.SNIPERCOLOR.B);
 
                 // laser
-                float moveTest = Helpers.Pulse(0.05f + (i*0.05f), 0.3f+(i*0.1f), i*0.2f);
+                float wobble = Helpers.Pulse(0.05f + (i*0.05f), 0.3f+(i*0.1f), i*0.2f);
                 // Each laser uses its own pulse speed, amplitude and phase, so the four beams
                 // wobble out of step instead of moving as one.
-                Assets.screenManager.drawmanager.DrawPoly(xpos, ypos, bldHeight + 5, -256f, 0f, 512, 4, angle + moveTest, Sprites.sniper.laser, Cardinal.north, Constants.SNIPERCOLOR);
+                Assets.screenManager.drawmanager.DrawPoly(xpos, ypos, bldHeight + 5, -256f, 0f, 512, 4, angle + wobble, Sprites.sniper.laser, Cardinal.north, Constants.SNIPERCOLOR);
             }
         }
     }

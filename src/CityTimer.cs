@@ -275,15 +275,15 @@ namespace TalnoNo
             // draw sun or moon
             if (timeState == TimeState.daytime)
             {
-                float testGlow = 2f + Helpers.Pulse(0.5f, 4f);
-                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(255, 200, 0, 160), 0f, testGlow);
+                float glowScale = 2f + Helpers.Pulse(0.5f, 4f);
+                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(255, 200, 0, 160), 0f, glowScale);
 
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.sun, p + new Vector2(-35, 0), Color.White, 0f, 1f);
             }
             else
             {
-                float testGlow = 2.5f + Helpers.Pulse(0.5f, 4f);
-                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(0, 160, 255, 192), 0f, testGlow);
+                float glowScale = 2.5f + Helpers.Pulse(0.5f, 4f);
+                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(0, 160, 255, 192), 0f, glowScale);
 
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.moon, p + new Vector2(-35, 0), Color.White, 0f, 1f);
             }

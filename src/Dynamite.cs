@@ -56,7 +56,7 @@ namespace TalnoNo {
         }
 
         /// <summary>
-        /// Return the damage, for the bomb log
+        /// Return the kills, for the bomb log
         /// </summary>
         public int Detonate(World world, bool doBombEffects) {
             // Unplaced dynamite does no damage; a blown charge is no longer placed.
@@ -67,12 +67,11 @@ namespace TalnoNo {
             isPlaced = false;
 
             //
-            // Do the damage & particles. Return the amount of damage for the display
+            // Do the damage & particles. Return the kills for the display
             //
-            int powTier = Constants.DYNAMITE_DMG;
             // Damage is always computed; doBombEffects only controls particles and sound, so
             // replays can skip effects.
-            int power = world.Detonate(posX, posY, Helpers.Get3x3Footprint, powTier);
+            int kills = world.Detonate(posX, posY, Helpers.Get3x3Footprint, Constants.DYNAMITE_DMG);
 
             if (doBombEffects) {
                 Assets.screenManager.particlemanager.DoBombExplosion(
@@ -83,7 +82,7 @@ namespace TalnoNo {
                     Helpers.RandFloat(1.4f, 1.7f));
             }
 
-            return power;
+            return kills;
         }
 
         /// <summary>

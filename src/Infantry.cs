@@ -88,9 +88,9 @@ namespace TalnoNo
         }
 
         ////////////////////////////////////////
-        public void SetDeathEvent(EventHandler<GenericArgs> onSelect)
+        public void SetDeathEvent(EventHandler<GenericArgs> onDeath)
         {
-            onDeathEvent = onSelect;
+            onDeathEvent = onDeath;
         }
 
 

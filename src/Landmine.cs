@@ -133,11 +133,11 @@ namespace TalnoNo
 
             if (onKillZombie != null)
             {
-                GenericArgs gA = new GenericArgs();
-                gA.int01 = kills;
+                GenericArgs args = new GenericArgs();
+                args.int01 = kills;
 
                 // The sender is null; handlers must read only the args.
-                onKillZombie.Invoke(null, gA);
+                onKillZombie.Invoke(null, args);
             }
         }
 

@@ -269,15 +269,15 @@ namespace TalnoNo
             {
                 // maxIndex is read before the null checks inside the loop, so a null tile entry
                 // here throws.
-                int z = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].maxIndex;
-                if (z > 0)
+                int zombieCount = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].maxIndex;
+                if (zombieCount > 0)
                 {
-                    for (int zz = 0; zz < z; zz++)
+                    for (int k = 0; k < zombieCount; k++)
                     {
                         if (world.zombietile[nectarTiles[i].X, nectarTiles[i].Y] != null &&
                             world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].characterIndex != null)
                         {
-                            int charindex = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].characterIndex[zz];
+                            int charindex = world.zombietile[nectarTiles[i].X, nectarTiles[i].Y].characterIndex[k];
 
                             if (world.persons[charindex] != null && !world.persons[charindex].IsDead)
                             {

@@ -192,8 +192,8 @@ namespace TalnoNo
                 return;
             }
             // The cursor snaps to the closest valid tile not occupied by the owner's buildings.
-            bool[,] usedbuildings = OwnerBox.GetOccupiedTiles(null);
-            cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, usedbuildings);
+            bool[,] occupiedTiles = OwnerBox.GetOccupiedTiles(null);
+            cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, occupiedTiles);
             HandleInput(elapsedTime, inputManager, cursorX, cursorY, world);
         }
 

@@ -84,14 +84,14 @@ namespace TalnoNo
 
         public int[] GetOccupiedBuildings()
         {
-            List<int> indicies = new List<int>();
+            List<int> indices = new List<int>();
             for (int i = 0; i < controlModes.Length; i++)
             {
                 int index = controlModes[i].GetOccupiedBuilding();
                 if (index >= 0)
-                    indicies.Add(index);
+                    indices.Add(index);
             }
-            return indicies.ToArray();
+            return indices.ToArray();
         }
 
         public Point[] GetOccupiedTilePoints()
@@ -300,14 +300,13 @@ namespace TalnoNo
                 return; 
             }
 
-            // This local hides the activeModes field. It collects modes, not player indices.
-            List<ControlMode> activeModes = new List<ControlMode>();
+            List<ControlMode> availableModes = new List<ControlMode>();
             for (int i = 0; i < modes.Length; i++)
             {
                 if (modes[i] != null && modes[i].IsAvailable)
-                    activeModes.Add(modes[i]);
+                    availableModes.Add(modes[i]);
             }
-            controlModes = activeModes.ToArray();
+            controlModes = availableModes.ToArray();
  
             for (int i = 0; i < controlModes.Length; i++)     
                  controlModes[i] = InitializeMode(controlModes[i]);
@@ -401,7 +400,7 @@ namespace TalnoNo
             // Clears every selection first, because the indices are about to point into a new
             // array.
             DeselectAll();
-            List<ControlMode> activeModes = new List<ControlMode>();
+            List<ControlMode> barModes = new List<ControlMode>();
             for (int i = 0; i < controlModes.Length; i++)
             {
                 if (controlModes[i] != null && controlModes[i].IsAvailable)
@@ -410,7 +409,7 @@ namespace TalnoNo
                     {
                         if (ModeCompare(controlModes[i].modetype, filterType))
                         {
-                            activeModes.Add(controlModes[i]);
+                            barModes.Add(controlModes[i]);
                         }
                     }
                     else
@@ -422,10 +421,10 @@ namespace TalnoNo
             {
                 ControlMode mode = new CatbirdMode();
                 mode = InitializeMode(mode);
-                activeModes.Add(mode); 
+                barModes.Add(mode); 
             }
 
-            displayModes = activeModes.ToArray();
+            displayModes = barModes.ToArray();
             for (int i = 0; i < displayModes.Length; i++)
             {
                 // The hotkey number is the button's position, 0-based. Key 1 maps to index 0 in
@@ -501,11 +500,11 @@ namespace TalnoNo
                 for (int i = 0; i < displayModes.Length; i++)
                     modes[i] = displayModes[i];
                 int X = Constants.optionsData.VideoWidth;
-                int GAP = X - DONEBUTTONMARGIN;
+                int buttonX = X - DONEBUTTONMARGIN;
                 int Y = modes[0].PositionY;
                 DoneButton button = new DoneButton();
                 button.OnSelect += doneEvent;           
-                button.SetPosition(GAP, Y);
+                button.SetPosition(buttonX, Y);
                 button.SetMissionTip(GetDonebuttonString());
                 modes[modes.Length - 1] = button;
                 displayModes = modes;
@@ -514,11 +513,11 @@ namespace TalnoNo
             {
                 int SCRW = Constants.optionsData.VideoWidth;
                 int SCRH = Constants.optionsData.VideoHeight;
-                int GAP = SCRW - 128;
+                int buttonX = SCRW - 128;
                 int Y = SCRH - Constants.BARHEIGHT / 2;
                 DoneButton button = new DoneButton();
                 button.OnSelect += doneEvent;
-                button.SetPosition(GAP, Y);
+                button.SetPosition(buttonX, Y);
                 button.SetMissionTip(GetDonebuttonString());
                 displayModes = new ControlMode[] { button };
                 // Deselecting here keeps player indices from pointing into the array that was just
