@@ -86,11 +86,9 @@ namespace TalnoNo
             {
                 // The time is formatted through DateTime ticks as m:ss. Values of an hour or more
                 // wrap the minutes, and a negative time throws and returns an empty string.
-                TimeSpan ts = TimeSpan.FromSeconds((double)currentTime);
+                TimeSpan ts = TimeSpan.FromSeconds(currentTime);
                 DateTime dt = new DateTime(ts.Ticks);
-                string s = dt.ToString("m:ss");
-
-                return s;
+                return dt.ToString("m:ss");
             }
             catch
             {
@@ -178,7 +176,7 @@ namespace TalnoNo
                     cricketActive = false;
                 }
 
-                currentTime = (float)GetDaySeconds();
+                currentTime = GetDaySeconds();
             }
         }
 
@@ -211,7 +209,7 @@ namespace TalnoNo
                     // example, with a 100-second day and 51.5 seconds left, (51.5 - 3) / 97 = 0.5,
                     // so the colour is halfway from day to dusk.
                     float transition = currentTime - DAYTRANSITIONTIME;
-                    transition /= (float)(GetDaySeconds() - DAYTRANSITIONTIME);
+                    transition /= GetDaySeconds() - DAYTRANSITIONTIME;
                     transition = Helpers.Clamp(1f - (transition));
 
                     // reset night transition bool
@@ -247,7 +245,7 @@ namespace TalnoNo
                 if (currentTime > DAYTRANSITIONTIME)
                 {
                     float transition = currentTime - DAYTRANSITIONTIME;
-                    transition /= (float)(GetDaySeconds() - DAYTRANSITIONTIME);
+                    transition /= GetDaySeconds() - DAYTRANSITIONTIME;
                     transition = Helpers.Clamp(1f - (transition));
 
                     return Helpers.Lerp(colorNight, colorNightDusk, transition);
@@ -277,15 +275,15 @@ namespace TalnoNo
             // draw sun or moon
             if (timeState == TimeState.daytime)
             {
-                float testGlow = 2f + Helpers.Pulse(0.5f, 4f);
-                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(255, 200, 0, 160), 0f, testGlow);
+                float glowScale = 2f + Helpers.Pulse(0.5f, 4f);
+                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(255, 200, 0, 160), 0f, glowScale);
 
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.sun, p + new Vector2(-35, 0), Color.White, 0f, 1f);
             }
             else
             {
-                float testGlow = 2.5f + Helpers.Pulse(0.5f, 4f);
-                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(0, 160, 255, 192), 0f, testGlow);
+                float glowScale = 2.5f + Helpers.Pulse(0.5f, 4f);
+                Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, p + new Vector2(-35, 0), new Color(0, 160, 255, 192), 0f, glowScale);
 
                 Assets.screenManager.drawmanager.Draw(Sprites.menu.moon, p + new Vector2(-35, 0), Color.White, 0f, 1f);
             }
@@ -293,7 +291,7 @@ namespace TalnoNo
             // draw time
             try
             {
-                TimeSpan ts = TimeSpan.FromSeconds((double)currentTime);
+                TimeSpan ts = TimeSpan.FromSeconds(currentTime);
                 DateTime dt = new DateTime(ts.Ticks);
                 string s = dt.ToString("m:ss");
 

@@ -88,9 +88,9 @@ namespace TalnoNo
         }
 
         ////////////////////////////////////////
-        public void SetDeathEvent(EventHandler<GenericArgs> onSelect)
+        public void SetDeathEvent(EventHandler<GenericArgs> onDeath)
         {
-            onDeathEvent = onSelect;
+            onDeathEvent = onDeath;
         }
 
 
@@ -221,7 +221,7 @@ namespace TalnoNo
                         if (dist < closestDistance)
                         {
                             closestDistance = dist;
-                            closestTarget = (int)world.zombietile[i, j].characterIndex[k];
+                            closestTarget = world.zombietile[i, j].characterIndex[k];
                         }
                     }
 

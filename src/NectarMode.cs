@@ -152,7 +152,7 @@ namespace TalnoNo
                 nectarBombs[i] = new NectarBomb(statLifetime, (int)statRange, OnZombieAttract);
             }
 
-            hovertipDescription = String.Format("Zed beacon. Attracts all Zed within its effective radius. Active for {0} seconds.", (object)statLifetime);
+            hovertipDescription = String.Format("Zed beacon. Attracts all Zed within its effective radius. Active for {0} seconds.", statLifetime);
             InitializeHovertip();
         }
 
@@ -192,8 +192,8 @@ namespace TalnoNo
                 return;
             }
             // The cursor snaps to the closest valid tile not occupied by the owner's buildings.
-            bool[,] usedbuildings = OwnerBox.GetOccupiedTiles(null);
-            cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, usedbuildings);
+            bool[,] occupiedTiles = OwnerBox.GetOccupiedTiles(null);
+            cursorSpot = Helpers.GetClosestValidSpot(cursorX, cursorY, world, occupiedTiles);
             HandleInput(elapsedTime, inputManager, cursorX, cursorY, world);
         }
 

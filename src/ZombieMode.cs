@@ -623,11 +623,11 @@ namespace TalnoNo
                     float iconScaleFrom = 1f;
                     float iconScaleTo = 1.8f;
 
-                    // x and y hold the text and icon scales, shrinking from large to small as the
-                    // icon flies toward the territory.
-                    float x = Helpers.Lerp(textScaleTo, textScaleFrom, (float)newOutbreakTransition[index]);
-                    float y = Helpers.Lerp(iconScaleTo, iconScaleFrom, (float)newOutbreakTransition[index]);
-                    float textOffset = Helpers.Lerp(-6, -3, (float)newOutbreakTransition[index]);
+                    // The text and icon scales shrink from large to small as the icon flies toward
+                    // the territory.
+                    float textScale = Helpers.Lerp(textScaleTo, textScaleFrom, newOutbreakTransition[index]);
+                    float iconScale = Helpers.Lerp(iconScaleTo, iconScaleFrom, newOutbreakTransition[index]);
+                    float textOffset = Helpers.Lerp(-6, -3, newOutbreakTransition[index]);
 
 
 
@@ -639,7 +639,7 @@ namespace TalnoNo
                     if (newOutbreakTransition[index] > 0)
                     {
 
-                        float transition = Helpers.smoothstep((float)newOutbreakTransition[index]);
+                        float transition = Helpers.smoothstep(newOutbreakTransition[index]);
                         // Capital positions are in tiles, so they are scaled to world pixels
                         // before conversion to screen coordinates.
                         Vector2 icontarget = Helpers.GetCoordsFromWorld(ownerGeoscape.Territories[newOutbreakTargetTerritory].CapitalPosition.X * Constants.TILESIZE, ownerGeoscape.Territories[newOutbreakTargetTerritory].CapitalPosition.Y * Constants.TILESIZE);
@@ -658,13 +658,13 @@ namespace TalnoNo
                     }
 
                     //Glow Disappear
-                    Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), (float)newOutbreakTransition[index]);
+                    Color glowColor = Helpers.Lerp(Color.White, new Color(255, 255, 255, 0), newOutbreakTransition[index]);
                     Assets.screenManager.drawmanager.Draw(Sprites.particles.glow16, position, glowColor, 0, 5);
 
-                    Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, position, new Color(255, 255, 255), 0, y);
+                    Assets.screenManager.drawmanager.Draw(Sprites.geoscape.outbreakIcon, position, new Color(255, 255, 255), 0, iconScale);
 
                     string value = newOutbreakLevels[index].ToString();
-                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, value, position + new Vector2(0, textOffset), Color.White, 0, TextAlign.CenterCenter, x);
+                    Assets.screenManager.drawmanager.DrawString(Assets.Fonts.accid027, value, position + new Vector2(0, textOffset), Color.White, 0, TextAlign.CenterCenter, textScale);
                 }
             }
 
